@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class WeaponsManager : MonoBehaviour
+{
+
+    //--------- MonoBehaviour Callbacks ------------
+    void Start()
+    {
+	
+    }
+	
+    void Update()
+    {
+
+    }
+
+}
