@@ -1,0 +1,7 @@
+using Xunit;
+
+public class TextsTests
+{
+	[Fact]
+	public void Placeholder() { }
+}
