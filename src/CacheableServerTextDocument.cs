@@ -86,7 +86,7 @@ abstract class CacheableServerTextDocument
             CryptoStream csDecrypt = new CryptoStream(msDecrypt, encryptor, CryptoStreamMode.Read);
 
             byte[] decrypted_data = new byte[defaultPackage.bytes.Length];
-            csDecrypt.Read(decrypted_data, 0, decrypted_data.Length);
+            csDecrypt.ReadAtLeast(decrypted_data, decrypted_data.Length, false);
             // end of copy
 
             byte[] applied_data = decrypted_data;

@@ -549,7 +549,7 @@ public class EnemiesManager : MonoBehaviour
 	public bool RegisterFiringTicket( EnemyInstance enemy )
 	{
 		// Civilians do not need tickets
-		if( enemy.GetEnemyType().ThreatStatus != EnemyThreatStatus.Hostile )
+		if( enemy.GetEnemyType().IsCivilian )
 			return true;
 
 		// Already fireing

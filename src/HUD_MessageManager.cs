@@ -6,6 +6,16 @@ using System.Collections.Generic;
 /// recap banner and rising debug text.
 /// </summary>
 public class HUD_MessageManager : MonoBehaviour {
+	/// <summary>
+	/// Named importances for AddMessage: low 0, medium 1, high 2.
+	/// </summary>
+	public enum EMessagePriority { PRIORITY_LOW, PRIORITY_MEDIUM, PRIORITY_HIGH }
+
+	/// <summary>
+	/// Message kinds given as an importance; a rocket launch is high (2).
+	/// </summary>
+	public enum Type { RocketLauncher = 2 }
+
 	private class MessageRecord {
 		public string text;
 		public float duration;
@@ -164,6 +174,14 @@ public class HUD_MessageManager : MonoBehaviour {
 	            AddHighPriorityMessage(text, MESSAGE_HIGH_PRIORITY_DURATION, false, MESSAGE_COLOR_HIGH_PRIORITY);
 	            break;
 	    }
+	}
+
+	public void AddMessage(string text, EMessagePriority importance) {
+		AddMessage(text, (int)importance);
+	}
+
+	public void AddMessage(string text, EMessagePriority importance, float duration, bool flashing, Color color) {
+		AddMessage(text, (int)importance, duration, flashing, color);
 	}
 
 	public void AddMessage(string text, int importance, float duration, bool flashing) {

@@ -352,7 +352,7 @@ public class Menu : MonoBehaviour
     void CallScaleform(string functionName, params object[] values)
     {
         // Every call overwrites the same result field, so only the latest return value is kept.
-        m_movie.InvokeAS(functionName, out m_scaleformResult, values);
+        m_movie.InvokeAS(functionName, ref m_scaleformResult, values);
     }
 
     void SendLocationsData()
@@ -897,7 +897,7 @@ public class Menu : MonoBehaviour
         {
             if (GlobalManager.instance.IAPRequestDataComplete)
             {
-                if ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue == GlobalManager.IAPErrorCode.IAPNoErr)
+                if ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue == GlobalManager.IAPErrorCode.IAPOperationComplete)
                 {
                     m_waitingBankItems = false;
                     SendBankItems();
@@ -957,13 +957,13 @@ public class Menu : MonoBehaviour
         if (m_waitingIAPpurchase)
         {
             /// IAPBuyProductComplete == false ... purchase in progress
-            /// IAPBuyProductComplete == true ... purchase completed ( but can be wrong!: (IAPErrorCodeValue == GlobalManager.IAPErrorCode.IAPNoErr)
+            /// IAPBuyProductComplete == true ... purchase completed ( but can be wrong!: (IAPErrorCodeValue == GlobalManager.IAPErrorCode.IAPOperationComplete)
             if (GlobalManager.instance.IAPBuyProductComplete || !NativeUtils.IsNetworkAvailable())
             {
                 m_waitingIAPpurchase = false;
                 CallScaleform("_global.enableWaiting", "false");
 
-                if (GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPNoErr || !NativeUtils.IsNetworkAvailable())
+                if (GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPOperationComplete || !NativeUtils.IsNetworkAvailable())
                 {
                     RunMessageBox(TextManager.getString("purchase_fail_caption"), TextManager.getString("purchase_fail_text"), TextManager.getString("button_ok"), string.Empty, true, "purchase_fail");
 
@@ -1044,7 +1044,7 @@ public class Menu : MonoBehaviour
         {
             // A request is sent only if data is missing or errored. The current bank list is sent
             // either way, with the waiting indicator set from the flag.
-            if (!GlobalManager.instance.IAPRequestDataComplete || ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPNoErr))
+            if (!GlobalManager.instance.IAPRequestDataComplete || ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPOperationComplete))
             {       
                 GlobalManager.instance.IAPRequestProductData(Config.IAP_List.productIDs);
                 m_waitingBankItems = true;
@@ -1062,7 +1062,7 @@ public class Menu : MonoBehaviour
                 CallScaleform("_root.enableErrorMessage", TextManager.getString("iap_disabled_text"));
                 return;
             }
-            if (!GlobalManager.instance.IAPRequestDataComplete || ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPNoErr))
+            if (!GlobalManager.instance.IAPRequestDataComplete || ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPOperationComplete))
             {
                 GlobalManager.instance.IAPRequestProductData(Config.IAP_List.productIDs);
                 m_waitingBankItems = true;

@@ -256,7 +256,7 @@ public class PopupBuyIAP : PopupBase
 			}
 			if (GlobalManager.instance.IAPRequestDataComplete) {
 
-                if (GlobalManager.instance.IAPErrorCodeValue == GlobalManager.IAPErrorCode.IAPSuccess)
+                if (GlobalManager.instance.IAPErrorCodeValue == GlobalManager.IAPErrorCode.IAPOperationComplete)
                 {
                     m_waitingBankItems = false;
                     BuyItemCall();
@@ -296,7 +296,7 @@ public class PopupBuyIAP : PopupBase
 			{
 				m_waitingIAPpurchase = false;
 
-				if (GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPSuccess || !NativeUtils.IsNetworkAvailable()) {
+				if (GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPOperationComplete || !NativeUtils.IsNetworkAvailable()) {
 					ShowFailResultPopup();
 				}
 

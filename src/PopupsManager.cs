@@ -134,7 +134,7 @@ public class PopupsManager : MonoBehaviour
         // HUD input is re-enabled only while a game is in progress.
         if (HUD_ControlsEventsHandling.Instance
             && GameplayManager.m_Instance
-            && GameplayManager.m_Instance.status == GameStatus.InGame)
+            && GameplayManager.m_Instance.status == GameplayManager.Status.Playing)
         {
             HUD_ControlsEventsHandling.Instance.SetEnabled(true);
         }
@@ -153,7 +153,7 @@ public class PopupsManager : MonoBehaviour
         
         if (HUD_ControlsEventsHandling.Instance
             && GameplayManager.m_Instance
-            && GameplayManager.m_Instance.status == GameStatus.InGame)
+            && GameplayManager.m_Instance.status == GameplayManager.Status.Playing)
         {
             HUD_ControlsEventsHandling.Instance.SetEnabled(true);
         }

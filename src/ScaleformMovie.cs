@@ -166,7 +166,7 @@ public partial class ScaleformMovie : MonoBehaviour
         for (int i = 0; i < args.Length; ++i)
         {
             Marshal.StructureToPtr(sargs[i], tmp, false);
-            tmp = new IntPtr((int)tmp + sze);
+            tmp = new IntPtr((long)tmp + sze);
         }
         
         bool retVal = ScaleformAPI.scaleformInvoke(movieID, route, ref sresult, itargs, args.Length);

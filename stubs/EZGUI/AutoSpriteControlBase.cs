@@ -1,0 +1,112 @@
+// Stand-in for EZ GUI's controls (POINTER_INFO, IUIObject, AutoSpriteControlBase, UIButton, UIStateToggleBtn, UIProgressBar, EZTransitionList): they keep their state and pass pointer events to their input delegate.
+using UnityEngine;
+
+public interface IUIObject
+{
+}
+
+public class EZTransitionList
+{
+}
+
+public struct POINTER_INFO
+{
+	public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, MOVE_OFF, RELEASE_OFF, DRAG }
+
+	public INPUT_EVENT evt;
+	public int actionID;
+	public Vector3 devicePos;
+	public Vector3 origPos;
+	public Vector3 inputDelta;
+	public IUIObject targetObj;
+}
+
+public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
+{
+	protected bool m_controlIsEnabled = true;
+	EZInputDelegate inputDelegate;
+
+	/// <summary>
+	/// Replaces the delegate set before.
+	/// </summary>
+	public void SetInputDelegate(EZInputDelegate del)
+	{
+		inputDelegate = del;
+	}
+
+	/// <summary>
+	/// One pointer event on this control (the host's press and release come here): a disabled,
+	/// hidden or destroyed control ignores it; otherwise the delegate gets it with targetObj = this.
+	/// </summary>
+	public virtual void OnInput(ref POINTER_INFO ptr)
+	{
+		if (deleted || !m_controlIsEnabled || IsHidden())
+			return;
+		ptr.targetObj = this;
+		if (inputDelegate != null)
+			inputDelegate(ref ptr);
+	}
+}
+
+public class UIButton : AutoSpriteControlBase
+{
+	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+
+	public bool repeat;
+	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
+	public float delay;
+
+	public CONTROL_STATE controlState { get; private set; }
+
+	public void SetControlState(CONTROL_STATE s)
+	{
+		controlState = s;
+		m_controlIsEnabled = s != CONTROL_STATE.DISABLED;
+	}
+
+	public override void OnInput(ref POINTER_INFO ptr)
+	{
+		if (m_controlIsEnabled && !IsHidden())
+		{
+			if (ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS)
+				SetControlState(CONTROL_STATE.ACTIVE);
+			else if (ptr.evt != POINTER_INFO.INPUT_EVENT.NO_CHANGE && ptr.evt != POINTER_INFO.INPUT_EVENT.DRAG && ptr.evt != POINTER_INFO.INPUT_EVENT.MOVE)
+				SetControlState(CONTROL_STATE.NORMAL);
+		}
+		base.OnInput(ref ptr);
+	}
+
+	public static UIButton Create(string name, Vector3 pos)
+	{
+		return Create(name, pos, Quaternion.identity);
+	}
+
+	public static UIButton Create(string name, Vector3 pos, Quaternion rotation)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = pos;
+		go.transform.rotation = rotation;
+		return (UIButton)go.AddComponent(typeof(UIButton));
+	}
+}
+
+public class UIStateToggleBtn : AutoSpriteControlBase
+{
+	public int StateNum { get; private set; }
+
+	public void SetState(int s)
+	{
+		StateNum = s;
+	}
+}
+
+public class UIProgressBar : AutoSpriteControlBase
+{
+	float value;
+
+	public float Value
+	{
+		get { return value; }
+		set { this.value = Mathf.Clamp01(value); }
+	}
+}

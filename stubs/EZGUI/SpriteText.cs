@@ -1,0 +1,30 @@
+// Stand-in for EZ GUI's SpriteText: keeps its text, colour and hidden state, draws nothing.
+using UnityEngine;
+
+public class SpriteText : MonoBehaviour
+{
+	public string text = string.Empty;
+	public Color color = Color.white;
+	bool hidden;
+
+	public string Text
+	{
+		get { return text; }
+		set { text = value; }
+	}
+
+	public void SetColor(Color c)
+	{
+		color = c;
+	}
+
+	public void Hide(bool tf)
+	{
+		hidden = tf;
+	}
+
+	public bool IsHidden()
+	{
+		return hidden;
+	}
+}

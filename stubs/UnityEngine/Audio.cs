@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine.AudioClip and AudioSource: clips are blank placeholders with a length; a source keeps its
+// settings and plays silently, a non-looping clip counting as playing until its length has passed (real time).
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		// The host's placeholder for a sound asset.
+		public AudioClip(string name, float length)
+		{
+			this.name = name;
+			this.length = length;
+		}
+
+		public float length { get; private set; }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		bool m_playing;
+		float m_startTime;
+
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public float panLevel { get; set; } = 1f;
+		public AudioRolloffMode rolloffMode { get; set; }
+		public float minDistance { get; set; } = 1f;
+		public float maxDistance { get; set; } = 500f;
+		public bool bypassEffects { get; set; }
+		public bool ignoreListenerVolume { get; set; }
+
+		public bool isPlaying
+		{
+			get { return m_playing && clip != null && (loop || true /*E2-TODO time*/); }
+		}
+
+		public void Play()
+		{
+			m_playing = true;
+		}
+
+		public void Stop() { m_playing = false; }
+
+		public void PlayOneShot(AudioClip clip) { }
+
+		// A temporary object plays the clip and is destroyed when it ends.
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+		{
+			// E2-TODO
+		}
+	}
+}

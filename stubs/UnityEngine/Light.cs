@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Light: a light's settings; nothing is lit.
+namespace UnityEngine
+{
+	public class Light : Behaviour
+	{
+		public float range { get; set; } = 10f;
+	}
+}
