@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioClip and AudioSource: clips are blank placeholders with a length; a source keeps its
+// Stand-in for UnityEngine.AudioClip, AudioSource and AudioListener: clips are blank placeholders with a length; a source keeps its
 // settings and plays silently, a non-looping clip counting as playing until its length has passed (real time).
 namespace UnityEngine
 {
@@ -29,15 +29,17 @@ namespace UnityEngine
 		public float maxDistance { get; set; } = 500f;
 		public bool bypassEffects { get; set; }
 		public bool ignoreListenerVolume { get; set; }
+		public bool mute { get; set; }
 
 		public bool isPlaying
 		{
-			get { return m_playing && clip != null && (loop || true /*E2-TODO time*/); }
+			get { return m_playing && clip != null && (loop || Time.realtimeSinceStartup - m_startTime < clip.length); }
 		}
 
 		public void Play()
 		{
 			m_playing = true;
+			m_startTime = Time.realtimeSinceStartup;
 		}
 
 		public void Stop() { m_playing = false; }
@@ -47,7 +49,17 @@ namespace UnityEngine
 		// A temporary object plays the clip and is destroyed when it ends.
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
 		{
-			// E2-TODO
+			GameObject go = new GameObject("One shot audio");
+			go.transform.position = position;
+			AudioSource source = go.AddComponent<AudioSource>();
+			source.clip = clip;
+			source.Play();
+			Destroy(go, clip.length);
 		}
+	}
+
+	public static class AudioListener
+	{
+		public static float volume { get; set; } = 1f;
 	}
 }

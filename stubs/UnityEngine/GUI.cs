@@ -3,8 +3,8 @@ namespace UnityEngine
 {
 	public static class GUI
 	{
-		// Set by the host ("click LABEL"): the next Button or Toggle whose label, trimmed, equals it reports the click once.
-		public static string PendingClick;
+		// Set by the host through EngineHost.ClickedLabel ("click LABEL"): the next Button or Toggle whose label, trimmed, equals it reports the click once.
+		internal static string PendingClick;
 
 		public static Color contentColor = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;

@@ -16,7 +16,7 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			transform = new Transform();
@@ -24,7 +24,6 @@ namespace UnityEngine
 			transform.awoken = true;
 			comps.Add(transform);
 			EngineCore.objects.Add(this);
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		// Unity 3 rules: each object has its own active flag; SetActiveRecursively sets it on the whole subtree.

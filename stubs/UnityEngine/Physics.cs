@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics, RaycastHit, Collision, ForceMode and CollisionDetectionMode: raycasts against enabled sphere, box and capsule colliders; no simulation.
+// Stand-in for UnityEngine.Physics, Collider (Sphere, Box, Capsule, Mesh), Rigidbody, RaycastHit, Collision, ForceMode, CollisionDetectionMode: raycasts against enabled sphere, box and capsule colliders; no simulation.
 using System;
 
 namespace UnityEngine
