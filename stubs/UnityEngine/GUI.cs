@@ -16,7 +16,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static bool Button(Rect position, string text) { return TakeClick(text); }
 		public static void DrawTexture(Rect position, Texture image) { }

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public enum TextureWrapMode
 	{
 		Repeat,
-		Clamp
 	}
 
 	public class Texture : Object

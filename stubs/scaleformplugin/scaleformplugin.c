@@ -9,7 +9,7 @@ typedef struct Msg { struct Msg *next; char *cmd, *args; } Msg;
 typedef struct { uint32_t id; int scaleMode; Msg *head, *tail; } Movie;
 typedef void (*CallBack)(const char *command, const char *args);
 
-#define MAX_MOVIES 64
+#define MAX_MOVIES 1024
 static Movie movies[MAX_MOVIES];
 static char *lastInvoke;
 

@@ -1,7 +1,7 @@
-using System.Reflection;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
+using Assert = Xunit.Assert;
 
 public class ScaleformMovieTests
 {
@@ -14,14 +14,15 @@ public class ScaleformMovieTests
 	[Fact]
 	public void MovieLoadsAFileGetsItsMessagesAndPassesInvokeArguments()
 	{
+		TestGame.Fresh();
 		ScaleformMovie movie = new GameObject("menu").AddComponent<ScaleformMovie>();
 		Assert.True(movie.LoadFile(Path.GetTempFileName()));
 
 		string command = null, args = null;
 		movie.CallbackDelegate = (c, a) => { command = c; args = a; };
-		uint id = (uint)typeof(ScaleformMovie).GetField("movieID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(movie);
-		Assert.True(scaleformQueueMessage(id, "buy_weapon", "m4 100 0"));
-		movie.SendMessage("Update");
+		// Movie 0 is the newest movie: this one.
+		Assert.True(scaleformQueueMessage(0, "buy_weapon", "m4 100 0"));
+		movie.gameObject.SendMessage("Update", null);
 		Assert.Equal(("buy_weapon", "m4 100 0"), (command, args));
 
 		object result = null;

@@ -1,7 +1,13 @@
+using Assert = Xunit.Assert;
 using Xunit;
 
 public class TextsTests
 {
 	[Fact]
-	public void Placeholder() { }
+	public void PackagedKeyGivesItsEnglishTextAndUnknownKeyGivesTheKeyBack()
+	{
+		TestGame.Fresh();
+		Assert.Equal("Headshot!", TextManager.getString("headshot"));
+		Assert.Equal("no_such_key", TextManager.getString("no_such_key"));
+	}
 }

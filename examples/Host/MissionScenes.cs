@@ -1,0 +1,356 @@
+// The mission scenes (their levels and the additive HUD scene), the player, weapon and enemy prefabs.
+using System.Reflection;
+using System.Xml;
+using UnityEngine;
+
+static partial class Scenes
+{
+	// The player's clips and lengths (cover clips for the centre state, the one the positions use).
+	static readonly object[] PlayerClips =
+	{
+		"idle", 2f, "idle_scope", 2f, "shoot", 0.2f, "shoot_scope", 0.2f, "reload", 2f, "run", 1f, "death", 1.5f,
+		"weapon_swap_01", 0.4f, "weapon_swap_02", 0.4f, "win", 3f, "lose", 2f,
+		"cover_center_enter", 0.5f, "cover_center_exit", 0.5f, "cover_center_idle", 2f, "cover_center_refill", 2f,
+		"cover_center_reload", 2.5f, "cover_center_weapon_swap_01", 0.4f, "cover_center_weapon_swap_02", 0.4f,
+		"cover_center_death", 1.5f,
+	};
+
+	static void RegisterMissionScenes()
+	{
+		EngineHost.RegisterScene("level_1", () => Level(1));
+		EngineHost.RegisterScene("level_2", () => Level(2));
+		EngineHost.RegisterScene("hud2_scene", Hud);
+	}
+
+	// A mission level: the player's positions, the player, camera, managers and the enemies' paths.
+	static void Level(int number)
+	{
+		RegisterMissionResources();
+		Make.Obj("Realtime").AddComponent<Realtime>();
+		Make.Obj("MusicController").AddComponent<MusicController>().m_sources = Make.Sounds("level_" + number + "_music", 2);
+		Make.Obj("GameplayManager").AddComponent<GameplayManager>();
+
+		GameObject engine = Make.Obj("PlayerEngine");
+		Transform et = engine.transform;
+		Transform player = Make.Path(et, "PlayerController/Player").transform;
+		Transform spine = Make.Path(player, "model/Bip01/Bip01 Pelvis/Bip01 Spine1/Bip01 Spine3").transform;
+		spine.localPosition = new Vector3(0f, 1.3f, 0f);
+		Make.Path(spine, "Bip01 Head").transform.localPosition = new Vector3(0f, 0.4f, 0f);
+		Make.Path(spine, "dummy_assault_right_hand");
+		Make.Anim(player.FindChild("model").gameObject, PlayerClips);
+		player.gameObject.AddComponent<PlayerBehaviour>();
+		player.gameObject.AddComponent<PlayerModelBehaviour>();
+		Transform camera = Make.Path(et, "CameraController/Main Camera").transform;
+		camera.parent.gameObject.AddComponent<CameraController>();
+		Make.Camera(camera.gameObject, true);
+		PlayerEngineBehaviour engineBehaviour = engine.AddComponent<PlayerEngineBehaviour>();
+		engineBehaviour.m_playerPositionMarkTexture = Make.Texture("position_mark");
+		// Four positions in a row, 4 m apart, facing the enemies' ground (+z).
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject position = Make.Obj("pos_0" + (i + 1), et);
+			position.transform.position = new Vector3(-6f + 4f * i, 0f, 0f);
+			position.AddComponent<PlayerPosition>();
+			Make.Anim(Make.Path(position.transform, "player"), "player_move_left", 1f, "player_move_right", 1f);
+			GameObject view = Make.Path(position.transform, "camera");
+			view.transform.localPosition = new Vector3(0.6f, 1.7f, -2f);
+			Make.Anim(view, "camera_move_left", 1f, "camera_move_right", 1f, "camera_move_left_cover", 1f, "camera_move_right_cover", 1f);
+			Make.Path(position.transform, "dispenser");
+		}
+
+		GameObject enemies = Make.Obj("EnemiesManager");
+		EnemiesManager manager = enemies.AddComponent<EnemiesManager>();
+		manager.m_wavesFilename = "waves";
+		manager.m_humanHitEffectPrefab = Effect("hit_effect");
+		NavMesh(number);
+	}
+
+	// The soldiers' walkway: two spawn nodes at the back, then rows of far, middle and near fire nodes,
+	// each node linked (on both ends) to its neighbours in the row and to the row in front.
+	static void NavMesh(int number)
+	{
+		GameObject mesh = Make.Obj("nav_mesh");
+		mesh.AddComponent<NavigationPath>();
+		NavigationNode.NodeDistanceType[] rows = { NavigationNode.NodeDistanceType.Far, NavigationNode.NodeDistanceType.Middle, NavigationNode.NodeDistanceType.Near };
+		NavigationNode[] previous = new NavigationNode[3];
+		for (int row = -1; row < rows.Length; row++)
+		{
+			NavigationNode[] current = new NavigationNode[3];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject go = Make.Obj("node_" + (row + 1) + "_" + i, mesh.transform);
+				go.transform.position = new Vector3(-12f + 12f * i, 0f, 60f - 12f * (row + 1) + 4f * number);
+				go.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+				NavigationNode node = current[i] = go.AddComponent<NavigationNode>();
+				node.m_isSpawnNode = row < 0;
+				node.m_isFireNode = row >= 0;
+				node.m_distanceType = row < 0 ? NavigationNode.NodeDistanceType.Any : rows[row];
+				if (i > 0)
+				{
+					Link(node, current[i - 1]);
+				}
+				if (previous[i] != null)
+				{
+					Link(node, previous[i]);
+				}
+			}
+			previous = current;
+		}
+	}
+
+	static void Link(NavigationNode a, NavigationNode b)
+	{
+		a.m_linkedNodes.Add(b);
+		b.m_linkedNodes.Add(a);
+	}
+
+	// The additive HUD scene: the HUD root with the controls, texts and popups its scripts look up.
+	static void Hud()
+	{
+		GameObject hud = Make.Obj("HUD");
+		Transform t = hud.transform;
+		Make.Camera(hud, false);
+		hud.AddComponent<UIManager>().uiCameras[0].camera = hud.GetComponent<Camera>();
+		foreach (string name in new[] { "fireButton", "pauseButton", "weaponChangeButton", "reloadButton", "moveLeftButton", "moveLeftButton/leftAmmoIcon", "moveRightButton", "moveRightButton/rightAmmoIcon" })
+		{
+			Make.Sprite<UIButton>(t, name);
+		}
+		Make.Sprite<UIStateToggleBtn>(t, "scopeButton");
+		Make.Sprite<UIStateToggleBtn>(t, "coverButton");
+		foreach (UseableItem item in Config.useable.Items)
+		{
+			Make.Sprite<UIButton>(t, item.assetName);
+			Make.Sprite<PackedSprite>(t, item.assetName + "/count_back");
+			Make.Text(t, item.assetName + "/count_back/value");
+			Make.Path(t, item.assetName).AddComponent<UseableButton>();
+		}
+		Make.Sprite<UIProgressBar>(t, "reloadButton/refillAmmoBar");
+		Make.Anim(Make.Sprite<PackedSprite>(t, "reloadButton/ammoIndicator").gameObject, "blink", 0.5f);
+		Make.Text(t, "reloadButton/ammoCounter");
+		Make.Text(t, "reloadButton/clipCounter");
+		Make.Text(t, "reloadButton/separator");
+		Make.Sprite<SimpleSprite>(t, "reloadButton/weaponIcon");
+		Make.Sprite<PackedSprite>(t, "health");
+		Make.Anim(Make.Sprite<UIProgressBar>(t, "health/hpBar").gameObject, "blink", 0.5f);
+		Make.Sprite<UIProgressBar>(t, "health/armorBar");
+		Make.Text(t, "health/hpBar/hp_text");
+		Make.Text(t, "health/armorBar/armor_text");
+		Make.Anim(Make.Text(t, "timer").gameObject, "blink", 0.5f);
+		Make.Text(t, "enemyDistanceText");
+		Make.Sprite<PackedSprite>(t, "enemyHealthBar");
+		Make.Sprite<UIProgressBar>(t, "enemyHealthBar/filler");
+		Make.Sprite<PackedSprite>(t, "grenadeMarker");
+		Make.Sprite<PackedSprite>(t, "shootingMarker");
+		Make.Sprite<PackedSprite>(t, "reloadAnim").animations = new[] { new UVAnimation { name = "Reload" } };
+		for (int i = 1; i <= 4; i++)
+		{
+			Make.Anim(Make.Sprite<PackedSprite>(t, "blood_spots/blood_" + i).gameObject, "blood", 1f);
+		}
+		Make.Anim(Make.Sprite<PackedSprite>(t, "blood_flash/flash").gameObject, "lowHealthBlood", 1f, "lowHealthBloodFast", 0.5f);
+		Make.Anim(Make.Sprite<PackedSprite>(t, "painIndicator").gameObject, "pain", 1f);
+		Make.Anim(Make.Path(t, "tint"), "tint", 1f);
+		Make.Sprite<PackedSprite>(t, "tutorialArrow");
+		Make.Anim(Make.Sprite<UIButton>(t, "popupSubtleHint/button").gameObject, "appearance", 0.5f);
+		Make.Text(t, "popupSubtleHint/button/message");
+		Make.Path(t, "popupSubtleHint").AddComponent<PopupSubtleHint>();
+		foreach (string name in new[] { "messageVeryHigh", "messageHigh", "messageMedium", "messageLow" })
+		{
+			Make.Anim(Make.Text(t, name).gameObject, "appearance", 0.5f);
+		}
+		Make.Sprite<PackedSprite>(t, "messageEffect");
+
+		HUD_ControlsEventsHandling controls = hud.AddComponent<HUD_ControlsEventsHandling>();
+		hud.AddComponent<HUD_JestureRecognizer>();
+		hud.AddComponent<HUD_TutorialHandler>().m_gesturesMenu = Popup<PopupGestures>("popupGestures").gameObject;
+		hud.AddComponent<HUD_MessageManager>();
+		hud.AddComponent<PixelPerfectCamera>();
+
+		PopupPauseMenu pause = Popup<PopupPauseMenu>("popupPauseMenu", "buttonResume", "buttonForfeit", "buttonSettings", "buttonDebug");
+		PopupSettingsMenu settings = Popup<PopupSettingsMenu>("popupSettingsMenu");
+		foreach (string name in new[] { "buttonSound", "buttonMusic", "buttonGestures" })
+		{
+			Make.Sprite<UIStateToggleBtn>(settings.transform, name);
+			Make.Text(settings.transform, name + "/label");
+			Make.Text(settings.transform, name + "/on");
+			Make.Text(settings.transform, name + "/off");
+		}
+		PopupYesNo yesNo = Popup<PopupYesNo>("popupYesNo", "buttonYes", "buttonNo");
+		Make.Text(yesNo.transform, "message");
+		pause.m_settingsMenu = settings.gameObject;
+		pause.m_yesNoMenu = yesNo.gameObject;
+		pause.m_debugMenu = Popup<PopupDebugMenu>("popupDebugMenu").gameObject;
+		settings.m_pauseMenu = yesNo.m_pauseMenu = pause.gameObject;
+		controls.m_pauseMenu = pause.gameObject;
+		controls.m_popupBuyItem = BuyItemPopup();
+		controls.m_popupBuyIAP = BuyIAPPopup();
+	}
+
+	// A popup prefab: its script, camera, title, close button and the named buttons with their texts.
+	static T Popup<T>(string name, params string[] buttons) where T : Component
+	{
+		GameObject popup = EngineHost.CreatePrefab(name);
+		Make.Camera(Make.Path(popup.transform, "camera"), false);
+		Make.Text(popup.transform, "base/title", true);
+		Make.Sprite<UIButton>(popup.transform, "base/buttonClose");
+		foreach (string button in buttons)
+		{
+			Make.Sprite<UIButton>(popup.transform, button);
+			Make.Text(popup.transform, button + "/text");
+		}
+		return popup.AddComponent<T>();
+	}
+
+	static GameObject BuyItemPopup()
+	{
+		PopupBuyItem popup = Popup<PopupBuyItem>("popupBuyItem", "item/buttonOk", "buttonBank");
+		Transform t = popup.transform;
+		Make.Anim(Make.Sprite<UIButton>(t, "MapCamera/popupSubtleHint/button").gameObject, "appearance", 0.5f);
+		Make.Text(t, "MapCamera/popupSubtleHint/button/message");
+		Make.Path(t, "MapCamera/popupSubtleHint").AddComponent<PopupSubtleHint>();
+		Money(t);
+		Make.Text(t, "item/nameBack/nameText");
+		Make.Text(t, "item/soft/value");
+		Make.Text(t, "item/hard/value");
+		Make.Sprite<SimpleSprite>(t, "item/image");
+		return popup.gameObject;
+	}
+
+	static GameObject BuyIAPPopup()
+	{
+		PopupBuyIAP popup = Popup<PopupBuyIAP>("popupBuyIAP");
+		Transform t = popup.transform;
+		Money(t);
+		Make.Path(t, "items");
+		Make.Text(t, "messageText");
+		Make.Text(t, "resultText");
+		Make.Sprite<PackedSprite>(t, "waitAnim/back");
+		Make.Anim(Make.Sprite<PackedSprite>(t, "waitAnim/anim").gameObject, "animWait", 1f);
+		return popup.gameObject;
+	}
+
+	static void Money(Transform t)
+	{
+		Make.Text(t, "money/soft/quantity");
+		Make.Text(t, "money/hard/quantity");
+	}
+
+	// A visual effect prefab (hit, explosion): a renderer and a short clip.
+	static GameObject Effect(string name)
+	{
+		GameObject effect = EngineHost.CreatePrefab(name);
+		effect.AddComponent<MeshRenderer>();
+		Make.Anim(effect, name, 0.5f);
+		return effect;
+	}
+
+	// The Resources assets the mission code loads, from the lists in the game's data.
+	static void RegisterMissionResources()
+	{
+		PlayerData playerData = ScriptableObject.CreateInstance<PlayerData>();
+		SetSounds(playerData);
+		EngineHost.RegisterResource("Player/PlayerData", playerData);
+
+		foreach (CfgWeaponItem item in Config.weaponsCollection.Items)
+		{
+			GameObject weapon = EngineHost.CreatePrefab(item.assetFilename);
+			Make.Path(weapon.transform, "dummy_muzzleFlash");
+			WeaponBehaviour behaviour = weapon.AddComponent<WeaponBehaviour>();
+			behaviour.m_weaponModel = item.assetFilename + "_model";
+			behaviour.m_baseParams = ScriptableObject.CreateInstance<WeaponParameters>();
+			behaviour.m_baseParams.name = item.assetFilename;
+			SetSounds(behaviour.m_baseParams);
+			EngineHost.RegisterResource("Weapon/" + item.assetFilename, weapon);
+			GameObject model = EngineHost.CreatePrefab(behaviour.m_weaponModel);
+			Make.Anim(model, "shot", 0.1f);
+			EngineHost.RegisterResource("Weapon/" + behaviour.m_weaponModel, model);
+			EngineHost.RegisterResource("WeaponHUD/" + item.hud_image, Make.Texture(item.hud_image));
+		}
+		foreach (StoreItem item in Config.store.Items)
+		{
+			EngineHost.RegisterResource("UsableItems/" + item.Image, Make.Texture(item.Image));
+		}
+
+		EnemiesManagerData data = ScriptableObject.CreateInstance<EnemiesManagerData>();
+		SetSounds(data);
+		data.ShadowPrefab = EngineHost.CreatePrefab("shadow");
+		data.ShadowPrefab.AddComponent<MeshRenderer>();
+		data.ShadowPrefab.AddComponent<EnemyShadow>();
+		data.GrenadePrefab = Projectile("grenade");
+		data.GrenadePrefab.AddComponent<GrenadeHandler>();
+		data.RocketPrefab = Projectile("rocket");
+		EngineHost.RegisterResource("Enemy/EnemiesManagerData", data);
+
+		// One soldier type per enemy in enemies.xml, each with its own model.
+		foreach (XmlNode node in DLC_Manager.instance.GetPackageXML("enemies.xml").SelectNodes("enemies/enemy"))
+		{
+			string type = node.Attributes["type"].Value;
+			EnemyTypeDataHuman enemy = ScriptableObject.CreateInstance<EnemyTypeDataHuman>();
+			enemy.name = type;
+			enemy.m_model = SoldierModel(type);
+			EngineHost.RegisterResource("Enemy/Type/" + type, enemy);
+		}
+	}
+
+	static GameObject Projectile(string name)
+	{
+		GameObject projectile = EngineHost.CreatePrefab(name);
+		projectile.AddComponent<Rigidbody>();
+		projectile.AddComponent<SphereCollider>().radius = 0.1f;
+		Projectile behaviour = projectile.AddComponent<Projectile>();
+		behaviour.m_damage = 20f;
+		GameObject explosion = Effect(name + "_explosion");
+		explosion.AddComponent<Explosion>();
+		behaviour.m_explosionPrefab = explosion;
+		return projectile;
+	}
+
+	// A soldier: a model and a skeleton with the bones the scripts look up, and one clip per clip list.
+	static EnemyModelDataHuman SoldierModel(string type)
+	{
+		EnemyModelDataHuman model = ScriptableObject.CreateInstance<EnemyModelDataHuman>();
+		model.name = type + "_model";
+		model.m_model = Skeleton(type + "_mesh");
+		model.m_skeleton = Skeleton(type + "_skeleton");
+		Animation anim = model.m_skeleton.AddComponent<Animation>();
+		foreach (FieldInfo field in typeof(EnemyModelDataHuman).GetFields())
+		{
+			if (field.FieldType == typeof(AnimationClip[]))
+			{
+				string name = field.Name.Substring(2);
+				AnimationClip clip = Make.Clip(name, name.Contains("Idle") || name == "idle" ? 2f : name.Contains("eload") ? 2f : name.Contains("eath") ? 1.5f : 0.5f);
+				anim.AddClip(clip, clip.name);
+				field.SetValue(model, new[] { clip });
+			}
+		}
+		model.m_weapon = EngineHost.CreatePrefab(type + "_weapon");
+		Make.Anim(model.m_weapon, "shoot", 0.2f);
+		return model;
+	}
+
+	static GameObject Skeleton(string name)
+	{
+		GameObject root = EngineHost.CreatePrefab(name);
+		Transform spine = Make.Path(root.transform, "Bip01/Bip01 Pelvis/Bip01 Spine2").transform;
+		spine.localPosition = new Vector3(0f, 1.2f, 0f);
+		Make.Path(spine, "Bip01 Head").transform.localPosition = new Vector3(0f, 0.5f, 0f);
+		Make.Path(spine, "Bip01 L Hand");
+		Make.Path(spine, "Bip01 R Hand");
+		return root;
+	}
+
+	// Every AudioClip field gets a blank clip named after it; every AudioClip[] field gets two.
+	static void SetSounds(object target)
+	{
+		foreach (FieldInfo field in target.GetType().GetFields())
+		{
+			if (field.FieldType == typeof(AudioClip))
+			{
+				field.SetValue(target, Make.Sound(field.Name, 2f));
+			}
+			else if (field.FieldType == typeof(AudioClip[]))
+			{
+				field.SetValue(target, Make.Sounds(field.Name, 2));
+			}
+		}
+	}
+}

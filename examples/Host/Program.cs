@@ -1,0 +1,147 @@
+// The start: does Unity's part (paths, scenes, assets, frames) and plays the player's input, read as lines
+// from a script file or stdin: wait SECONDS, flash COMMAND ARGS..., press NAME, release NAME, drag DX DY,
+// click LABEL, quit.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Runtime.InteropServices;
+using UnityEngine;
+
+static class Program
+{
+	public const float FRAME = 1f / 30f;
+
+	[DllImport("scaleformplugin")]
+	static extern int scaleformQueueMessage(uint movieID, string command, string args);
+
+	static int Main(string[] args)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		string work = Path.GetFullPath(Environment.GetEnvironmentVariable("HOST_WORK") ?? "run");
+		Directory.CreateDirectory(work);
+		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+		Start(work);
+		string line;
+		while ((line = input.ReadLine()) != null && !EngineHost.QuitRequested)
+		{
+			if (!Play(line.Trim()))
+			{
+				break;
+			}
+		}
+		return 0;
+	}
+
+	// Sets the paths, registers the scenes and assets and loads the first scene, as the player does at launch.
+	public static void Start(string persistentDataPath)
+	{
+		string assets = Path.Combine(AppContext.BaseDirectory, "Assets");
+		// The menu reads its movie by a path relative to the working folder.
+		Directory.SetCurrentDirectory(assets);
+		EngineHost.SetPaths(assets, persistentDataPath);
+		Scenes.Register();
+		EngineHost.LoadScene("Intro");
+		Wait(FRAME);
+	}
+
+	public static void Wait(float seconds)
+	{
+		for (float t = 0; t < seconds - 0.0001f; t += FRAME)
+		{
+			EngineHost.Step(FRAME);
+		}
+	}
+
+	// One line of player input; false on quit.
+	public static bool Play(string line)
+	{
+		if (line.Length == 0 || line.StartsWith("#"))
+		{
+			return true;
+		}
+		Console.WriteLine("> " + line);
+		string[] words = line.Split(' ', 2);
+		string rest = words.Length > 1 ? words[1] : string.Empty;
+		switch (words[0])
+		{
+			case "wait":
+				Wait(float.Parse(rest));
+				return true;
+			case "flash":
+				string[] message = rest.Split(' ', 2);
+				scaleformQueueMessage(MovieID(), message[0], message.Length > 1 ? message[1] : string.Empty);
+				break;
+			case "press":
+				Pointer(rest, POINTER_INFO.INPUT_EVENT.PRESS);
+				break;
+			case "release":
+				Pointer(rest, POINTER_INFO.INPUT_EVENT.RELEASE);
+				break;
+			case "drag":
+				string[] delta = rest.Split(' ');
+				Drag(float.Parse(delta[0]), float.Parse(delta[1]));
+				break;
+			case "click":
+				EngineHost.ClickedLabel = rest;
+				break;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine("? unknown command: " + words[0]);
+				return true;
+		}
+		EngineHost.Step(FRAME);
+		return true;
+	}
+
+	static uint MovieID()
+	{
+		ScaleformMovie movie = (ScaleformMovie)UnityEngine.Object.FindObjectOfType(typeof(ScaleformMovie));
+		if (movie == null)
+		{
+			Console.WriteLine("? no Flash movie is showing");
+			return 0;
+		}
+		return (uint)typeof(ScaleformMovie).GetField("movieID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(movie);
+	}
+
+	static void Pointer(string name, POINTER_INFO.INPUT_EVENT evt)
+	{
+		GameObject go = GameObject.Find(name);
+		AutoSpriteControlBase control = go != null ? go.GetComponent<AutoSpriteControlBase>() : null;
+		if (control == null)
+		{
+			Console.WriteLine("? no control named " + name);
+			return;
+		}
+		POINTER_INFO ptr = new POINTER_INFO();
+		ptr.evt = evt;
+		ptr.targetObj = control;
+		control.OnInput(ref ptr);
+	}
+
+	// A one-finger slide across the screen on no control, as EZ GUI's UIManager hands it to its pointer
+	// listeners (the HUD's aim gesture): a press, one drag event per frame of at most 10 px, a release.
+	static void Drag(float dx, float dy)
+	{
+		if (UIManager.instance == null)
+		{
+			Console.WriteLine("? no UIManager to take the drag");
+			return;
+		}
+		Vector3 from = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Vector3 at = from;
+		int steps = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(dx), Math.Abs(dy)) / 10f));
+		Vector3 step = new Vector3(dx / steps, dy / steps, 0f);
+		UIManager.instance.DispatchPointer(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS, devicePos = at, origPos = from }, null);
+		for (int i = 0; i < steps; i++)
+		{
+			EngineHost.Step(FRAME);
+			at += step;
+			UIManager.instance.DispatchPointer(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.DRAG, devicePos = at, origPos = from, inputDelta = step }, null);
+		}
+		EngineHost.Step(FRAME);
+		UIManager.instance.DispatchPointer(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.RELEASE, devicePos = at, origPos = from }, null);
+	}
+}
