@@ -86,7 +86,7 @@ abstract class CacheableServerTextDocument
             CryptoStream csDecrypt = new CryptoStream(msDecrypt, encryptor, CryptoStreamMode.Read);
 
             byte[] decrypted_data = new byte[defaultPackage.bytes.Length];
-            csDecrypt.ReadAtLeast(decrypted_data, decrypted_data.Length, false);
+            System.Array.Resize(ref decrypted_data, csDecrypt.ReadAtLeast(decrypted_data, decrypted_data.Length, false));
             // end of copy
 
             byte[] applied_data = decrypted_data;

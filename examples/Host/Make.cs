@@ -49,7 +49,7 @@ static class Make
 		GameObject go = Path(root, path);
 		if (go.GetComponent<Renderer>() == null)
 		{
-			go.AddComponent<MeshRenderer>();
+			go.AddComponent<Renderer>();
 		}
 		return go.AddComponent<T>();
 	}

@@ -45,17 +45,18 @@ static partial class Scenes
 		Make.Camera(camera.gameObject, true);
 		PlayerEngineBehaviour engineBehaviour = engine.AddComponent<PlayerEngineBehaviour>();
 		engineBehaviour.m_playerPositionMarkTexture = Make.Texture("position_mark");
-		// Four positions in a row, 4 m apart, facing the enemies' ground (+z).
+		// Four positions in a row, 4 m apart, facing the enemies' ground (+z); pos_02 looks straight up the middle of it.
 		for (int i = 0; i < 4; i++)
 		{
 			GameObject position = Make.Obj("pos_0" + (i + 1), et);
-			position.transform.position = new Vector3(-6f + 4f * i, 0f, 0f);
 			position.AddComponent<PlayerPosition>();
 			Make.Anim(Make.Path(position.transform, "player"), "player_move_left", 1f, "player_move_right", 1f);
 			GameObject view = Make.Path(position.transform, "camera");
-			view.transform.localPosition = new Vector3(0.6f, 1.7f, -2f);
+			view.transform.localPosition = new Vector3(0f, 1.7f, -2f);
 			Make.Anim(view, "camera_move_left", 1f, "camera_move_right", 1f, "camera_move_left_cover", 1f, "camera_move_right_cover", 1f);
 			Make.Path(position.transform, "dispenser");
+			// Placed once its dummies exist: a child keeps its world position when parented.
+			position.transform.position = new Vector3(-4f + 4f * i, 0f, 0f);
 		}
 
 		GameObject enemies = Make.Obj("EnemiesManager");
@@ -238,7 +239,7 @@ static partial class Scenes
 	static GameObject Effect(string name)
 	{
 		GameObject effect = EngineHost.CreatePrefab(name);
-		effect.AddComponent<MeshRenderer>();
+		effect.AddComponent<Renderer>();
 		Make.Anim(effect, name, 0.5f);
 		return effect;
 	}
@@ -273,7 +274,7 @@ static partial class Scenes
 		EnemiesManagerData data = ScriptableObject.CreateInstance<EnemiesManagerData>();
 		SetSounds(data);
 		data.ShadowPrefab = EngineHost.CreatePrefab("shadow");
-		data.ShadowPrefab.AddComponent<MeshRenderer>();
+		data.ShadowPrefab.AddComponent<Renderer>();
 		data.ShadowPrefab.AddComponent<EnemyShadow>();
 		data.GrenadePrefab = Projectile("grenade");
 		data.GrenadePrefab.AddComponent<GrenadeHandler>();

@@ -1,6 +1,6 @@
 // The start: does Unity's part (paths, scenes, assets, frames) and plays the player's input, read as lines
 // from a script file or stdin: wait SECONDS, flash COMMAND ARGS..., press NAME, release NAME, drag DX DY,
-// click LABEL, quit.
+// click LABEL (an OnGUI button; with no label, a tap on the screen), quit.
 using System;
 using System.Globalization;
 using System.IO;
@@ -37,8 +37,10 @@ static class Program
 	public static void Start(string persistentDataPath)
 	{
 		string assets = Path.Combine(AppContext.BaseDirectory, "Assets");
-		// The menu reads its movie by a path relative to the working folder.
-		Directory.SetCurrentDirectory(assets);
+		// As in the editor, the save file and the menu's movie are read relative to the working folder.
+		Directory.SetCurrentDirectory(persistentDataPath);
+		Directory.CreateDirectory("StreamingAssets");
+		File.AppendAllText("StreamingAssets/editor_menu.bytes", string.Empty);
 		EngineHost.SetPaths(assets, persistentDataPath);
 		Scenes.Register();
 		EngineHost.LoadScene("Intro");
@@ -76,13 +78,22 @@ static class Program
 				Pointer(rest, POINTER_INFO.INPUT_EVENT.PRESS);
 				break;
 			case "release":
-				Pointer(rest, POINTER_INFO.INPUT_EVENT.RELEASE);
+				// A finger lifted over the control it pressed is a tap.
+				Pointer(rest, POINTER_INFO.INPUT_EVENT.TAP);
 				break;
 			case "drag":
 				string[] delta = rest.Split(' ');
 				Drag(float.Parse(delta[0]), float.Parse(delta[1]));
 				break;
 			case "click":
+				if (rest.Length == 0)
+				{
+					// A tap on the screen.
+					Vector3 center = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+					EngineHost.SetMouse(center, true);
+					EngineHost.Step(FRAME);
+					EngineHost.SetMouse(center, false);
+				}
 				EngineHost.ClickedLabel = rest;
 				break;
 			case "quit":

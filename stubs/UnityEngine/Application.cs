@@ -34,6 +34,8 @@ namespace UnityEngine
 		static AsyncOperation Queue(string name, bool additive)
 		{
 			EngineCore.LevelLoad l = new EngineCore.LevelLoad { level = name, additive = additive };
+			// A level load replaces one asked for earlier in the same frame.
+			if (!additive) EngineCore.levelQueue.RemoveAll(o => !((EngineCore.LevelLoad)o).additive);
 			EngineCore.levelQueue.Add(l);
 			return l;
 		}

@@ -1,6 +1,9 @@
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
+
+namespace GameTests;
+
 using Assert = Xunit.Assert;
 
 public class ScaleformMovieTests

@@ -1,5 +1,8 @@
-using Assert = Xunit.Assert;
 using Xunit;
+
+namespace GameTests;
+
+using Assert = Xunit.Assert;
 
 public class TextsTests
 {
