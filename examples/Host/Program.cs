@@ -36,6 +36,13 @@ static class Program
 	// Sets the paths, registers the scenes and assets and loads the first scene, as the player does at launch.
 	public static void Start(string persistentDataPath)
 	{
+		Setup(persistentDataPath);
+		EngineHost.LoadScene("Intro");
+		Wait(FRAME);
+	}
+
+	public static void Setup(string persistentDataPath)
+	{
 		string assets = Path.Combine(AppContext.BaseDirectory, "Assets");
 		// As in the editor, the save file and the menu's movie are read relative to the working folder.
 		Directory.SetCurrentDirectory(persistentDataPath);
@@ -43,8 +50,6 @@ static class Program
 		File.AppendAllText("StreamingAssets/editor_menu.bytes", string.Empty);
 		EngineHost.SetPaths(assets, persistentDataPath);
 		Scenes.Register();
-		EngineHost.LoadScene("Intro");
-		Wait(FRAME);
 	}
 
 	public static void Wait(float seconds)

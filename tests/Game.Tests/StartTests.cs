@@ -1,0 +1,42 @@
+using System.Runtime.InteropServices;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests;
+
+using Assert = Xunit.Assert;
+
+public class StartTests
+{
+	[DllImport("scaleformplugin")]
+	static extern IntPtr scaleformLastInvoke();
+
+	public static string LastInvoke()
+	{
+		return Marshal.PtrToStringUTF8(scaleformLastInvoke());
+	}
+
+	[Fact]
+	public void FreshSaveFetchesTheFilesPlaysTheFirstTutorialMissionThenTheMenuAnswersTheMovie()
+	{
+		string work = TestGame.Fresh();
+		EngineHost.LoadScene("Intro");
+
+		Assert.True(TestGame.Until(() => TestGame.Loaded("PlayerEngine")));
+		Assert.True(File.Exists(Path.Combine(work, "hash.txt")));
+		Assert.True(File.Exists(Path.Combine(work, "intro.3gp")));
+		Assert.Equal("m1", SessionData.instance.missionData.id_string);
+
+		Program.Play("click");
+		GameplayManager.m_Instance.ProcessGameEvent(GameplayManager.GameEvent.InstantWin);
+		Assert.True(TestGame.Until(() => TestGame.Loaded("Menu")));
+
+		Program.Play("flash get_texts");
+		Program.Play("flash get_player_info");
+		Program.Play("flash get_all_store_data");
+		Assert.Equal("_root.onAllStoreDataLoaded(\"\")", LastInvoke());
+		Program.Play("flash get_locations");
+		Assert.Equal("_root.onAllMissionsAdded()", LastInvoke());
+		Assert.True(TestGame.Until(() => !TestGame.Loaded("LoadingScreen")));
+	}
+}
