@@ -37,6 +37,8 @@ public class StartTests
 		Assert.Equal("_root.onAllStoreDataLoaded(\"\")", LastInvoke());
 		Program.Play("flash get_locations");
 		Assert.Equal("_root.onAllMissionsAdded()", LastInvoke());
+		// The recap on the loading screen waits for a tap.
+		Program.Play("click");
 		Assert.True(TestGame.Until(() => !TestGame.Loaded("LoadingScreen")));
 	}
 }
