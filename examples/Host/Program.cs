@@ -21,6 +21,7 @@ static class Program
 		string work = Path.GetFullPath(Environment.GetEnvironmentVariable("HOST_WORK") ?? "run");
 		Directory.CreateDirectory(work);
 		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+		SpriteText.TextChanged = text => Console.WriteLine("[hud] " + text.name + ": " + text.Text);
 		Start(work);
 		string line;
 		while ((line = input.ReadLine()) != null && !EngineHost.QuitRequested)

@@ -55,6 +55,9 @@ public class UIButton : AutoSpriteControlBase
 	public bool repeat;
 	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
 	public float delay;
+	// The script method the scene wires to the button, called by name on whenToInvoke.
+	public MonoBehaviour scriptWithMethodToInvoke;
+	public string methodToInvoke;
 
 	public CONTROL_STATE controlState { get; private set; }
 
@@ -72,6 +75,8 @@ public class UIButton : AutoSpriteControlBase
 				SetControlState(CONTROL_STATE.ACTIVE);
 			else if (ptr.evt != POINTER_INFO.INPUT_EVENT.NO_CHANGE && ptr.evt != POINTER_INFO.INPUT_EVENT.DRAG && ptr.evt != POINTER_INFO.INPUT_EVENT.MOVE)
 				SetControlState(CONTROL_STATE.NORMAL);
+			if (ptr.evt == whenToInvoke && scriptWithMethodToInvoke != null)
+				scriptWithMethodToInvoke.Invoke(methodToInvoke, delay);
 		}
 		base.OnInput(ref ptr);
 	}

@@ -6,11 +6,21 @@ public class SpriteText : MonoBehaviour
 	public string text = string.Empty;
 	public Color color = Color.white;
 	bool hidden;
+	// Told of each change of text, as the screen would show it.
+	public static System.Action<SpriteText> TextChanged;
 
 	public string Text
 	{
 		get { return text; }
-		set { text = value; }
+		set
+		{
+			if (text != value && TextChanged != null)
+			{
+				text = value;
+				TextChanged(this);
+			}
+			text = value;
+		}
 	}
 
 	public void SetColor(Color c)
