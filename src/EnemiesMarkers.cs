@@ -65,7 +65,7 @@ public class EnemiesMarkers : MonoBehaviour
         // Create default inactive markers
 		
         // Get all enemies
-        m_enemies = GetComponentsInChildren<EnemyBehaviourHuman>();
+        m_enemies = GetComponentsInChildren<EnemyBehaviourHuman>(true);
         m_textureMarkers = new TextureMarker[m_enemies.Length];
         m_markerAngles   = new float[m_enemies.Length];
         for( int i = 0; i < m_textureMarkers.Length; ++i )

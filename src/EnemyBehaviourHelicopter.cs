@@ -509,7 +509,7 @@ public class EnemyBehaviourHelicopter : EnemyBehaviour, IEnemyTarget
 		
 		// Statistics are counted only while the state is not Dying. Once it is Dying, the hit
 		// returns here and further hits cannot count the same kill twice.
-		if (m_health <= 0.0f)
+		if (m_health <= 0.0f && m_state != State.Dying)
 		{
 			GameStatistics.addValue("kills");
 			GameStatistics.addKillByWeapon(hitParams.m_weaponType);

@@ -114,8 +114,8 @@ public class EnemyBehaviourTank : EnemyBehaviour, IEnemyTarget {
 	
 	public void OnHit( HitParametersObject hitParams ) {
 		m_health -= hitParams.m_damage;
-		// Health below zero on later hits runs this block again.
-		if( m_health <= 0.0f ) {
+		if( m_health <= 0.0f && m_state != State.Dying ) {
+			m_state = State.Dying;
 			GameStatistics.addValue("kills");
 			GameStatistics.addKillByWeapon( hitParams.m_weaponType );
 			if (m_enemyType.ThreatStatus == EnemyTypeData.ThreatStatusType.Boss) {

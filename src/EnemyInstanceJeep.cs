@@ -116,7 +116,7 @@ public class EnemyInstanceJeep : EnemyInstance
 		List<Vector3> spawnedPath = new List<Vector3>();
 		
 		int numNodesCounter = m_navigationMesh.Nodes.Count;
-		NavigationNode spawnNode = m_navigationMesh.GetRandomSpawnNode();
+		NavigationNode spawnNode = m_spawnNode;
 		
 		NavigationNode lastNode = spawnNode;
 		NavigationNode finishNode = spawnNode;
@@ -220,8 +220,6 @@ public class EnemyInstanceJeep : EnemyInstance
 	{
 		m_behaviour = GetComponent<EnemyBehaviourJeep>();
 		GetJeepPath();
-		// GetJeepPath picks its own random spawn node, so the jeep is placed at the TryToPlace
-		// node while the spline may start elsewhere.
 		transform.position = m_spawnNode.transform.position;
 		
 		m_splineController = GetComponentInChildren<SplineController>();

@@ -25,11 +25,12 @@ public class EnemyTypeDataTank : EnemyTypeData
 	public float TimeBetweenShots { get { return m_timeBetweenShots; } }
 	public float ShotDamage { get { return m_shotDamage; } }
 
-	/// <summary>
-	/// Adds no components, so a spawned tank gets no behaviour, model or sound from this class.
-	/// </summary>
 	protected override void InitComponents(GameObject enemy, EnemiesManager em)
 	{
-		
+		enemy.AddComponent<EnemyBehaviourTank>();
+		enemy.AddComponent<EnemyInstanceTank>();
+		EnemyModelTank emodel = enemy.AddComponent<EnemyModelTank>();
+		emodel.m_modelData = m_model;
+		emodel.m_hitEffectObject = em.m_machineHitEffectPrefab;
 	}
 }

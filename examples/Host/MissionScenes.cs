@@ -64,6 +64,7 @@ static partial class Scenes
 		manager.m_wavesFilename = "waves";
 		manager.m_humanHitEffectPrefab = Effect("hit_effect");
 		NavMesh(number);
+		Vehicles(number, manager);
 	}
 
 	// The soldiers' walkway: two spawn nodes at the back, then rows of far, middle and near fire nodes,
@@ -330,10 +331,13 @@ static partial class Scenes
 
 	static GameObject Skeleton(string name)
 	{
+		// As a biped comes in: its root at the hips with local z up, so the body capsule (along z) stands.
 		GameObject root = EngineHost.CreatePrefab(name);
+		root.transform.position = new Vector3(0f, 0.9f, 0f);
+		root.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 		Transform spine = Make.Path(root.transform, "Bip01/Bip01 Pelvis/Bip01 Spine2").transform;
-		spine.localPosition = new Vector3(0f, 1.2f, 0f);
-		Make.Path(spine, "Bip01 Head").transform.localPosition = new Vector3(0f, 0.5f, 0f);
+		spine.localPosition = new Vector3(0f, 0f, 0.3f);
+		Make.Path(spine, "Bip01 Head").transform.localPosition = new Vector3(0f, 0f, 0.5f);
 		Make.Path(spine, "Bip01 L Hand");
 		Make.Path(spine, "Bip01 R Hand");
 		return root;

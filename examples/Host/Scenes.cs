@@ -9,6 +9,7 @@ static partial class Scenes
 		EngineHost.RegisterScene("loading_scene", Loading);
 		EngineHost.RegisterScene("menu", Menu);
 		RegisterMissionScenes();
+		RegisterTestScenes();
 
 		EngineHost.RegisterResource("Configuration", ScriptableObject.CreateInstance<Configuration>());
 		foreach (string screen in new[] { "loading", "win", "lose", "tutorial", "logo" })

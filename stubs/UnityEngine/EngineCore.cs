@@ -286,6 +286,7 @@ namespace UnityEngine
 			ForEach("LateUpdate");
 			ForEach("OnPostRender", true);
 			ForEach("OnGUI");
+			GUI.EndFrame();
 			EngineHost.ClickedLabel = null;
 			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
 				if (d.Value <= Time.time) { destroyQueue.RemoveAll(x => ReferenceEquals(x.Key, d.Key) && x.Value == d.Value); DestroyNow(d.Key); }

@@ -1,4 +1,7 @@
-// Stand-in for UnityEngine.GUI: immediate-mode controls that draw nothing; a button reports the host's click.
+// Stand-in for UnityEngine.GUI: immediate-mode controls that draw nothing; a button reports the host's click; the log shows what the labels and buttons drew when it changes.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
 	public static class GUI
@@ -16,8 +19,17 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static bool Button(Rect position, string text) { return TakeClick(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { drawn.Add(text); }
+		public static bool Button(Rect position, string text) { drawn.Add("[" + text + "]"); return TakeClick(text); }
+
+		// What this frame's Label and Button calls drew; the log shows it as one "[gui]" line whenever it changes.
+		internal static List<string> drawn = new List<string>(), shown = new List<string>();
+		internal static void EndFrame()
+		{
+			if (drawn.Count > 0 && !drawn.SequenceEqual(shown)) Debug.Log("[gui] " + string.Join(" | ", drawn));
+			shown = drawn;
+			drawn = new List<string>();
+		}
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void BeginGroup(Rect position) { }
 		public static void EndGroup() { }
@@ -25,9 +37,9 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void Label(string text) { }
-		public static bool Button(string text) { return GUI.TakeClick(text); }
-		public static bool Toggle(bool value, string text) { return GUI.TakeClick(text) ? !value : value; }
+		public static void Label(string text) { GUI.drawn.Add(text); }
+		public static bool Button(string text) { GUI.drawn.Add("[" + text.Trim() + "]"); return GUI.TakeClick(text); }
+		public static bool Toggle(bool value, string text) { GUI.drawn.Add("[" + (value ? "x" : " ") + "] " + text); return GUI.TakeClick(text) ? !value : value; }
 		public static void Space(float pixels) { }
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }

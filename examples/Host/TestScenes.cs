@@ -1,0 +1,86 @@
+// The debug and test scenes: the test hub, the scenes its buttons open, the empty, HUD and Flash test scenes.
+using UnityEngine;
+
+static partial class Scenes
+{
+	static void RegisterTestScenes()
+	{
+		EngineHost.RegisterScene("main_test_scene", () => TestScene<Main_Test_Script>());
+		EngineHost.RegisterScene("mission_test_scene", () => TestScene<Mission_Test_Script>());
+		EngineHost.RegisterScene("missions_test_scene", () => TestScene<Missions_Test_Script>());
+		EngineHost.RegisterScene("weapons_test_scene", () => TestScene<Weapons_Test_Script>());
+		EngineHost.RegisterScene("weapon_test_scene", WeaponTest);
+		EngineHost.RegisterScene("dlc_test_scene", () => TestScene<DLC_Test_Script>());
+		EngineHost.RegisterScene("iap_test_scene", () => TestScene<IAP_Test_Script>());
+		EngineHost.RegisterScene("test_empty_scene", EmptyTest);
+		EngineHost.RegisterScene("hud_test_scene", () => TestScene<TestHUDScript>());
+		// The HUD that TestHUDScript loads is the one the missions load; both have the debug menu's buttons.
+		EngineHost.RegisterScene("hud_scene", HudWithDebugMenu);
+		EngineHost.RegisterScene("hud2_scene", HudWithDebugMenu);
+		EngineHost.RegisterScene("scaleform_test_scene", ScaleformTest);
+	}
+
+	// A test scene: its script on the main camera, whose size the OnGUI layouts read.
+	static T TestScene<T>() where T : Component
+	{
+		GameObject go = Make.Obj(typeof(T).Name);
+		Make.Camera(go, true);
+		return go.AddComponent<T>();
+	}
+
+	static void HudWithDebugMenu()
+	{
+		Hud();
+		// The frame counter stays off until the debug menu swaps it with the HUD.
+		Make.Obj("FPSCounter").AddComponent<FPSCounterBehaviour>().enabled = false;
+		// The blur that the debug menu switches is an image effect on the mission's camera, off at first.
+		GameObject camera = GameObject.Find("Main Camera");
+		if (camera != null && camera.GetComponent<BlurEffect>() == null)
+		{
+			camera.AddComponent<BlurEffect>().enabled = false;
+		}
+		PopupPauseMenu pause = GameObject.Find("HUD").GetComponent<HUD_ControlsEventsHandling>().m_pauseMenu.GetComponent<PopupPauseMenu>();
+		Wire(pause.transform, pause, "buttonDebug", "DebugMenu");
+		PopupDebugMenu debug = pause.m_debugMenu.GetComponent<PopupDebugMenu>();
+		foreach (string method in new[] { "Button1", "Button2", "Button3", "Button4", "Button5", "Debug_InstantWin", "RestartMission" })
+		{
+			Wire(debug.transform, debug, method, method);
+		}
+	}
+
+	// The popup's button at path calls the script's method, as the scene wires it.
+	static void Wire(Transform popup, MonoBehaviour script, string path, string method)
+	{
+		UIButton button = Make.Path(popup, path).GetComponent<UIButton>() ?? Make.Sprite<UIButton>(popup, path);
+		if (button.methodToInvoke == null)
+		{
+			button.scriptWithMethodToInvoke = script;
+			button.methodToInvoke = method;
+		}
+	}
+
+	// The chosen weapon on show; the weapons are loaded from Resources, as the weapon list names them.
+	static void WeaponTest()
+	{
+		RegisterMissionResources();
+		TestScene<Weapon_Test_script>().gameObject.AddComponent<TestWeaponInfoManager>();
+	}
+
+	// The scene that loads weapons and soldiers from Resources on demand.
+	static void EmptyTest()
+	{
+		RegisterMissionResources();
+		TestScene<TestEmptySceneScript>();
+		// The soldiers read the enemies' data (shadow, sounds) from the manager; it stays off, so no wave starts.
+		Make.Obj("EnemiesManager").AddComponent<EnemiesManager>().enabled = false;
+	}
+
+	// A Flash movie whose commands the test script takes.
+	static void ScaleformTest()
+	{
+		GameObject go = Make.Obj("ScaleformTest");
+		Make.Camera(go, true);
+		go.AddComponent<ScaleformMovie>();
+		go.AddComponent<Scaleform_Test_Script>();
+	}
+}

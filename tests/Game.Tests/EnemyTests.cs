@@ -1,0 +1,165 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests;
+
+using Assert = Xunit.Assert;
+
+// The enemy kinds of missions m4 (soldiers with covers and a jeep), m5 (a rocketeer and a tank) and m6 (a helicopter).
+public class EnemyTests
+{
+	static void Mission(string id)
+	{
+		TestGame.Fresh();
+		foreach (LocationData location in Config.instance.allLocationData)
+		{
+			foreach (MissionData mission in location.missions)
+			{
+				if (mission.id_string == id)
+				{
+					SessionData.instance.RunLevel(mission, false);
+				}
+			}
+		}
+		Assert.True(TestGame.Until(() => TestGame.Loaded("EnemiesManager") && TestGame.Loaded("HUD")));
+		Program.Play("click");
+	}
+
+	static T Enemy<T>(float seconds = 20f) where T : Component
+	{
+		T found = null;
+		TestGame.Until(() => (found = EnemiesManager.Instance.ActiveEnemies.Select(e => e.GetComponent<T>()).FirstOrDefault(c => c != null)) != null, seconds);
+		Assert.NotNull(found);
+		return found;
+	}
+
+	static void Hit(Transform part, float damage, WeaponParameters.WeaponType weapon = WeaponParameters.WeaponType.Gun)
+	{
+		part.SendMessage("onHit", HitParametersObject.create(damage, weapon), SendMessageOptions.RequireReceiver);
+	}
+
+	static Transform Part(Component enemy, string name)
+	{
+		return enemy.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
+	}
+
+	static Transform Body(Component enemy)
+	{
+		return enemy.GetComponentsInChildren<EnemyTargetBehaviour>(true).First(t => t.bodyPart == HitParametersObject.BodyPart.Body).transform;
+	}
+
+	[Fact]
+	public void ARocketeerFiresRocketsAndAWoundedSoldierDiesOnce()
+	{
+		Mission("m5");
+		EnemyBehaviourHuman rocketeer = Enemy<EnemyBehaviourHuman>();
+		Assert.True(TestGame.Until(() => TestGame.Loaded("rocket(Clone)"), 40f));
+		int kills = GameStatistics.getValue("kills");
+		Hit(Body(rocketeer), 5f);
+		Assert.Equal(10f / 15f, rocketeer.GetHealthPercentage(), 3);
+		Hit(Body(rocketeer), 20f);
+		Hit(Body(rocketeer), 20f);
+		Assert.True(rocketeer.Dead);
+		Assert.Equal(kills + 1, GameStatistics.getValue("kills"));
+	}
+
+	[Fact]
+	public void AJeepDrivesItsRouteStopsWhenItsDriverDiesAndCountsOneKill()
+	{
+		Mission("m4");
+		EnemyModelJeep jeep = Enemy<EnemyModelJeep>();
+		Transform body = jeep.GetJeep().transform;
+		Vector3 start = body.position;
+		Assert.True((GameObject.Find("road_0").transform.position - start).magnitude < 3f);
+		TestGame.Until(() => false, 3f);
+		Assert.True(body.position.x > start.x + 1f);
+		Hit(Body(jeep.GetDriver().transform), 50f);
+		TestGame.Until(() => false, 2f);
+		Vector3 stopped = body.position;
+		TestGame.Until(() => false, 1f);
+		Assert.Equal(stopped, body.position);
+
+		int kills = GameStatistics.getValue("kills");
+		EnemyInstance instance = jeep.GetComponent<EnemyInstance>();
+		Hit(Part(jeep, "engine_collider"), 100f);
+		// Hits on the burnt jeep count nothing.
+		Hit(Part(jeep, "engine_collider"), 100f);
+		Assert.Equal(kills + 1, GameStatistics.getValue("kills"));
+		Assert.True(TestGame.Until(() => !EnemiesManager.Instance.ActiveEnemies.Contains(instance), 7f));
+	}
+
+	[Fact]
+	public void ATankFollowsItsPathAndTwoKillingHitsInOneFrameCountOneDeath()
+	{
+		Mission("m5");
+		EnemyBehaviourTank tank = Enemy<EnemyBehaviourTank>(30f);
+		Vector3 start = tank.transform.position;
+		TestGame.Until(() => false, 2f);
+		Assert.NotEqual(start, tank.transform.position);
+		int kills = GameStatistics.getValue("kills");
+		Hit(Part(tank, "hull"), 100f);
+		Assert.Equal(50f / 150f, tank.GetHealthPercentage(), 3);
+		Hit(Part(tank, "hull"), 100f);
+		Hit(Part(tank, "hull"), 100f);
+		Assert.True(tank.Dead);
+		Assert.Equal(kills + 1, GameStatistics.getValue("kills"));
+		Assert.DoesNotContain(tank.GetComponent<EnemyInstance>(), EnemiesManager.Instance.ActiveEnemies);
+	}
+
+	[Fact]
+	public void AHelicopterFiresARocketAlongASplineAndOnlyALauncherHurtsItsBody()
+	{
+		Mission("m6");
+		EnemyBehaviourHelicopter helicopter = Enemy<EnemyBehaviourHelicopter>();
+		Assert.True(TestGame.Until(() => TestGame.Loaded("helicopter_rocket(Clone)"), 30f));
+		Assert.NotNull(GameObject.Find("helicopter_rocket(Clone)").GetComponent<SplineController>());
+		Hit(Part(helicopter, "helicopter_body"), 50f);
+		Assert.Equal(1f, helicopter.GetHealthPercentage());
+		Hit(Part(helicopter, "helicopter_body"), 50f, WeaponParameters.WeaponType.Launcher);
+		Hit(Part(helicopter, "pitch_collider"), 50f);
+		Assert.True(helicopter.Dead);
+		Assert.Equal(1, GameStatistics.getValue("takedown_helicopters"));
+	}
+
+	[Fact]
+	public void MissionCoversTakeFreeSpotsAndABlownCoverLeavesItsNodeWithout()
+	{
+		Mission("m4");
+		EnemyCover[] covers = UnityEngine.Object.FindObjectsOfType(typeof(EnemyCover)).Cast<EnemyCover>().ToArray();
+		Assert.Equal(2, covers.Length);
+		Assert.NotEqual(covers[0].transform.position, covers[1].transform.position);
+		NavigationNode node = UnityEngine.Object.FindObjectsOfType(typeof(NavigationNode)).Cast<NavigationNode>().First(n => (n.transform.position - covers[0].transform.position).magnitude < 2f);
+		Assert.True(node.HaveCover());
+		Transform box = Part(covers[0], "box");
+		// The mission's defence coefficient 1.5 makes a 20 hit take only two thirds of the box's 20.
+		Hit(box, 20f);
+		Assert.False(covers[0].Exploded);
+		Hit(box, 20f);
+		Assert.True(covers[0].Exploded);
+		Assert.False(node.HaveCover());
+		Assert.Equal(1, GameStatistics.getValue("destroyed_covers"));
+	}
+
+	[Fact]
+	public void TheEnemyUnderTheCrosshairShowsItsHealthAndAFiringSoldierGetsAMarker()
+	{
+		Mission("m6");
+		EnemyBehaviourHuman soldier = Enemy<EnemyBehaviourHuman>();
+		Transform camera = Camera.main.transform;
+		Hit(Body(soldier), 4f);
+		soldier.transform.position += camera.position + camera.forward * 20f - Body(soldier).position;
+		EngineHost.Step(Program.FRAME);
+		UIProgressBar bar = GameObject.Find("enemyHealthBar").transform.FindChild("filler").GetComponent<UIProgressBar>();
+		Assert.False(bar.IsHidden());
+		Assert.Equal(0.6f, bar.Value, 3);
+		EnemiesMarkers markers = EnemiesManager.Instance.GetComponent<EnemiesMarkers>();
+		Array kinds = (Array)typeof(EnemiesMarkers).GetField("m_textureMarkers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(markers);
+		// Looking away hides the bar once its time is up.
+		soldier.transform.position += Vector3.right * 30f;
+		TestGame.Until(() => false, 1.5f);
+		Assert.True(bar.IsHidden());
+		// A soldier who fires at the player gets a marker.
+		Assert.True(TestGame.Until(() => kinds.Cast<object>().Any(k => k.ToString() != "None"), 40f));
+	}
+}
