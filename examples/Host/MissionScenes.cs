@@ -333,13 +333,13 @@ static partial class Scenes
 	{
 		// As a biped comes in: its root at the hips with local z up, so the body capsule (along z) stands.
 		GameObject root = EngineHost.CreatePrefab(name);
-		root.transform.position = new Vector3(0f, 0.9f, 0f);
-		root.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 		Transform spine = Make.Path(root.transform, "Bip01/Bip01 Pelvis/Bip01 Spine2").transform;
 		spine.localPosition = new Vector3(0f, 0f, 0.3f);
 		Make.Path(spine, "Bip01 Head").transform.localPosition = new Vector3(0f, 0f, 0.5f);
 		Make.Path(spine, "Bip01 L Hand");
 		Make.Path(spine, "Bip01 R Hand");
+		root.transform.position = new Vector3(0f, 0.9f, 0f);
+		root.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 		return root;
 	}
 

@@ -180,11 +180,11 @@ public class DebugMenuTests : IDisposable
 	// Pause, the pause menu's debug button, then the debug menu's button.
 	static void Debug(string button)
 	{
+		Program.Wait(0.1f);
 		Program.Play("press pauseButton");
 		Program.Play("release buttonDebug");
 		Program.Wait(0.1f);
 		Program.Play("release " + button);
-		Program.Wait(0.1f);
 	}
 
 	[Fact]
@@ -197,8 +197,15 @@ public class DebugMenuTests : IDisposable
 		Assert.Equal(health * 0.05f, PlayerBehaviour.m_Instance.currentHealth, 3);
 		Debug("Button3");
 		Assert.Equal(100500f, PlayerBehaviour.m_Instance.currentHealth);
+		// The blur goes on, then switches itself off: the device has no image effects.
 		Debug("Button2");
-		Assert.True(Camera.main.GetComponent<BlurEffect>().enabled);
+		BlurEffect blur = Camera.main.GetComponent<BlurEffect>();
+		Assert.True(blur.enabled);
+		Program.Wait(Program.FRAME);
+		Assert.False(blur.enabled);
+		// The back key closes the debug menu, which stays open after this button.
+		EngineHost.PressKey(KeyCode.Escape);
+		Program.Wait(0.1f);
 		Debug("Button5");
 		Assert.False(HUD_ControlsEventsHandling.Instance.camera.enabled);
 		Program.Wait(1f);
