@@ -163,7 +163,10 @@ static partial class Scenes
 
 		HUD_ControlsEventsHandling controls = hud.AddComponent<HUD_ControlsEventsHandling>();
 		hud.AddComponent<HUD_JestureRecognizer>();
-		hud.AddComponent<HUD_TutorialHandler>().m_gesturesMenu = Popup<PopupGestures>("popupGestures").gameObject;
+		PopupGestures gestures = Popup<PopupGestures>("popupGestures", "buttonYes", "buttonNo");
+		Make.Text(gestures.transform, "message");
+		Wire(gestures, "buttonYes", "Action", "buttonNo", "Close");
+		hud.AddComponent<HUD_TutorialHandler>().m_gesturesMenu = gestures.gameObject;
 		hud.AddComponent<HUD_MessageManager>();
 		hud.AddComponent<PixelPerfectCamera>();
 
@@ -178,6 +181,9 @@ static partial class Scenes
 		}
 		PopupYesNo yesNo = Popup<PopupYesNo>("popupYesNo", "buttonYes", "buttonNo");
 		Make.Text(yesNo.transform, "message");
+		Wire(pause, "buttonResume", "Close", "buttonForfeit", "ExitToMap", "buttonSettings", "Settings", "buttonDebug", "DebugMenu");
+		Wire(settings, "buttonSound", "SwitchSound", "buttonMusic", "SwitchMusic", "buttonGestures", "SwitchGestures");
+		Wire(yesNo, "buttonYes", "Action", "buttonNo", "Close");
 		pause.m_settingsMenu = settings.gameObject;
 		pause.m_yesNoMenu = yesNo.gameObject;
 		pause.m_debugMenu = Popup<PopupDebugMenu>("popupDebugMenu").gameObject;
@@ -202,6 +208,17 @@ static partial class Scenes
 		return popup.AddComponent<T>();
 	}
 
+	// Wires each named button of a popup (and its close button) to the popup script's method, as the scene's buttons are set.
+	static void Wire(MonoBehaviour popup, params string[] buttonsAndMethods)
+	{
+		for (int i = -2; i < buttonsAndMethods.Length; i += 2)
+		{
+			AutoSpriteControlBase button = popup.transform.FindChild(i < 0 ? "base/buttonClose" : buttonsAndMethods[i]).GetComponent<AutoSpriteControlBase>();
+			button.scriptWithMethodToInvoke = popup;
+			button.methodToInvoke = i < 0 ? "Close" : buttonsAndMethods[i + 1];
+		}
+	}
+
 	static GameObject BuyItemPopup()
 	{
 		PopupBuyItem popup = Popup<PopupBuyItem>("popupBuyItem", "item/buttonOk", "buttonBank");
@@ -214,6 +231,7 @@ static partial class Scenes
 		Make.Text(t, "item/soft/value");
 		Make.Text(t, "item/hard/value");
 		Make.Sprite<SimpleSprite>(t, "item/image");
+		Wire(popup, "item/buttonOk", "Buy", "buttonBank", "GotoBank");
 		return popup.gameObject;
 	}
 
@@ -227,6 +245,7 @@ static partial class Scenes
 		Make.Text(t, "resultText");
 		Make.Sprite<PackedSprite>(t, "waitAnim/back");
 		Make.Anim(Make.Sprite<PackedSprite>(t, "waitAnim/anim").gameObject, "animWait", 1f);
+		Wire(popup);
 		return popup.gameObject;
 	}
 

@@ -49,6 +49,9 @@ static class Program
 		Directory.SetCurrentDirectory(persistentDataPath);
 		Directory.CreateDirectory("StreamingAssets");
 		File.AppendAllText("StreamingAssets/editor_menu.bytes", string.Empty);
+		// The device's documents folder, where the development log goes.
+		Environment.SetEnvironmentVariable("HOME", persistentDataPath);
+		Directory.CreateDirectory("Documents");
 		EngineHost.SetPaths(assets, persistentDataPath);
 		Scenes.Register();
 	}
