@@ -124,7 +124,15 @@ static partial class Scenes
 			Make.Sprite<UIButton>(t, item.assetName);
 			Make.Sprite<PackedSprite>(t, item.assetName + "/count_back");
 			Make.Text(t, item.assetName + "/count_back/value");
-			Make.Path(t, item.assetName).AddComponent<UseableButton>();
+			GameObject useable = Make.Path(t, item.assetName);
+			if (item.assetName.StartsWith("medikit"))
+			{
+				useable.AddComponent<MedikitScript>();
+			}
+			else
+			{
+				useable.AddComponent<AirstrikeScript>();
+			}
 		}
 		Make.Sprite<UIProgressBar>(t, "reloadButton/refillAmmoBar");
 		Make.Anim(Make.Sprite<PackedSprite>(t, "reloadButton/ammoIndicator").gameObject, "blink", 0.5f);
@@ -213,9 +221,20 @@ static partial class Scenes
 	{
 		for (int i = -2; i < buttonsAndMethods.Length; i += 2)
 		{
-			AutoSpriteControlBase button = popup.transform.FindChild(i < 0 ? "base/buttonClose" : buttonsAndMethods[i]).GetComponent<AutoSpriteControlBase>();
-			button.scriptWithMethodToInvoke = popup;
-			button.methodToInvoke = i < 0 ? "Close" : buttonsAndMethods[i + 1];
+			GameObject button = popup.transform.FindChild(i < 0 ? "base/buttonClose" : buttonsAndMethods[i]).gameObject;
+			string method = i < 0 ? "Close" : buttonsAndMethods[i + 1];
+			UIButton plain = button.GetComponent<UIButton>();
+			UIStateToggleBtn toggle = button.GetComponent<UIStateToggleBtn>();
+			if (plain != null)
+			{
+				plain.scriptWithMethodToInvoke = popup;
+				plain.methodToInvoke = method;
+			}
+			else
+			{
+				toggle.scriptWithMethodToInvoke = popup;
+				toggle.methodToInvoke = method;
+			}
 		}
 	}
 

@@ -98,6 +98,16 @@ public class UIButton : AutoSpriteControlBase
 public class UIStateToggleBtn : AutoSpriteControlBase
 {
 	public int StateNum { get; private set; }
+	// The script method the scene wires to the toggle, called by name on a tap.
+	public MonoBehaviour scriptWithMethodToInvoke;
+	public string methodToInvoke;
+
+	public override void OnInput(ref POINTER_INFO ptr)
+	{
+		if (m_controlIsEnabled && !IsHidden() && ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && scriptWithMethodToInvoke != null)
+			scriptWithMethodToInvoke.Invoke(methodToInvoke, 0f);
+		base.OnInput(ref ptr);
+	}
 
 	public void SetState(int s)
 	{

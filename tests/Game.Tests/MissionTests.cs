@@ -23,7 +23,7 @@ public class MissionTests
 	{
 		TestGame.Fresh();
 		EngineHost.LoadScene("Intro");
-		Assert.True(TestGame.Until(() => TestGame.Loaded("PlayerEngine")));
+		Tap();
 		if (passed > 0)
 		{
 			for (int i = 0; i < passed; i++)
@@ -32,26 +32,50 @@ public class MissionTests
 			}
 			SessionData.instance.RunLevel(Config.instance.allLocationData[0].currentMission, false);
 			Assert.True(TestGame.Until(() => !TestGame.Loaded("PlayerEngine")));
-			Assert.True(TestGame.Until(() => TestGame.Loaded("PlayerEngine")));
+			Tap();
 		}
-		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD")));
-		Program.Play("click");
 		Program.Wait(0.5f);
 	}
 
-	// Turns the view onto the nearest living soldier's chest by the aim gesture's drag.
-	static EnemyInstance AimAtEnemy()
+	// The loading screen pauses the loaded level until a tap.
+	static void Tap()
 	{
-		EnemyInstance target = null;
-		Assert.True(TestGame.Until(() => (target = EnemiesManager.Instance.ActiveEnemies.Find(e => !e.IsDead() && Mathf.Abs(e.transform.position.x) < 1f)) != null && !e_moving(target)));
-		return target;
+		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD") && Time.timeScale == 0f));
+		Program.Play("click");
+		Assert.Equal(1f, Time.timeScale);
 	}
 
-	static bool e_moving(EnemyInstance e)
+	static int Quantity(string id)
 	{
-		Vector3 before = e.transform.position;
-		Program.Wait(0.1f);
-		return e.transform.position != before;
+		InventoryItem item = SaveManager.backpack.GetItemByID(id);
+		return item != null ? item.Quantity : 0;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+	}
+
+	static HitParametersObject Hit(float damage, HitParametersObject.BodyPart part = HitParametersObject.BodyPart.Body)
+	{
+		HitParametersObject hit = HitParametersObject.create(HitParametersObject.m_identity, Vector3.zero, damage, Weapon.getCurrentParams());
+		hit.m_bodyPart = part;
+		return hit;
+	}
+
+	// The first mission's middle soldier, once he stands at his fire node straight ahead of pos_02.
+	static EnemyBehaviourHuman SoldierAhead()
+	{
+		EnemyInstance target = null;
+		Vector3 last = Vector3.zero;
+		Assert.True(TestGame.Until(() =>
+		{
+			target = EnemiesManager.Instance.ActiveEnemies.Find(e => !e.IsDead() && Mathf.Abs(e.transform.position.x) < 0.1f);
+			bool still = target != null && target.transform.position == last;
+			last = target != null ? target.transform.position : Vector3.zero;
+			return still;
+		}));
+		return target.GetComponent<EnemyBehaviourHuman>();
 	}
 
 	[Fact]
@@ -69,5 +93,229 @@ public class MissionTests
 		Assert.Equal("weapon_assault_rifle_01", Weapon.m_weaponItemID);
 		Assert.NotEmpty(EnemiesManager.Instance.ActiveEnemies);
 		Assert.Equal(GameplayManager.Status.Playing, GameplayManager.m_Instance.status);
+	}
+
+	[Fact]
+	public void AShotInTheCrosshairHitsThroughTheRayWithRangeFallOffAndAKillingHeadshotCounts()
+	{
+		Mission();
+		// The tutorial's first step locks the controls; its second asks for a shot.
+		Assert.True(TestGame.Until(() => GameObject.Find("fireButton").GetComponent<UIButton>().enabled, 5f));
+		EnemyBehaviourHuman soldier = SoldierAhead();
+		WeaponParameters p = Weapon.getCurrentParams();
+		p.m_isFullAutomatic = false;
+		p.m_wanderCoefMin = p.m_wanderCoefMax = 0f;
+		p.m_damage1 = 2f;
+		p.m_damage2 = 1f;
+		// Ranges of 10 and 1000 m, as the weapon squares them when it starts, and no spread yet.
+		Set(Weapon, "m_effectiveRange1Sqr", 100f);
+		Set(Weapon, "m_effectiveRange2Sqr", 1000000f);
+		Set(Weapon, "m_wanderCurrentCoef", 0f);
+		float distance = Vector3.Distance(Camera.main.transform.position, soldier.GetComponent<EnemyModelHuman>().HeadCollider.transform.position) - 0.15f;
+		int bullets = Weapon.GetBullets();
+
+		Program.Play("press fireButton");
+		Program.Play("release fireButton");
+		Program.Play("press fireButton");
+		Program.Play("release fireButton");
+
+		// One shot per press for a semi-automatic weapon, and the cooldown swallows the second press.
+		Assert.Equal(bullets - 1, Weapon.GetBullets());
+		float damage = 2f - (distance * distance - 100f) / (1000000f - 100f);
+		Assert.Equal(1f - damage * p.m_damageHeadshotCoef / soldier.GetStartHealth(), soldier.GetHealthPercentage(), 2);
+
+		p.m_damage1 = p.m_damage2 = 100f;
+		Program.Wait(p.m_shotDuration);
+		Program.Play("press fireButton");
+		Program.Play("release fireButton");
+		Assert.True(soldier.GetComponent<EnemyInstance>().IsDead());
+		Assert.Equal(1, SessionData.instance.kill_human);
+		Assert.Equal(1, SessionData.instance.headshots_total);
+		Assert.Equal(TextManager.getString("headshot"), Text("messageLow"));
+	}
+
+	[Fact]
+	public void FullAutoFiresWhileHeldAndFireIsIgnoredWhileMoving()
+	{
+		Mission(3);
+		Program.Play("press fireButton");
+		Program.Wait(1f);
+		Program.Play("release fireButton");
+		Assert.InRange(Weapon.GetBullets(), 18, 22);
+		Assert.Equal(Weapon.GetBullets().ToString(), Text("reloadButton/ammoCounter"));
+
+		int bullets = Weapon.GetBullets();
+		Program.Play("press moveRightButton");
+		Assert.True(PlayerEngineBehaviour.Instance.isMoving);
+		Program.Play("press fireButton");
+		Program.Wait(0.3f);
+		Program.Play("release fireButton");
+		Assert.Equal(bullets, Weapon.GetBullets());
+	}
+
+	[Fact]
+	public void ReloadSwitchScopeCoverAndMoveEachTakeTheirAnimationsTime()
+	{
+		Mission(3);
+		// A full clip is not reloaded.
+		Program.Play("press reloadButton");
+		Assert.False(Player.IsReloading());
+		Program.Play("press fireButton");
+		Program.Wait(0.3f);
+		Program.Play("release fireButton");
+		Program.Play("press reloadButton");
+		Assert.True(Player.IsReloading());
+		Program.Wait(Weapon.getCurrentParams().m_reloadTime + 0.2f);
+		Assert.Equal(30, Weapon.GetBullets());
+
+		Program.Play("press weaponChangeButton");
+		Program.Wait(1f);
+		Assert.Equal(1, Player.currentWeaponID);
+		float fov = Camera.main.fov;
+		Program.Play("press scopeButton");
+		Program.Wait(0.3f);
+		Assert.True(Weapon.IsScopeMode);
+		Assert.Equal(fov - Weapon.getCurrentParams().m_fov + Weapon.getCurrentParams().m_aimingFov, Camera.main.fov, 1);
+		Program.Play("press scopeButton");
+		Program.Wait(0.3f);
+
+		Program.Play("press coverButton");
+		Program.Wait(0.7f);
+		Assert.True(Player.IsInCover());
+		Program.Play("press coverButton");
+		Program.Wait(0.7f);
+		Assert.False(Player.IsInCover());
+
+		Program.Play("press moveRightButton");
+		Program.Wait(1.2f);
+		Assert.Equal(1, PlayerEngineBehaviour.Instance.CurrentPositionID);
+		Assert.Equal(GameObject.Find("PlayerEngine/pos_02/player").transform.position, Player.transform.position);
+	}
+
+	[Fact]
+	public void AMedikitHealsOverTimeAndWithNoneLeftTheBuyPopupSellsOneForSoftCurrency()
+	{
+		Mission(3);
+		Player.onHit(Hit(150f));
+		float hurt = Player.currentHealth;
+		Program.Play("release medikit_01");
+		// The cure runs over time, and the button waits for it.
+		Program.Play("release medikit_01");
+		Assert.Equal(1, Quantity("medikit_01"));
+		Assert.True(TestGame.Until(() => Player.currentHealth == Config.commonSettings.PlayerHealth, 5f));
+		Assert.True(Player.currentHealth > hurt);
+		Program.Wait(0.1f);
+		Player.onHit(Hit(30f));
+		Program.Play("release medikit_01");
+		Assert.Equal(0, Quantity("medikit_01"));
+		Program.Wait(3f);
+		Program.Play("release medikit_01");
+		Assert.True(TestGame.Loaded("popupBuyItem(Clone)"));
+		int soft = SaveManager.instance.softCurrency;
+		Program.Play("release buttonOk");
+		Assert.True(SaveManager.instance.softCurrency < soft);
+		Assert.Equal(1, Quantity("medikit_01"));
+	}
+
+	[Fact]
+	public void HitsTakeArmourFirstThenHealthHalvedInCoverAndAtZeroTheMissionIsLost()
+	{
+		Mission(3);
+		Player.onHit(Hit(50f));
+		Assert.Equal(Config.commonSettings.PlayerHealth, Player.currentHealth);
+		Program.Play("press coverButton");
+		Program.Wait(0.7f);
+		Player.onHit(Hit(300f));
+		Assert.Equal(Config.commonSettings.PlayerHealth - 100f, Player.currentHealth);
+		Player.onHit(Hit(1000f));
+		Assert.True(Player.Dead);
+		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+		// A hit after death changes nothing.
+		Player.onHit(Hit(10f));
+		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+	}
+
+	[Fact]
+	public void KillingEveryWaveWinsPaysTheRewardAndGoesBackToTheMenu()
+	{
+		Mission();
+		int soft = SaveManager.instance.softCurrency;
+		Assert.True(TestGame.Until(() =>
+		{
+			foreach (EnemyInstance e in EnemiesManager.Instance.ActiveEnemies.ToArray())
+			{
+				if (!e.IsDead())
+					e.GetComponent<EnemyBehaviourHuman>().OnHit(Hit(1000f));
+			}
+			return GameplayManager.m_Instance.status != GameplayManager.Status.Playing;
+		}, 120f));
+		Assert.Equal(GameplayManager.Status.Win, GameplayManager.m_Instance.status);
+		Assert.True(SessionData.instance.isWon);
+		int kills = SessionData.instance.kill_human;
+		Assert.True(kills > 0);
+		Assert.True(SaveManager.instance.softCurrency > soft);
+		Assert.Equal("m2", Config.instance.allLocationData[0].currentMission.id_string);
+		// Kills after the end are not counted.
+		SessionData.instance.ProcessGameEvent(GameplayManager.GameEvent.EnemyHumanKilled);
+		Assert.Equal(kills, SessionData.instance.kill_human);
+		Assert.True(TestGame.Until(() => TestGame.Loaded("LoadingScreen")));
+		Assert.True(TestGame.Until(() => TestGame.Loaded("Menu")));
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndTheHudSettingsSwitchAndForfeitLoses()
+	{
+		Mission(3);
+		Program.Play("press pauseButton");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(Hud.GetEnabled());
+		Program.Play("release buttonResume");
+		Program.Wait(0.1f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Hud.GetEnabled());
+
+		Program.Play("press pauseButton");
+		Program.Play("release buttonSettings");
+		Program.Wait(0.1f);
+		bool sound = SaveManager.instance.settingsSound;
+		Program.Play("release buttonSound");
+		Assert.NotEqual(sound, SaveManager.instance.settingsSound);
+		Program.Play("release buttonClose");
+		Program.Wait(0.1f);
+		Program.Play("release buttonForfeit");
+		Program.Wait(0.1f);
+		Program.Play("release buttonYes");
+		Program.Wait(0.1f);
+		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+	}
+
+	[Fact]
+	public void TheFirstThreeMissionsRunTheirTutorialAndLaterOnesDoNot()
+	{
+		Mission();
+		Assert.True(TutorialManager.enabled);
+		// The first step locks every control: a press on fire does nothing.
+		Program.Play("press fireButton");
+		Assert.False(Player.IsShooting());
+		Assert.True(TestGame.Until(() => GameObject.Find("fireButton").GetComponent<UIButton>().enabled, 5f));
+		Assert.False(GameObject.Find("coverButton").GetComponent<UIStateToggleBtn>().enabled);
+		Program.Play("press fireButton");
+		Program.Play("release fireButton");
+		Assert.True(GameObject.Find("fireButton").GetComponent<UIButton>().enabled);
+
+		Mission(3);
+		Assert.False(TutorialManager.enabled);
+		Assert.True(GameObject.Find("coverButton").GetComponent<UIStateToggleBtn>().enabled);
+	}
+
+	[Fact]
+	public void NoAmmoShowsItsWarningsAndAHighMessageOutranksALowOne()
+	{
+		Mission(3);
+		Weapon.getCurrentParams().m_bulletsCount = 0;
+		Program.Play("press fireButton");
+		Program.Play("release fireButton");
+		Assert.Equal(TextManager.getString("gameplay_no_ammo"), Text("messageHigh"));
+		Assert.Equal(TextManager.getString("gameplay_goto_ammo_box"), Text("messageLow"));
 	}
 }
