@@ -38,7 +38,8 @@ static class Program
 	public static void Start(string persistentDataPath)
 	{
 		Setup(persistentDataPath);
-		EngineHost.LoadScene("Intro");
+		// As the editor plays the scene it has open: Intro unless HOST_SCENE names another.
+		EngineHost.LoadScene(Environment.GetEnvironmentVariable("HOST_SCENE") ?? "Intro");
 		Wait(FRAME);
 	}
 
