@@ -2,6 +2,7 @@
 // from a script file or stdin: wait SECONDS, flash COMMAND ARGS..., press NAME, release NAME, drag DX DY,
 // click LABEL (an OnGUI button; with no label, a tap on the screen), quit.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -62,6 +63,86 @@ static class Program
 		for (float t = 0; t < seconds - 0.0001f; t += FRAME)
 		{
 			EngineHost.Step(FRAME);
+			Fates();
+		}
+	}
+
+	// What the player sees of the enemies, so that a script can aim: each part a shot can hit of a living enemy,
+	// and each standing cover, in front of the main camera and on the screen, at its offset in px from the
+	// crosshair in the screen's centre (x right, y up, rounded to 10); printed when the set changes.
+	static string sight = string.Empty;
+	static int enemies;
+	static readonly Dictionary<EnemyInstance, string> names = new Dictionary<EnemyInstance, string>();
+	static readonly Dictionary<object, string> alive = new Dictionary<object, string>();
+
+	static void Sight()
+	{
+		Camera camera = Camera.main;
+		if (EnemiesManager.Instance == null || camera == null)
+		{
+			return;
+		}
+		string lines = string.Empty;
+		foreach (EnemyInstance enemy in EnemiesManager.Instance.ActiveEnemies)
+		{
+			if (!names.ContainsKey(enemy))
+			{
+				names[enemy] = "#" + ++enemies + " " + enemy.GetEnemyType().name;
+			}
+			foreach (EnemyTargetBehaviour part in enemy.GetComponentsInChildren<EnemyTargetBehaviour>())
+			{
+				float health = part.enemyBase.GetHealthPercentage();
+				if (health > 0f && part.collider != null)
+				{
+					string name = names[enemy] + " " + (part.enemyBase is Component c && c.gameObject != enemy.gameObject ? c.name + " " : string.Empty);
+					alive[part.enemyBase] = name.TrimEnd();
+					lines += Seen(camera, name + part.name, part.collider.bounds.center, ", health " + Mathf.RoundToInt(health * 100f) + "%");
+				}
+			}
+		}
+		foreach (EnemyCover cover in UnityEngine.Object.FindObjectsOfType(typeof(EnemyCover)))
+		{
+			if (!cover.Exploded)
+			{
+				alive[cover] = cover.name;
+				lines += Seen(camera, cover.name, cover.GetComponentInChildren<Explosive>().collider.bounds.center, string.Empty);
+			}
+		}
+		if (lines != sight)
+		{
+			Console.Write(lines.Length > 0 ? lines : "[screen] no enemy in sight\n");
+			sight = lines;
+		}
+	}
+
+	static string Seen(Camera camera, string name, Vector3 at, string health)
+	{
+		Vector3 p = camera.WorldToScreenPoint(at);
+		if (p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height)
+		{
+			return string.Empty;
+		}
+		return string.Format("[screen] {0} at {1},{2} px from the crosshair, {3} m{4}\n", name, Math.Round((p.x - Screen.width / 2f) / 10f) * 10, Math.Round((p.y - Screen.height / 2f) / 10f) * 10, Mathf.RoundToInt(p.z), health);
+	}
+
+	// Each enemy (or part with a life of its own, as a jeep's driver) and each cover shown: its end as it happens.
+	static void Fates()
+	{
+		foreach (KeyValuePair<object, string> one in new List<KeyValuePair<object, string>>(alive))
+		{
+			bool gone = (UnityEngine.Object)one.Key == null;
+			if (gone || (one.Key is EnemyCover cover ? cover.Exploded : ((IEnemyTarget)one.Key).GetHealthPercentage() <= 0f))
+			{
+				Console.Write(gone ? string.Empty : "[fate] " + one.Value + (one.Key is EnemyCover ? " blown\n" : " killed\n"));
+				alive.Remove(one.Key);
+			}
+		}
+		foreach (EnemyInstance enemy in new List<EnemyInstance>(names.Keys))
+		{
+			if (enemy == null || enemy.IsDead() || !EnemiesManager.Instance.ActiveEnemies.Contains(enemy))
+			{
+				names.Remove(enemy);
+			}
 		}
 	}
 
@@ -79,6 +160,7 @@ static class Program
 		{
 			case "wait":
 				Wait(float.Parse(rest));
+				Sight();
 				return true;
 			case "flash":
 				string[] message = rest.Split(' ', 2);
@@ -94,7 +176,9 @@ static class Program
 			case "drag":
 				string[] delta = rest.Split(' ');
 				Drag(float.Parse(delta[0]), float.Parse(delta[1]));
-				break;
+				EngineHost.Step(FRAME);
+				Sight();
+				return true;
 			case "click":
 				if (rest.Length == 0)
 				{

@@ -40,8 +40,9 @@ static partial class Scenes
 		Make.Text(t, "loadingMissionRecap/base/title");
 		Make.Text(t, "loadingMissionRecap/recap_left", true);
 		Make.Text(t, "loadingMissionRecap/recap_right", true);
-		Make.Add<LoadingMissionRecap>(t, "loadingMissionRecap");
+		// The loader starts first: it decides whether the recap shows.
 		SceneLoader loader = root.AddComponent<SceneLoader>();
+		Make.Add<LoadingMissionRecap>(t, "loadingMissionRecap");
 		loader.loading_screens = new[] { "loading" };
 		loader.win_loading_screens = new[] { "win" };
 		loader.lose_loading_screens = new[] { "lose" };

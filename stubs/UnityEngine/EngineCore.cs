@@ -275,6 +275,7 @@ namespace UnityEngine
 				if (n >= 20) { fixedAcc = 0f; break; }
 				Time.deltaTime = Time.fixedDeltaTime;
 				ForEach("FixedUpdate");
+				Physics.Step(Time.fixedDeltaTime);
 			}
 			Time.deltaTime = frameDelta;
 			RunStarts();

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Physics, Collider (Sphere, Box, Capsule, Mesh), Rigidbody, RaycastHit, Collision, ForceMode, CollisionDetectionMode: raycasts against enabled sphere, box and capsule colliders; no simulation.
+// Stand-in for UnityEngine.Physics, Collider (Sphere, Box, Capsule, Mesh), Rigidbody, RaycastHit, Collision, ForceMode, CollisionDetectionMode: raycasts against enabled sphere, box and capsule colliders; a plain step that moves bodies and reports contacts (no collision response).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,7 +17,7 @@ namespace UnityEngine
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
-	// Never raised: nothing is simulated.
+	// Sent with OnCollisionEnter; the scripts read nothing from it.
 	public class Collision { }
 
 	public static class Physics
@@ -59,9 +60,67 @@ namespace UnityEngine
 			return any;
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2) { }
-		public static void IgnoreLayerCollision(int layer1, int layer2) { }
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
+		static readonly Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
+		static readonly bool[,] ignoredLayers = new bool[32, 32];
+		static readonly HashSet<long> ignored = new HashSet<long>();
+		static HashSet<long> contacts = new HashSet<long>();
+
+		static long Key(Collider a, Collider b) { return a.id < b.id ? (long)a.id << 32 | (uint)b.id : (long)b.id << 32 | (uint)a.id; }
+		public static void IgnoreCollision(Collider collider1, Collider collider2) { if (collider1 != null && collider2 != null) ignored.Add(Key(collider1, collider2)); }
+		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore; }
+
+		// One fixed step: each non-kinematic body falls (useGravity) and moves by its velocity. Then each pair of enabled colliders
+		// that starts to touch sends, to both objects, OnTriggerEnter (one is a trigger, a body is involved) or OnCollisionEnter
+		// (a non-kinematic body is involved); bodies pass through each other.
+		internal static void Step(float dt)
+		{
+			List<Collider> all = new List<Collider>();
+			List<Rigidbody> bodies = new List<Rigidbody>();
+			foreach (GameObject g in EngineCore.SceneObjects())
+			{
+				if (!g.m_active) continue;
+				Rigidbody own = g.GetComponent<Rigidbody>();
+				if (own != null && !own.isKinematic)
+				{
+					if (own.useGravity) own.velocity += Gravity * dt;
+					g.transform.position += own.velocity * dt;
+				}
+				foreach (Component c in g.comps)
+				{
+					if (!(c is Collider col) || !col.enabled || col.Radius < 0f) continue;
+					Transform t = g.transform;
+					while (t != null && t.gameObject.GetComponent<Rigidbody>() == null) t = t.parent;
+					all.Add(col);
+					bodies.Add(t == null ? null : t.gameObject.GetComponent<Rigidbody>());
+				}
+			}
+			HashSet<long> now = new HashSet<long>();
+			for (int i = 0; i < all.Count; i++)
+				for (int j = i + 1; j < all.Count; j++)
+				{
+					Collider a = all[i], b = all[j];
+					Rigidbody ra = bodies[i], rb = bodies[j];
+					bool trigger = a.isTrigger || b.isTrigger;
+					long key = Key(a, b);
+					if (ReferenceEquals(ra, rb) || (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic))) continue;
+					if (ignoredLayers[a.gameObject.layer & 31, b.gameObject.layer & 31] || ignored.Contains(key) || !Touch(a, b)) continue;
+					now.Add(key);
+					if (contacts.Contains(key)) continue;
+					EngineCore.Send(a.gameObject, trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? (object)b : new Collision());
+					EngineCore.Send(b.gameObject, trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? (object)a : new Collision());
+				}
+			contacts = now;
+		}
+
+		// Each shape is a core (point, segment or box) grown by a radius; the closest points of two convex cores are found by
+		// projecting back and forth between them (exact at once when one core is a point).
+		static bool Touch(Collider a, Collider b)
+		{
+			Vector3 q = b.Core(a.bounds.center), p = a.Core(q);
+			for (int k = 0; k < 20; k++) { q = b.Core(p); p = a.Core(q); }
+			return (p - q).magnitude <= a.Radius + b.Radius + 1e-3f;
+		}
 
 		// Ray against a sphere along a unit direction; as in Unity, a ray starting inside does not hit.
 		internal static bool RaySphere(Vector3 o, Vector3 d, Vector3 c, float r, out float t)
@@ -84,6 +143,11 @@ namespace UnityEngine
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		internal virtual bool Intersect(Vector3 o, Vector3 d, out float t, out Vector3 n) { t = 0f; n = Vector3.zero; return false; }
 		internal float MaxScale { get { Vector3 s = transform.lossyScale; return Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
+		static int s_ids;
+		internal readonly int id = ++s_ids;
+		// The point of the shape's core nearest to p, and the radius around the core; a negative radius: no shape to touch.
+		internal virtual Vector3 Core(Vector3 p) { return p; }
+		internal virtual float Radius { get { return -1f; } }
 	}
 
 	public class SphereCollider : Collider
@@ -91,6 +155,8 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public override Bounds bounds { get { float r = radius * MaxScale; return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2f); } }
+		internal override Vector3 Core(Vector3 p) { return transform.TransformPoint(center); }
+		internal override float Radius { get { return radius * MaxScale; } }
 		internal override bool Intersect(Vector3 o, Vector3 d, out float t, out Vector3 n)
 		{
 			Vector3 c = transform.TransformPoint(center);
@@ -105,6 +171,12 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+		internal override Vector3 Core(Vector3 p)
+		{
+			Vector3 l = transform.InverseTransformPoint(p), min = center - size * 0.5f, max = center + size * 0.5f;
+			return transform.TransformPoint(new Vector3(Mathf.Clamp(l.x, min.x, max.x), Mathf.Clamp(l.y, min.y, max.y), Mathf.Clamp(l.z, min.z, max.z)));
+		}
+		internal override float Radius { get { return 0f; } }
 		// Slab test in the box's local space; t stays in world units because the local direction is not renormalized.
 		internal override bool Intersect(Vector3 o, Vector3 d, out float t, out Vector3 n)
 		{
@@ -148,6 +220,14 @@ namespace UnityEngine
 				return new Bounds(transform.TransformPoint(center), Vector3.Scale(s, transform.lossyScale));
 			}
 		}
+		internal override Vector3 Core(Vector3 p)
+		{
+			Vector3 axis = Vector3.zero;
+			axis[direction] = Math.Max(0f, height * 0.5f - radius);
+			Vector3 a = transform.TransformPoint(center - axis), ba = transform.TransformPoint(center + axis) - a;
+			return a + ba * (ba.sqrMagnitude > 1e-9f ? Mathf.Clamp01(Vector3.Dot(p - a, ba) / ba.sqrMagnitude) : 0f);
+		}
+		internal override float Radius { get { return radius * MaxScale; } }
 		internal override bool Intersect(Vector3 o, Vector3 d, out float t, out Vector3 n)
 		{
 			Vector3 axis = Vector3.zero;

@@ -59,7 +59,7 @@ public class DebugTests : IDisposable
 	public void MissionTestRunsTheChosenMission()
 	{
 		Open("mission_test_scene", "Mission_Test_Script");
-		Program.Play("click 2: BOSS!> m3_title - chapter 1 - time limit (0) =NotUsed - 2 waves");
+		Program.Play("click 2: BOSS!> The boss - chapter 1 - time limit (0) =NotUsed - 2 waves");
 		Assert.True(TestGame.Until(() => TestGame.Loaded("PlayerEngine")));
 		Assert.Equal("m3", SessionData.instance.missionData.id_string);
 	}

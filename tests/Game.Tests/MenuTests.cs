@@ -72,10 +72,10 @@ public class MenuTests
 	{
 		Menu();
 		Flash("get_location_mission location_1 elite");
-		Assert.Equal("_root.showMission(\"location_1\", \"m6_title\", \"m6_desc\", \"weapon_sniper_rifle_01\", \"elite\", \"m6\")", Last());
+		Assert.Equal("_root.showMission(\"location_1\", \"Helicopter\", \"Hold out for 60 seconds.\", \"weapon_sniper_rifle_01\", \"elite\", \"m6\")", Last());
 		// Any type but elite shows the current mission.
 		Flash("get_location_mission location_1 bogus");
-		Assert.Equal("_root.showMission(\"location_1\", \"m5_title\", \"m5_desc\", \"weapon_assault_rifle_01\", \"bogus\", \"m5\")", Last());
+		Assert.Equal("_root.showMission(\"location_1\", \"Tank attack\", \"Destroy the tank and kill the rocketeer.\", \"weapon_assault_rifle_01\", \"bogus\", \"m5\")", Last());
 		NoErrors();
 
 		Flash("play_location_mission location_1 normal");
@@ -103,7 +103,7 @@ public class MenuTests
 		Assert.Equal((10, 2), (SaveManager.inventory.GetItemByID("medikit_01").Quantity, SaveManager.inventory.GetItemByID("airstrike_02").Quantity));
 		// The exchange costs 10 gold (the balance stops at 0) and gives 1000 cash.
 		Flash("buy_bank_item sc_exchange_01");
-		Assert.Equal("_global.setPlayerInfo(1, 0, 1100, 0, \"rank_1\", 75)", Last());
+		Assert.Equal("_global.setPlayerInfo(1, 0, 1100, 0, \"Private\", 75)", Last());
 		Flash("buy_equip armor_02 100 0 0");
 		Assert.Equal("_global.setPlayerBackpack(\"weapon_assault_rifle_01\", \"weapon_sniper_rifle_01\", \"armor_02\")", Last());
 
@@ -111,7 +111,7 @@ public class MenuTests
 		Flash("update_store_item nothing");
 		Assert.Equal("_global.setPlayerBackpack(\"weapon_assault_rifle_01\", \"weapon_sniper_rifle_01\", \"armor_02\")", Last());
 		Flash("update_store_item weapon_shotgun_03");
-		Assert.StartsWith("_global.setStoreItem(\"weapons\", \"weapon_shotgun_03\", 1, \"weapon_shotgun_03_name\", 2, \"0\", \"weapon_shotgun_03\", \"\", \"\", \"\", 0, \"inventory\"", Last());
+		Assert.StartsWith("_global.setStoreItem(\"weapons\", \"weapon_shotgun_03\", 1, \"Shotgun\", 2, \"0\", \"weapon_shotgun_03\", \"\", \"\", \"\", 0, \"inventory\"", Last());
 		NoErrors();
 	}
 
@@ -187,7 +187,7 @@ public class MenuTests
 		// The rating box's OK pays 5 gold.
 		Flash("message_box_button_pressed 1 rategame");
 		Program.Wait(0.5f);
-		Assert.Equal("_global.setPlayerInfo(1, 15, 1000, 0, \"rank_1\", 75)", Last());
+		Assert.Equal("_global.setPlayerInfo(1, 15, 1000, 0, \"Private\", 75)", Last());
 
 		Flash("openfeint_pressed", "request_exitprompt");
 		Assert.Equal("_global.runMessageBox(\"EXIT\", \"Do you want to quit the game?\", \"OK\", \"Cancel\", \"true\", \"exitprompt\")", Last());
@@ -234,7 +234,7 @@ public class MenuTests
 		Assert.True(SaveManager.weaponInstances.GetItemByID("weapon_assault_rifle_01").hasPart("part_scope_01"));
 		// m5 passed: location_1 is at m6, which chapter 2 opens.
 		Flash("get_location_mission location_1 normal");
-		Assert.StartsWith("_root.showMission(\"location_1\", \"m6_title\"", Last());
+		Assert.StartsWith("_root.showMission(\"location_1\", \"Helicopter\"", Last());
 
 		// A save that cannot be read starts over from the initial values.
 		File.WriteAllText(Path.Combine(work, "modwarsniper_save.dat"), "garbage");
