@@ -29,6 +29,10 @@ static partial class Scenes
 		Make.Obj("Realtime").AddComponent<Realtime>();
 		Make.Obj("MusicController").AddComponent<MusicController>().m_sources = Make.Sounds("level_" + number + "_music", 2);
 		Make.Obj("GameplayManager").AddComponent<GameplayManager>();
+		// The ground, its top level with the positions' floor: what falls comes to rest on it.
+		BoxCollider ground = Make.Obj("ground").AddComponent<BoxCollider>();
+		ground.center = new Vector3(0f, -0.5f, 0f);
+		ground.size = new Vector3(400f, 1f, 400f);
 
 		GameObject engine = Make.Obj("PlayerEngine");
 		Transform et = engine.transform;
@@ -64,7 +68,29 @@ static partial class Scenes
 		manager.m_wavesFilename = "waves";
 		manager.m_humanHitEffectPrefab = Effect("hit_effect");
 		NavMesh(number);
+		Airstrike();
 		Vehicles(number, manager);
+	}
+
+	// The airstrike: a marker point on each fire node of the walkway (marker points are struck first, one bomb each),
+	// the plane that flies over, and the bombs' explosion.
+	static void Airstrike()
+	{
+		GameObject strike = Make.Obj("Airstrike");
+		foreach (Transform node in GameObject.Find("nav_mesh").transform)
+		{
+			if (node.GetComponent<NavigationNode>().m_isFireNode)
+			{
+				Make.Obj("Marker_" + node.name, strike.transform).transform.position = node.position;
+			}
+		}
+		AirstrikePoints points = strike.AddComponent<AirstrikePoints>();
+		points.airstrikePlaneObject = Make.Obj("airstrike_plane");
+		Make.Anim(points.airstrikePlaneObject, "fly_over", 3f);
+		points.airstrikePlaneObject.active = false;
+		FakeStrike fakeStrike = strike.AddComponent<FakeStrike>();
+		fakeStrike.m_explosionPrefab = Blast("airstrike_explosion");
+		fakeStrike.m_explosionsCount = strike.transform.childCount;
 	}
 
 	// The soldiers' walkway: two spawn nodes at the back, then rows of far, middle and near fire nodes,
@@ -165,7 +191,7 @@ static partial class Scenes
 		Make.Path(t, "popupSubtleHint").AddComponent<PopupSubtleHint>();
 		foreach (string name in new[] { "messageVeryHigh", "messageHigh", "messageMedium", "messageLow" })
 		{
-			Make.Anim(Make.Text(t, name).gameObject, "appearance", 0.5f);
+			Make.Anim(Make.Text(t, name).gameObject, "appearance", 0.5f, "messageFlashing", 0.5f);
 		}
 		Make.Sprite<PackedSprite>(t, "messageEffect");
 
@@ -199,6 +225,7 @@ static partial class Scenes
 		controls.m_pauseMenu = pause.gameObject;
 		controls.m_popupBuyItem = BuyItemPopup();
 		controls.m_popupBuyIAP = BuyIAPPopup();
+		controls.m_popupBuyItem.GetComponent<PopupBuyItem>().m_popupBuyIAP = controls.m_popupBuyIAP;
 	}
 
 	// A popup prefab: its script, camera, title, close button and the named buttons with their texts.
@@ -245,10 +272,8 @@ static partial class Scenes
 		Make.Anim(Make.Sprite<UIButton>(t, "MapCamera/popupSubtleHint/button").gameObject, "appearance", 0.5f);
 		Make.Text(t, "MapCamera/popupSubtleHint/button/message");
 		Make.Path(t, "MapCamera/popupSubtleHint").AddComponent<PopupSubtleHint>();
-		Money(t);
+		Money(t, "money/soft", "money/hard", "item/soft", "item/hard");
 		Make.Text(t, "item/nameBack/nameText");
-		Make.Text(t, "item/soft/value");
-		Make.Text(t, "item/hard/value");
 		Make.Sprite<SimpleSprite>(t, "item/image");
 		Wire(popup, "item/buttonOk", "Buy", "buttonBank", "GotoBank");
 		return popup.gameObject;
@@ -258,8 +283,16 @@ static partial class Scenes
 	{
 		PopupBuyIAP popup = Popup<PopupBuyIAP>("popupBuyIAP");
 		Transform t = popup.transform;
-		Money(t);
-		Make.Path(t, "items");
+		Money(t, "money/soft", "money/hard");
+		// A slot for each bank pack: its button (named after the pack when shown), name and picture.
+		for (int i = 0; i < Config.IAP_List.Items.Count; i++)
+		{
+			Make.Sprite<UIButton>(t, "items/slot_" + i + "/button");
+			Make.Text(t, "items/slot_" + i + "/button/text");
+			Make.Text(t, "items/slot_" + i + "/nameBack/nameText");
+			Make.Sprite<SimpleSprite>(t, "items/slot_" + i + "/image");
+		}
+		popup.m_popupIAPResult = IAPResultPopup();
 		Make.Text(t, "messageText");
 		Make.Text(t, "resultText");
 		Make.Sprite<PackedSprite>(t, "waitAnim/back");
@@ -268,10 +301,22 @@ static partial class Scenes
 		return popup.gameObject;
 	}
 
-	static void Money(Transform t)
+	static GameObject IAPResultPopup()
 	{
-		Make.Text(t, "money/soft/quantity");
-		Make.Text(t, "money/hard/quantity");
+		PopupIAPResult popup = Popup<PopupIAPResult>("popupIAPResult", "buttonAction");
+		Make.Text(popup.transform, "message");
+		Wire(popup, "buttonAction", "Action");
+		return popup.gameObject;
+	}
+
+	// Each currency figure: its digits and the padded text behind them.
+	static void Money(Transform t, params string[] groups)
+	{
+		foreach (string group in groups)
+		{
+			Make.Text(t, group + "/quantity");
+			Make.Text(t, group + "/back");
+		}
 	}
 
 	// A visual effect prefab (hit, explosion): a renderer and a short clip.
@@ -318,6 +363,9 @@ static partial class Scenes
 		data.GrenadePrefab = Projectile("grenade");
 		data.GrenadePrefab.AddComponent<GrenadeHandler>();
 		data.RocketPrefab = Projectile("rocket");
+		// The ragdoll an explosion's kill falls as: the bones of a skeleton, the spine's body taking the push.
+		data.RagdollPrefab = Skeleton("ragdoll");
+		data.RagdollPrefab.transform.FindChild("Bip01/Bip01 Pelvis/Bip01 Spine2").gameObject.AddComponent<Rigidbody>();
 		EngineHost.RegisterResource("Enemy/EnemiesManagerData", data);
 
 		// One soldier type per enemy in enemies.xml, each with its own model.
@@ -338,10 +386,17 @@ static partial class Scenes
 		projectile.AddComponent<SphereCollider>().radius = 0.1f;
 		Projectile behaviour = projectile.AddComponent<Projectile>();
 		behaviour.m_damage = 20f;
-		GameObject explosion = Effect(name + "_explosion");
-		explosion.AddComponent<Explosion>();
-		behaviour.m_explosionPrefab = explosion;
+		behaviour.m_explosionPrefab = Blast(name + "_explosion");
 		return projectile;
+	}
+
+	// An explosion: the effect with its growing damage sphere, gone after 2 s.
+	static GameObject Blast(string name)
+	{
+		GameObject explosion = Effect(name);
+		explosion.AddComponent<Explosion>();
+		explosion.AddComponent<Autodestruct>().m_time = 2f;
+		return explosion;
 	}
 
 	// A soldier: a model and a skeleton with the bones the scripts look up, and one clip per clip list.
@@ -374,8 +429,9 @@ static partial class Scenes
 		Transform spine = Make.Path(root.transform, "Bip01/Bip01 Pelvis/Bip01 Spine2").transform;
 		spine.localPosition = new Vector3(0f, 0f, 0.3f);
 		Make.Path(spine, "Bip01 Head").transform.localPosition = new Vector3(0f, 0f, 0.5f);
-		Make.Path(spine, "Bip01 L Hand");
-		Make.Path(spine, "Bip01 R Hand");
+		// The hands are up beside the head, clear of the body and head colliders, as a grenade or a rocket leaves them.
+		Make.Path(spine, "Bip01 L Hand").transform.localPosition = new Vector3(-0.5f, 0f, 0.5f);
+		Make.Path(spine, "Bip01 R Hand").transform.localPosition = new Vector3(0.5f, 0f, 0.5f);
 		root.transform.position = new Vector3(0f, 0.9f, 0f);
 		root.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 		return root;

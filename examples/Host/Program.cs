@@ -67,9 +67,9 @@ static class Program
 		}
 	}
 
-	// What the player sees of the enemies, so that a script can aim: each part a shot can hit of a living enemy,
-	// and each standing cover, in front of the main camera and on the screen, at its offset in px from the
-	// crosshair in the screen's centre (x right, y up, rounded to 10); printed when the set changes.
+	// What the player sees of the enemies, so that a script can aim: the parts a shot can hit of each living enemy
+	// (a jeep's driver and gunner apart) and of each standing cover, in front of the main camera and on the screen,
+	// at their offsets in px from the crosshair in the screen's centre (x right, y up); printed when the set changes.
 	static string sight = string.Empty;
 	static int enemies;
 	static readonly Dictionary<EnemyInstance, string> names = new Dictionary<EnemyInstance, string>();
@@ -82,8 +82,8 @@ static class Program
 		{
 			return;
 		}
-		string lines = string.Empty;
-		foreach (EnemyInstance enemy in EnemiesManager.Instance.ActiveEnemies)
+		Dictionary<object, string[]> seen = new Dictionary<object, string[]>();
+		foreach (EnemyInstance enemy in EnemiesManager.Instance.ActiveEnemies.FindAll(e => !e.IsDead()))
 		{
 			if (!names.ContainsKey(enemy))
 			{
@@ -94,9 +94,10 @@ static class Program
 				float health = part.enemyBase.GetHealthPercentage();
 				if (health > 0f && part.collider != null)
 				{
-					string name = names[enemy] + " " + (part.enemyBase is Component c && c.gameObject != enemy.gameObject ? c.name + " " : string.Empty);
-					alive[part.enemyBase] = name.TrimEnd();
-					lines += Seen(camera, name + part.name, part.collider.bounds.center, ", health " + Mathf.RoundToInt(health * 100f) + "%");
+					Component life = (Component)part.enemyBase;
+					alive[life] = names[enemy] + (life.gameObject != enemy.gameObject ? " " + life.name : string.Empty);
+					string label = part.collider is BoxCollider ? part.name : part.bodyPart.ToString().ToLower();
+					Seen(seen, life, camera, part.collider.bounds.center, label, ", health " + Mathf.RoundToInt(health * 100f) + "%");
 				}
 			}
 		}
@@ -104,9 +105,17 @@ static class Program
 		{
 			if (!cover.Exploded)
 			{
-				alive[cover] = cover.name;
-				lines += Seen(camera, cover.name, cover.GetComponentInChildren<Explosive>().collider.bounds.center, string.Empty);
+				if (!alive.ContainsKey(cover))
+				{
+					alive[cover] = "#" + ++enemies + " " + cover.name.Replace("(Clone)", string.Empty);
+				}
+				Seen(seen, cover, camera, cover.GetComponentInChildren<Explosive>().collider.bounds.center, "cover", string.Empty);
 			}
+		}
+		string lines = string.Empty;
+		foreach (KeyValuePair<object, string[]> one in seen)
+		{
+			lines += "[screen] " + alive[one.Key] + ": " + one.Value[0] + " px from the crosshair, " + one.Value[1] + "\n";
 		}
 		if (lines != sight)
 		{
@@ -115,14 +124,14 @@ static class Program
 		}
 	}
 
-	static string Seen(Camera camera, string name, Vector3 at, string health)
+	static void Seen(Dictionary<object, string[]> seen, object life, Camera camera, Vector3 at, string label, string health)
 	{
 		Vector3 p = camera.WorldToScreenPoint(at);
-		if (p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height)
+		if (p.z > 0f && p.x >= 0f && p.y >= 0f && p.x <= Screen.width && p.y <= Screen.height)
 		{
-			return string.Empty;
+			string offset = label + " " + Mathf.RoundToInt(p.x - Screen.width / 2f) + "," + Mathf.RoundToInt(p.y - Screen.height / 2f);
+			seen[life] = seen.TryGetValue(life, out string[] parts) ? new[] { parts[0] + ", " + offset, parts[1] } : new[] { offset, Mathf.RoundToInt(p.z) + " m" + health };
 		}
-		return string.Format("[screen] {0} at {1},{2} px from the crosshair, {3} m{4}\n", name, Math.Round((p.x - Screen.width / 2f) / 10f) * 10, Math.Round((p.y - Screen.height / 2f) / 10f) * 10, Mathf.RoundToInt(p.z), health);
 	}
 
 	// Each enemy (or part with a life of its own, as a jeep's driver) and each cover shown: its end as it happens.
@@ -131,9 +140,11 @@ static class Program
 		foreach (KeyValuePair<object, string> one in new List<KeyValuePair<object, string>>(alive))
 		{
 			bool gone = (UnityEngine.Object)one.Key == null;
-			if (gone || (one.Key is EnemyCover cover ? cover.Exploded : ((IEnemyTarget)one.Key).GetHealthPercentage() <= 0f))
+			bool dead = one.Key is EnemyCover cover ? cover.Exploded : ((IEnemyTarget)one.Key).GetHealthPercentage() <= 0f;
+			if (gone || dead)
 			{
-				Console.Write(gone ? string.Empty : "[fate] " + one.Value + (one.Key is EnemyCover ? " blown\n" : " killed\n"));
+				bool man = one.Key is EnemyBehaviourHuman || one.Key is DriverBehaviour || one.Key is CarShooterBehaviour;
+				Console.Write(!dead ? string.Empty : "[fate] " + one.Value + (one.Key is EnemyCover ? " blown\n" : man ? " killed\n" : " destroyed\n"));
 				alive.Remove(one.Key);
 			}
 		}
@@ -176,7 +187,8 @@ static class Program
 			case "drag":
 				string[] delta = rest.Split(' ');
 				Drag(float.Parse(delta[0]), float.Parse(delta[1]));
-				EngineHost.Step(FRAME);
+				// The view glides on after the finger lifts (the recognizer halves its offset each frame): let it settle.
+				Wait(8 * FRAME);
 				Sight();
 				return true;
 			case "click":

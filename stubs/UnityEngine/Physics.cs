@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics, Collider (Sphere, Box, Capsule, Mesh), Rigidbody, RaycastHit, Collision, ForceMode, CollisionDetectionMode: raycasts against enabled sphere, box and capsule colliders; a plain step that moves bodies and reports contacts (no collision response).
+// Stand-in for UnityEngine.Physics, Collider (Sphere, Box, Capsule, Mesh), Rigidbody, RaycastHit, Collision, ForceMode, CollisionDetectionMode: raycasts against enabled sphere, box and capsule colliders; a plain step that moves bodies, reports contacts and stops a body where it meets a solid collider.
 using System;
 using System.Collections.Generic;
 
@@ -72,11 +72,12 @@ namespace UnityEngine
 
 		// One fixed step: each non-kinematic body falls (useGravity) and moves by its velocity. Then each pair of enabled colliders
 		// that starts to touch sends, to both objects, OnTriggerEnter (one is a trigger, a body is involved) or OnCollisionEnter
-		// (a non-kinematic body is involved); bodies pass through each other.
+		// (a non-kinematic body is involved); a moving body that touches a solid collider goes back to where it was and stops.
 		internal static void Step(float dt)
 		{
 			List<Collider> all = new List<Collider>();
 			List<Rigidbody> bodies = new List<Rigidbody>();
+			Dictionary<Rigidbody, Vector3> before = new Dictionary<Rigidbody, Vector3>();
 			foreach (GameObject g in EngineCore.SceneObjects())
 			{
 				if (!g.m_active) continue;
@@ -84,6 +85,7 @@ namespace UnityEngine
 				if (own != null && !own.isKinematic)
 				{
 					if (own.useGravity) own.velocity += Gravity * dt;
+					before[own] = g.transform.position;
 					g.transform.position += own.velocity * dt;
 				}
 				foreach (Component c in g.comps)
@@ -105,6 +107,8 @@ namespace UnityEngine
 					long key = Key(a, b);
 					if (ReferenceEquals(ra, rb) || (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic))) continue;
 					if (ignoredLayers[a.gameObject.layer & 31, b.gameObject.layer & 31] || ignored.Contains(key) || !Touch(a, b)) continue;
+					foreach (Rigidbody r in new[] { ra, rb })
+						if (!trigger && r != null && before.TryGetValue(r, out Vector3 at)) { r.transform.position = at; r.velocity = Vector3.zero; }
 					now.Add(key);
 					if (contacts.Contains(key)) continue;
 					EngineCore.Send(a.gameObject, trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? (object)b : new Collision());

@@ -19,7 +19,7 @@ public class MissionTests
 
 	// A fresh start plays the first mission of the first location; with earlier missions passed, the
 	// location's current mission is run as the map's play button does. Ends once the tap leaves the loading screen.
-	static void Mission(int passed = 0)
+	static void Mission(int passed = 0, int location = 0)
 	{
 		TestGame.Fresh();
 		EngineHost.LoadScene("Intro");
@@ -30,7 +30,7 @@ public class MissionTests
 			{
 				SaveManager.instance.IncreaseLocationCurrentMissionIndex("location_0");
 			}
-			SessionData.instance.RunLevel(Config.instance.allLocationData[0].currentMission, false);
+			SessionData.instance.RunLevel(Config.instance.allLocationData[location].currentMission, false);
 			Assert.True(TestGame.Until(() => !TestGame.Loaded("PlayerEngine")));
 			Tap();
 		}
@@ -317,5 +317,106 @@ public class MissionTests
 		Program.Play("release fireButton");
 		Assert.Equal(TextManager.getString("gameplay_no_ammo"), Text("messageHigh"));
 		Assert.Equal(TextManager.getString("gameplay_goto_ammo_box"), Text("messageLow"));
+	}
+
+	static T Type<T>(string name) where T : EnemyTypeData
+	{
+		return (T)Resources.Load("Enemy/Type/" + name, typeof(EnemyTypeData));
+	}
+
+	static float Distance(string name)
+	{
+		return Vector3.Distance(GameObject.Find(name).transform.position, Player.transform.position);
+	}
+
+	[Fact]
+	public void AtTheDispenserTheReserveRefillsAClipAtATimeOnlyInCover()
+	{
+		// m4 starts at position 0, left of the dispenser at 1.
+		Mission(3);
+		// No reserve left: the total is what the clip holds.
+		WeaponParameters p = Weapon.getCurrentParams();
+		int clip = p.m_bulletsCount = Weapon.GetBullets();
+		Program.Wait(0.1f);
+		Assert.False(GameObject.Find("HUD/moveRightButton/rightAmmoIcon").GetComponent<UIButton>().IsHidden());
+		Program.Play("press moveRightButton");
+		Program.Wait(1.2f + p.m_refillOneAmmoTime);
+		Assert.True(PlayerEngineBehaviour.Instance.IsRefillerHere());
+		Assert.Equal(clip, p.m_bulletsCount);
+		Program.Play("press coverButton");
+		Program.Wait(0.7f + p.m_refillOneAmmoTime);
+		Assert.Equal(clip + p.m_clipSize, p.m_bulletsCount);
+		Program.Wait(0.1f);
+		Assert.Equal(p.m_clipSize.ToString(), Text("reloadButton/clipCounter"));
+	}
+
+	[Fact]
+	public void TheAirstrikeKillsThroughItsBlastsAndWithNoneLeftAndNoMoneyTheBankEndsUnpaid()
+	{
+		Mission(3);
+		// A soldier standing at one of the fire nodes, where the level's airstrike marks its targets.
+		Transform[] marks = GameObject.Find("Airstrike").GetComponentsInChildren<Transform>();
+		EnemyInstance soldier = null;
+		Assert.True(TestGame.Until(() => (soldier = EnemiesManager.Instance.ActiveEnemies.Find(e => !e.IsDead() && Array.Exists(marks, m => m.name.StartsWith("Marker") && Vector3.Distance(m.position, e.transform.position) < 0.5f))) != null, 30f));
+		UIButton airstrike = GameObject.Find("airstrike_02").GetComponent<UIButton>();
+		Program.Play("release airstrike_02");
+		Assert.Equal(0, Quantity("airstrike_02"));
+		Program.Wait(0.1f);
+		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, airstrike.controlState);
+		Assert.True(TestGame.Until(() => TestGame.Loaded("airstrike_explosion(Clone)"), 2f));
+		Assert.True(TestGame.Until(() => soldier.IsDead(), 5f));
+		Assert.True(SessionData.instance.kill_human > 0);
+		Assert.True(TestGame.Until(() => airstrike.controlState == UIButton.CONTROL_STATE.NORMAL, 5f));
+
+		// The airstrike costs hard currency: with none, the bank offers a pack, and billing answers unpaid.
+		SaveManager.instance.hardCurrency = 0;
+		Program.Play("release airstrike_02");
+		Assert.True(TestGame.Loaded("popupBuyIAP(Clone)"));
+		Program.Play("release popupBuyIAP(Clone)/items/slot_0/hc_pack_01");
+		Assert.True(TestGame.Until(() => TestGame.Loaded("popupIAPResult(Clone)"), 5f));
+		Program.Wait(0.1f);
+		Assert.Equal(TextManager.getString("iap_result_message_fail"), GameObject.Find("popupIAPResult(Clone)/message").GetComponent<SpriteText>().Text);
+		Program.Play("release buttonAction");
+		Assert.Equal((0, 0), (SaveManager.instance.hardCurrency, Quantity("airstrike_02")));
+	}
+
+	[Fact]
+	public void ASoldiersGrenadeLandsByThePlayerAndItsBlastHurts()
+	{
+		Mission();
+		EnemyTypeDataHuman soldier = Type<EnemyTypeDataHuman>("rebel1_1");
+		soldier.m_grenadeProbability = 1f;
+		soldier.m_shotDamage = 0f;
+		Assert.True(TestGame.Until(() => TestGame.Loaded("grenade(Clone)"), 30f));
+		Assert.True(TestGame.Until(() => TestGame.Loaded("grenade_explosion(Clone)"), 5f));
+		Assert.InRange(Distance("grenade_explosion(Clone)"), 0f, 2f);
+		Program.Wait(0.2f);
+		Assert.Equal(100 - (int)soldier.GrenadeDamage, Player.armorPercent);
+	}
+
+	[Fact]
+	public void OutOfTimeATimedMissionIsLost()
+	{
+		Mission(3, 1);
+		Assert.Equal(MissionData.TimeLimit.Loose, SessionData.instance.missionData.TimeLimitType);
+		Player.SetInvulnerable(true);
+		Assert.True(TestGame.Until(() => GameplayManager.m_Instance.status != GameplayManager.Status.Playing, 125f));
+		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+		Assert.Equal(TextManager.getString("recap_fail_reason_time_out"), SessionData.instance.failReason);
+		Assert.InRange(SessionData.instance.time, SessionData.instance.missionData.TimeLimitValue - 1f, SessionData.instance.missionData.TimeLimitValue);
+		Assert.Equal("00:00", Text("timer"));
+	}
+
+	[Fact]
+	public void ARocketeerWarnsOfHisRocketThatFliesToThePlayerAndHurts()
+	{
+		Mission(3, 1);
+		Type<EnemyTypeDataTank>("tank_1").m_shotDamage = 0f;
+		Assert.True(TestGame.Until(() => Text("messageHigh") == TextManager.getString("missile_threat"), 40f));
+		Assert.True(TestGame.Until(() => Text("messageHigh") == TextManager.getString("missile_launch"), 3f));
+		// A rocket that meets the tank on its way blows up there; the first to get through hits the player.
+		Assert.True(TestGame.Until(() => TestGame.Loaded("rocket_explosion(Clone)") && Distance("rocket_explosion(Clone)") < 2f, 40f));
+		Program.Wait(0.2f);
+		Assert.Equal(100 - (int)Type<EnemyTypeDataHuman>("rocketeer_1").ShotDamage, Player.armorPercent);
 	}
 }
