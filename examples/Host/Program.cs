@@ -20,6 +20,9 @@ static class Program
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		string work = Path.GetFullPath(Environment.GetEnvironmentVariable("HOST_WORK") ?? "run");
+		// The game runs in the work folder: a content folder named relative to where the host starts is made whole.
+		string content = Environment.GetEnvironmentVariable("CONTENT_ROOT");
+		Environment.SetEnvironmentVariable("CONTENT_ROOT", content != null ? Path.GetFullPath(content) : null);
 		Directory.CreateDirectory(work);
 		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
 		SpriteText.TextChanged = text => Console.WriteLine("[hud] " + text.name + ": " + text.Text);
