@@ -91,13 +91,11 @@ public class AudioManager : MonoBehaviour
 
 	public static void Play(AudioClip clip)
 	{
-		if (clip != null)
-			Instance.m_source.PlayOneShot(clip);
+		Instance.m_source.PlayOneShot(clip);
 	}
 
 	public static void PlayAtPoint(AudioClip clip, Vector3 point)
 	{
-		if (clip != null)
-			AudioSource.PlayClipAtPoint(clip, point);
+		AudioSource.PlayClipAtPoint(clip, point);
 	}
 }

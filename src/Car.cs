@@ -38,10 +38,6 @@ public class Car : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		if (m_body == null)
-		{
-			return;
-		}
 		float steerAngle = steer * m_maxSteerAngle;
 		foreach (Transform wheel in frontWheels)
 		{

@@ -18,14 +18,14 @@ public class EnemyCoversPart : MonoBehaviour
 	public void init()
 	{
 		Transform cover = transform;
-		while (cover != null && cover.GetComponent<EnemyCover>() == null)
+		while (cover.GetComponent<EnemyCover>() == null)
 		{
 			cover = cover.parent;
 		}
 		foreach (Explosive explosive in GetComponentsInChildren<Explosive>())
 		{
 			explosive.m_health *= m_healthCoeff;
-			if (explosive.m_listener == null && cover != null)
+			if (explosive.m_listener == null)
 			{
 				explosive.m_listener = cover.gameObject;
 			}

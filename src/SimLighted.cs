@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Tints the renderers below a root with the SimLightsManager's light each frame; does nothing
-/// while the level has no manager or before Init.
+/// while the level has no manager.
 /// </summary>
 public class SimLighted : MonoBehaviour
 {
@@ -16,7 +16,7 @@ public class SimLighted : MonoBehaviour
 	void Update()
 	{
 		SimLightsManager manager = SimLightsManager.Instance;
-		if (manager == null || m_renderers == null)
+		if (manager == null)
 		{
 			return;
 		}
@@ -24,10 +24,7 @@ public class SimLighted : MonoBehaviour
 		Color color = manager.CurrentColor;
 		foreach (Renderer litRenderer in m_renderers)
 		{
-			if (litRenderer)
-			{
-				litRenderer.material.color = color;
-			}
+			litRenderer.material.color = color;
 		}
 	}
 }

@@ -38,12 +38,4 @@ public class SimLightsManager : MonoBehaviour
 	{
 		s_instance = this;
 	}
-
-	void OnDestroy()
-	{
-		if (s_instance == this)
-		{
-			s_instance = null;
-		}
-	}
 }

@@ -19,7 +19,6 @@ static partial class Scenes
 	{
 		EngineHost.RegisterScene("level_1", () => Level(1));
 		EngineHost.RegisterScene("level_2", () => Level(2));
-		EngineHost.RegisterScene("hud2_scene", Hud);
 	}
 
 	// A mission level: the player's positions, the player, camera, managers and the enemies' paths.
@@ -188,7 +187,7 @@ static partial class Scenes
 		Make.Sprite<PackedSprite>(t, "tutorialArrow");
 		Make.Anim(Make.Sprite<UIButton>(t, "popupSubtleHint/button").gameObject, "appearance", 0.5f);
 		Make.Text(t, "popupSubtleHint/button/message");
-		Make.Path(t, "popupSubtleHint").AddComponent<PopupSubtleHint>();
+		Make.Add<PopupSubtleHint>(t, "popupSubtleHint");
 		foreach (string name in new[] { "messageVeryHigh", "messageHigh", "messageMedium", "messageLow" })
 		{
 			Make.Anim(Make.Text(t, name).gameObject, "appearance", 0.5f, "messageFlashing", 0.5f);
@@ -271,7 +270,7 @@ static partial class Scenes
 		Transform t = popup.transform;
 		Make.Anim(Make.Sprite<UIButton>(t, "MapCamera/popupSubtleHint/button").gameObject, "appearance", 0.5f);
 		Make.Text(t, "MapCamera/popupSubtleHint/button/message");
-		Make.Path(t, "MapCamera/popupSubtleHint").AddComponent<PopupSubtleHint>();
+		Make.Add<PopupSubtleHint>(t, "MapCamera/popupSubtleHint");
 		Money(t, "money/soft", "money/hard", "item/soft", "item/hard");
 		Make.Text(t, "item/nameBack/nameText");
 		Make.Sprite<SimpleSprite>(t, "item/image");
@@ -365,7 +364,7 @@ static partial class Scenes
 		data.RocketPrefab = Projectile("rocket");
 		// The ragdoll an explosion's kill falls as: the bones of a skeleton, the spine's body taking the push.
 		data.RagdollPrefab = Skeleton("ragdoll");
-		data.RagdollPrefab.transform.FindChild("Bip01/Bip01 Pelvis/Bip01 Spine2").gameObject.AddComponent<Rigidbody>();
+		Make.Add<Rigidbody>(data.RagdollPrefab.transform, "Bip01/Bip01 Pelvis/Bip01 Spine2");
 		EngineHost.RegisterResource("Enemy/EnemiesManagerData", data);
 
 		// One soldier type per enemy in enemies.xml, each with its own model.

@@ -34,8 +34,7 @@ static partial class Scenes
 		Transform t = root.transform;
 		Make.Anim(Make.Text(t, "loading_value", true).gameObject, "animBlinkingText", 0.8f);
 		Make.Text(t, "hint", true);
-		Make.Path(t, "background").AddComponent<Renderer>();
-		Make.Add<SimpleSprite>(t, "background");
+		Make.Sprite<SimpleSprite>(t, "background");
 		Make.Text(t, "loadingMissionRecap/recap_reason", true);
 		Make.Text(t, "loadingMissionRecap/base/title");
 		Make.Text(t, "loadingMissionRecap/recap_left", true);
@@ -56,8 +55,7 @@ static partial class Scenes
 		GameObject mapCamera = Make.Obj("MapCamera");
 		Make.Camera(mapCamera, false);
 		mapCamera.AddComponent<PixelPerfectCamera>();
-		GameObject map = Make.Obj("map_background", mapCamera.transform);
-		map.AddComponent<Renderer>();
+		GameObject map = Make.Add<Renderer>(mapCamera.transform, "map_background").gameObject;
 
 		GameObject music = Make.Obj("MusicController");
 		music.AddComponent<MusicController>().m_sources = Make.Sounds("menu_music", 1);

@@ -35,26 +35,16 @@ static partial class Scenes
 		Make.Obj("FPSCounter").AddComponent<FPSCounterBehaviour>().enabled = false;
 		// The blur that the debug menu switches is an image effect on the mission's camera, off at first.
 		GameObject camera = GameObject.Find("Main Camera");
-		if (camera != null && camera.GetComponent<BlurEffect>() == null)
+		if (camera != null)
 		{
 			camera.AddComponent<BlurEffect>().enabled = false;
 		}
-		PopupPauseMenu pause = GameObject.Find("HUD").GetComponent<HUD_ControlsEventsHandling>().m_pauseMenu.GetComponent<PopupPauseMenu>();
-		Wire(pause.transform, pause, "buttonDebug", "DebugMenu");
-		PopupDebugMenu debug = pause.m_debugMenu.GetComponent<PopupDebugMenu>();
+		// The debug menu's buttons, each calling the method it is named after, as the scene wires them.
+		PopupDebugMenu debug = GameObject.Find("HUD").GetComponent<HUD_ControlsEventsHandling>().m_pauseMenu.GetComponent<PopupPauseMenu>().m_debugMenu.GetComponent<PopupDebugMenu>();
 		foreach (string method in new[] { "Button1", "Button2", "Button3", "Button4", "Button5", "Debug_InstantWin", "RestartMission" })
 		{
-			Wire(debug.transform, debug, method, method);
-		}
-	}
-
-	// The popup's button at path calls the script's method, as the scene wires it.
-	static void Wire(Transform popup, MonoBehaviour script, string path, string method)
-	{
-		UIButton button = Make.Path(popup, path).GetComponent<UIButton>() ?? Make.Sprite<UIButton>(popup, path);
-		if (button.methodToInvoke == null)
-		{
-			button.scriptWithMethodToInvoke = script;
+			UIButton button = Make.Sprite<UIButton>(debug.transform, method);
+			button.scriptWithMethodToInvoke = debug;
 			button.methodToInvoke = method;
 		}
 	}

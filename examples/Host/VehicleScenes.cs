@@ -133,7 +133,7 @@ static partial class Scenes
 		GameObject helicopter = EngineHost.CreatePrefab("helicopter_1_mesh");
 		Transform t = helicopter.transform;
 		// The pitch sits behind the box that EnemyModelHelicopter puts over the whole model, where shots reach it.
-		Make.Path(t, "pitch_collider").AddComponent<Renderer>().transform.localPosition = new Vector3(0f, 0f, 3.3f);
+		Make.Add<Renderer>(t, "pitch_collider").transform.localPosition = new Vector3(0f, 0f, 3.3f);
 		Make.Path(t, "helicopter_body/Dummy_rocket_1").transform.localPosition = new Vector3(0f, -0.5f, -1.5f);
 		Make.Path(t, "helicopter_body/Dummy_rocket_2").transform.localPosition = new Vector3(0f, -0.5f, 1.5f);
 		Make.Path(t, "helicopter_gun/Dummy_splash");

@@ -50,7 +50,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 
 public class UIButton : AutoSpriteControlBase
 {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+	public enum CONTROL_STATE { NORMAL, ACTIVE, DISABLED }
 
 	public bool repeat;
 	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
@@ -97,7 +97,6 @@ public class UIButton : AutoSpriteControlBase
 
 public class UIStateToggleBtn : AutoSpriteControlBase
 {
-	public int StateNum { get; private set; }
 	// The script method the scene wires to the toggle, called by name on a tap.
 	public MonoBehaviour scriptWithMethodToInvoke;
 	public string methodToInvoke;
@@ -111,7 +110,6 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 
 	public void SetState(int s)
 	{
-		StateNum = s;
 	}
 }
 

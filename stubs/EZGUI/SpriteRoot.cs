@@ -87,13 +87,11 @@ public class SpriteMesh : ISpriteMesh
 	public Material material { get { return sprite.renderer != null ? sprite.renderer.material : null; } }
 	public Vector3[] vertices { get; private set; }
 	public Vector2[] uvs { get; private set; }
-	public Color[] colors { get; private set; }
 
 	public void Init()
 	{
 		UpdateVerts();
 		UpdateUVs();
-		UpdateColors(sprite.color);
 	}
 
 	public void UpdateVerts()
@@ -111,7 +109,6 @@ public class SpriteMesh : ISpriteMesh
 
 	public void UpdateColors(Color c)
 	{
-		colors = new Color[] { c, c, c, c };
 	}
 
 	public void Hide(bool tf)

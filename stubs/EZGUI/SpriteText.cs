@@ -1,11 +1,10 @@
-// Stand-in for EZ GUI's SpriteText: keeps its text, colour and hidden state, draws nothing.
+// Stand-in for EZ GUI's SpriteText: keeps its text and colour, draws nothing.
 using UnityEngine;
 
 public class SpriteText : MonoBehaviour
 {
 	public string text = string.Empty;
 	public Color color = Color.white;
-	bool hidden;
 	// Told of each change of text, as the screen would show it.
 	public static System.Action<SpriteText> TextChanged;
 
@@ -30,11 +29,5 @@ public class SpriteText : MonoBehaviour
 
 	public void Hide(bool tf)
 	{
-		hidden = tf;
-	}
-
-	public bool IsHidden()
-	{
-		return hidden;
 	}
 }

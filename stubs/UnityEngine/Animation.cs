@@ -1,16 +1,12 @@
-// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip and WrapMode: named clips with lengths whose state times advance each frame (no curves are sampled).
+// Stand-in for UnityEngine.Animation, AnimationState and AnimationClip: named clips with lengths whose state times advance each frame and stop at the end (no curves are sampled).
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	// A clip's wrap mode, set up by the host: Default and Once stop at the end, Loop goes on, ClampForever holds the last frame.
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
-
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	public class AnimationState
@@ -71,9 +67,7 @@ namespace UnityEngine
 			{
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;
-				WrapMode w = s.clip.wrapMode;
-				if (w == WrapMode.ClampForever) { if (s.time > s.length) s.time = s.length; }
-				else if ((w == WrapMode.Once || w == WrapMode.Default) && (s.time >= s.length || s.time < 0f)) { s.enabled = false; s.time = 0f; }
+				if (s.time >= s.length || s.time < 0f) { s.enabled = false; s.time = 0f; }
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.OSXEditor; } }
 		public static bool isEditor { get { return true; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+		public static ThreadPriority backgroundLoadingPriority { get; set; }
 
 		// The content server stand-in: reachable over the local network when CONTENT_ROOT names an existing folder.
 		public static NetworkReachability internetReachability
@@ -49,7 +49,5 @@ namespace UnityEngine
 			EngineHost.QuitRequested = true;
 			EngineCore.Broadcast("OnApplicationQuit", null);
 		}
-
-		internal static void Reset() { backgroundLoadingPriority = ThreadPriority.BelowNormal; }
 	}
 }

@@ -22,11 +22,11 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
-		public float panLevel { get; set; } = 1f;
+		public bool playOnAwake { get; set; }
+		public float panLevel { get; set; }
 		public AudioRolloffMode rolloffMode { get; set; }
-		public float minDistance { get; set; } = 1f;
-		public float maxDistance { get; set; } = 500f;
+		public float minDistance { get; set; }
+		public float maxDistance { get; set; }
 		public bool bypassEffects { get; set; }
 		public bool ignoreListenerVolume { get; set; }
 		public bool mute { get; set; }

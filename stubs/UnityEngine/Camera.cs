@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera: perspective/orthographic projection of points and rays; Camera.main is the first enabled camera tagged MainCamera.
+// Stand-in for UnityEngine.Camera: perspective projection of points and rays; Camera.main is the first enabled camera tagged MainCamera.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -6,9 +6,7 @@ namespace UnityEngine
 		// Vertical field of view in degrees.
 		public float fov { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		// Set up by the scene (the host): orthographic cameras project with orthographicSize.
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
+		public float orthographicSize { get; set; }
 		// The camera covers the whole screen.
 		public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 		public float pixelWidth { get { return Screen.width; } }
@@ -28,10 +26,10 @@ namespace UnityEngine
 		public void SetReplacementShader(Shader shader, string replacementTag) { }
 		public void ResetReplacementShader() { }
 
-		// Half extents of the view at distance 1 (perspective) or absolute (orthographic).
+		// Half extents of the view at distance 1.
 		Vector2 Half()
 		{
-			float h = orthographic ? orthographicSize : Mathf.Tan(fov * 0.5f * Mathf.Deg2Rad);
+			float h = Mathf.Tan(fov * 0.5f * Mathf.Deg2Rad);
 			return new Vector2(h * pixelWidth / pixelHeight, h);
 		}
 
@@ -39,7 +37,7 @@ namespace UnityEngine
 		{
 			Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			Vector2 h = Half();
-			float s = orthographic || l.z == 0f ? 1f : l.z;
+			float s = l.z == 0f ? 1f : l.z;
 			Rect r = pixelRect;
 			return new Vector3(r.x + (0.5f + l.x / (s * h.x) * 0.5f) * r.width, r.y + (0.5f + l.y / (s * h.y) * 0.5f) * r.height, l.z);
 		}
@@ -50,15 +48,13 @@ namespace UnityEngine
 			Rect r = pixelRect;
 			Vector2 h = Half();
 			float vx = ((position.x - r.x) / r.width - 0.5f) * 2f * h.x, vy = ((position.y - r.y) / r.height - 0.5f) * 2f * h.y;
-			float s = orthographic ? 1f : position.z;
-			return transform.position + transform.rotation * new Vector3(vx * s, vy * s, position.z);
+			return transform.position + transform.rotation * new Vector3(vx * position.z, vy * position.z, position.z);
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			Vector3 dir = orthographic ? transform.forward : near - transform.position;
-			return new Ray(near, dir);
+			return new Ray(near, near - transform.position);
 		}
 	}
 }

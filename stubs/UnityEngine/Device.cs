@@ -7,9 +7,9 @@ namespace UnityEngine
 
 	public enum iPhoneMovieScalingMode { AspectFit = 1 }
 
-	public enum iPhoneNetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaWiFiNetwork = 2 }
+	public enum iPhoneNetworkReachability { NotReachable = 0, ReachableViaWiFiNetwork = 2 }
 
-	public enum iPhoneKeyboardType { Default = 0 }
+	public enum iPhoneKeyboardType { }
 
 	public static class iPhoneUtils
 	{

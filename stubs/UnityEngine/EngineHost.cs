@@ -8,7 +8,7 @@ namespace UnityEngine
 		// Receives every Debug.Log line ("Warning: "/"Error: "/"Exception: " prefixed); set to null to silence.
 		public static Action<string> Log = Console.WriteLine;
 		// The label of the OnGUI button that counts as clicked during the next frame's OnGUI (GUI.PendingClick); dropped after that OnGUI pass.
-		public static string ClickedLabel { get { return GUI.PendingClick; } set { GUI.PendingClick = value; } }
+		public static string ClickedLabel { set { GUI.PendingClick = value; } }
 		// Set by Application.Quit.
 		public static bool QuitRequested;
 
@@ -31,9 +31,6 @@ namespace UnityEngine
 			return g;
 		}
 
-		// Runs a build with Awake held back until it returns (as a scene load does).
-		public static void Build(Action build) { EngineCore.Build(build); }
-
 		public static void LoadScene(string name) { EngineCore.LoadLevelNow(name, false); }
 
 		public static void Step(float dt) { EngineCore.Step(dt); }
@@ -42,7 +39,6 @@ namespace UnityEngine
 		public static void Broadcast(string message, object value) { EngineCore.Broadcast(message, value); }
 
 		public static void SetMouse(Vector3 position, bool pressed) { Input.SetMouse(position, pressed); }
-		public static void SetTouches(params Touch[] touches) { Input.touches = touches ?? new Touch[0]; }
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 
 		// Forgets every object, scene, asset, coroutine, pending input and the clock (PlayerPrefs stay on disk).
@@ -53,7 +49,6 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Screen.SetResolution(960, 640, true);
-			Application.Reset();
 			PlayerPrefs.Reload();
 			ClickedLabel = null;
 			QuitRequested = false;

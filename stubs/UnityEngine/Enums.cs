@@ -11,7 +11,6 @@ namespace UnityEngine
 
 	public enum ThreadPriority
 	{
-		BelowNormal = 1,
 		High = 4
 	}
 
@@ -22,7 +21,6 @@ namespace UnityEngine
 
 	public enum AudioRolloffMode
 	{
-		Logarithmic,
-		Linear
+		Linear = 1
 	}
 }

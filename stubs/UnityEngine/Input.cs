@@ -1,18 +1,18 @@
-// Stand-in for UnityEngine.Input, Touch, TouchPhase and KeyCode: input state set by the host (EngineHost.SetMouse/SetTouches/PressKey).
+// Stand-in for UnityEngine.Input, Touch, TouchPhase and KeyCode: input state set by the host (EngineHost.SetMouse/PressKey); no touches.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Escape = 27, Q = 113 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3 }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
+		public int fingerId { get; }
+		public Vector2 position { get; }
+		public TouchPhase phase { get; }
 	}
 
 	public static class Input
@@ -21,7 +21,7 @@ namespace UnityEngine
 		static bool s_mouse, s_mouseWas, s_mouseDown, s_mouseUp;
 
 		public static Vector3 mousePosition { get; private set; }
-		public static Touch[] touches { get; internal set; } = new Touch[0];
+		public static Touch[] touches { get; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -52,7 +52,6 @@ namespace UnityEngine
 			pressed.Clear(); down.Clear(); up.Clear();
 			s_mouse = s_mouseWas = s_mouseDown = s_mouseUp = false;
 			mousePosition = Vector3.zero;
-			touches = new Touch[0];
 		}
 	}
 }

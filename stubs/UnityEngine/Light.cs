@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public class Light : Behaviour
 	{
-		public float range { get; set; } = 10f;
+		public float range { get; set; }
 	}
 }

@@ -20,12 +20,11 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Color color { set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		public bool HasProperty(string propertyName) { return m_props.ContainsKey(propertyName); }
 
-		public Color GetColor(string propertyName) { object v; return m_props.TryGetValue(propertyName, out v) && v is Color c ? c : Color.white; }
 		public void SetColor(string propertyName, Color color) { m_props[propertyName] = color; }
 
 		public Texture GetTexture(string propertyName) { object v; m_props.TryGetValue(propertyName, out v); return v as Texture; }

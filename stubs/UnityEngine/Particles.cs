@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class ParticleEmitter : Component
 	{
-		public float maxEnergy { get; set; }
+		public float maxEnergy { get; }
 		public float minSize { get; set; }
 		public float maxSize { get; set; }
 		public Vector3 worldVelocity { get; set; }

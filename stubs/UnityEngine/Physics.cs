@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
 
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1 }
+	public enum CollisionDetectionMode { Continuous = 1 }
 
 	public struct RaycastHit
 	{
@@ -281,7 +281,6 @@ namespace UnityEngine
 		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public Vector3 worldCenterOfMass { get { return transform.position; } }
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (mode == ForceMode.VelocityChange) velocity += force;

@@ -7,8 +7,8 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 
-		public Material[] sharedMaterials { get { return (Material[])m_materials.Clone(); } set { m_materials = value == null ? new Material[0] : (Material[])value.Clone(); } }
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+		public Material[] sharedMaterials { get { return (Material[])m_materials.Clone(); } }
+		public Material[] materials { get { return sharedMaterials; } }
 
 		// A renderer without a material gets a blank one when its material is asked for.
 		public Material material

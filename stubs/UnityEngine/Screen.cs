@@ -11,7 +11,7 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 960;
 		public static int height { get; private set; } = 640;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+		public static ScreenOrientation orientation { get; } = ScreenOrientation.Portrait;
 		public static int sleepTimeout { get; set; }
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }

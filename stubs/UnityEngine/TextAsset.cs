@@ -1,14 +1,8 @@
-// Stand-in for UnityEngine.TextAsset: a named asset holding raw bytes (the host makes it).
+// Stand-in for UnityEngine.TextAsset: an asset's raw bytes (no scene here holds one).
 namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public TextAsset(string name, byte[] bytes)
-		{
-			this.name = name;
-			this.bytes = bytes;
-		}
-
-		public byte[] bytes { get; private set; }
+		public byte[] bytes { get; }
 	}
 }

@@ -6,8 +6,7 @@
 #include <string.h>
 
 typedef struct Msg { struct Msg *next; char *cmd, *args; } Msg;
-typedef struct { uint32_t id; int scaleMode; Msg *head, *tail; } Movie;
-typedef void (*CallBack)(const char *command, const char *args);
+typedef struct { uint32_t id; Msg *head, *tail; } Movie;
 
 #define MAX_MOVIES 1024
 static Movie movies[MAX_MOVIES];
@@ -25,15 +24,13 @@ static Movie *find(uint32_t id)
 
 int scaleformInitialise(void) { return 1; }
 void scaleformShutdown(void) {}
-void scaleformResetContext(void) {}
-void scaleformSetCallbackEnable(int enable) {}
-void scaleformSetCallbackDelegate(uint32_t movieID, CallBack cb) {}
 int scaleformMouseMove(float x, float y) { return 0; }
 int scaleformMouseDown(float x, float y, int button) { return 0; }
 int scaleformMouseUp(float x, float y, int button) { return 0; }
 void scaleformMovieAdvanceAndRender(uint32_t movieID, float deltaTime) {}
 void scaleformSetViewport(uint32_t movieID, int bw, int bh, int x, int y, int w, int h, int32_t orientation) {}
 void scaleformUnloadMovie(uint32_t movieID) {}
+void scaleformSetScaleMode(uint32_t movieID, int scaleMode) {}
 
 int scaleformCreateMovie(uint32_t movieID)
 {
@@ -77,19 +74,6 @@ int scaleformLoadMovie(uint32_t movieID, const char *swfName)
 int scaleformLoadMovieFromBuffer(uint32_t movieID, const char *filename, const void *buffer, int len)
 {
 	return buffer && len > 0 && movieID && find(movieID);
-}
-
-void scaleformSetScaleMode(uint32_t movieID, int scaleMode)
-{
-	Movie *m = movieID ? find(movieID) : NULL;
-	if (m)
-		m->scaleMode = scaleMode;
-}
-
-int scaleformGetScaleMode(uint32_t movieID)
-{
-	Movie *m = movieID ? find(movieID) : NULL;
-	return m ? m->scaleMode : 0;
 }
 
 // ScaleformAPI.ScaleformValue: type at 0, string pointer at 4, int/float at 8; stride as the managed struct.

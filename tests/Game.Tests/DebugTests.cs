@@ -6,21 +6,8 @@ namespace GameTests;
 using Assert = Xunit.Assert;
 
 // The test hub and its scenes, the in-game debug menu, the plugins' lifecycle, the hall of fame and the web-link button.
-public class DebugTests : IDisposable
+public class DebugTests
 {
-	readonly List<string> log = new List<string>();
-	readonly Action<string> savedLog = EngineHost.Log;
-
-	public DebugTests()
-	{
-		EngineHost.Log = line => { log.Add(line); savedLog(line); };
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Log = savedLog;
-	}
-
 	// A test scene as the hub reaches it from the menu: the game's data and plugins already set up.
 	static void Open(string scene, string script, bool online = true)
 	{
@@ -42,7 +29,7 @@ public class DebugTests : IDisposable
 		Program.Play("click Add 1000");
 		Assert.Equal(soft + 10000, save.softCurrency);
 		Assert.Equal(hard + 1000, save.hardCurrency);
-		Assert.Contains(log, l => l.Contains("build tag: unknown") && l.Contains("SC: " + (soft + 10000)));
+		Assert.Contains(TestGame.Log, l => l.Contains("build tag: unknown") && l.Contains("SC: " + (soft + 10000)));
 
 		// The missions of chapter 1 count as played; the menu then opens chapter 2.
 		Program.Play("click Next Chapter");
@@ -105,7 +92,7 @@ public class DebugTests : IDisposable
 		Program.Wait(Program.FRAME);
 		Assert.True(GlobalManager.instance.IAPRequestDataComplete);
 		Assert.Null(GlobalManager.instance.IAPGetProductData());
-		Assert.Contains(log, l => l.Contains("request product data complete: True"));
+		Assert.Contains(TestGame.Log, l => l.Contains("request product data complete: True"));
 	}
 
 	[Fact]
@@ -113,7 +100,7 @@ public class DebugTests : IDisposable
 	{
 		Open("dlc_test_scene", "DLC_Test_Script", false);
 		Program.Wait(1f);
-		Assert.Contains(log, l => l.Contains("update flow status: UPD_IDLE") && l.Contains("filename: dlc_toc.xml"));
+		Assert.Contains(TestGame.Log, l => l.Contains("update flow status: UPD_IDLE") && l.Contains("filename: dlc_toc.xml"));
 		Program.Play("click CLOSE");
 		Assert.True(TestGame.Until(() => TestGame.Loaded("Main_Test_Script"), 1f));
 	}
@@ -127,7 +114,7 @@ public class DebugTests : IDisposable
 		Program.Play("click LOAD REBELS");
 		Assert.Equal(4, UnityEngine.Object.FindObjectsOfType(typeof(EnemyModelHuman)).Length);
 		Program.Play("click PLAYHAVEN");
-		Assert.Contains("PlayHaven: offers off, placement game_launch not shown", log);
+		Assert.Contains("PlayHaven: offers off, placement game_launch not shown", TestGame.Log);
 		Assert.True(GlobalManager.instance.PlayHavenRequestHandled);
 	}
 
@@ -144,36 +131,19 @@ public class DebugTests : IDisposable
 	{
 		Open("scaleform_test_scene", "ScaleformTest");
 		Program.Play("flash something 1");
-		Assert.Contains("OnScaleformCommand something 1", log);
+		Assert.Contains("OnScaleformCommand something 1", TestGame.Log);
 		Assert.True(TestGame.Loaded("ScaleformTest"));
 		Program.Play("flash debug_menu");
 		Assert.True(TestGame.Until(() => TestGame.Loaded("Main_Test_Script"), 1f));
 	}
 }
 
-public class DebugMenuTests : IDisposable
+public class DebugMenuTests
 {
-	readonly List<string> log = new List<string>();
-	readonly Action<string> savedLog = EngineHost.Log;
-
-	public DebugMenuTests()
-	{
-		EngineHost.Log = line => { log.Add(line); savedLog(line); };
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Log = savedLog;
-	}
-
 	// The first mission, past the loading screen's tap.
 	static void PlayFirstMission()
 	{
-		TestGame.Fresh();
-		_ = GlobalManager.instance;
-		SessionData.instance.RunLevel(Config.instance.allLocationData[0].currentMission, false);
-		Assert.True(TestGame.Until(() => TestGame.Loaded("PlayerEngine")));
-		Program.Play("click");
+		TestGame.Mission("m1");
 		Program.Wait(1f);
 	}
 
@@ -209,7 +179,7 @@ public class DebugMenuTests : IDisposable
 		Debug("Button5");
 		Assert.False(HUD_ControlsEventsHandling.Instance.camera.enabled);
 		Program.Wait(1f);
-		Assert.Contains(log, l => l.Contains("m1: m1_w1 (wave 1 of 2)"));
+		Assert.Contains(TestGame.Log, l => l.Contains("m1: m1_w1 (wave 1 of 2)"));
 	}
 
 	[Fact]
@@ -247,21 +217,19 @@ public class DebugMenuTests : IDisposable
 			"PlayHaven: offers off, placement game_launch not shown", "PlayHaven: offers off, placement more_games not shown",
 			"*** Stopping Flurry Session ***", "*** Starting Flurry Session ***", "CFlurry: analytics off, no session to stop" })
 		{
-			Assert.Contains(line, log);
+			Assert.Contains(line, TestGame.Log);
 		}
-		Assert.Contains(log, l => l.StartsWith("CFlurry: analytics off, event not sent: FC_APP_STOP"));
+		Assert.Contains(TestGame.Log, l => l.StartsWith("CFlurry: analytics off, event not sent: FC_APP_STOP"));
 		Assert.True(manager.PlayHavenRequestHandled);
 	}
 
 	[Fact]
 	public void LoggerWritesToTheDocumentsFolderOnlyInDevelopmentBuilds()
 	{
+		// The host's work folder is the device's home, with its Documents folder.
 		string work = TestGame.Fresh();
-		string home = Environment.GetEnvironmentVariable("HOME");
-		Environment.SetEnvironmentVariable("HOME", work);
 		try
 		{
-			Directory.CreateDirectory(Path.Combine(work, "Documents"));
 			Logger.log("first");
 			Configuration.Instance.IS_DEVELOPMENT_BUILD = false;
 			Logger.log("second");
@@ -273,7 +241,6 @@ public class DebugMenuTests : IDisposable
 		finally
 		{
 			Configuration.Instance.IS_DEVELOPMENT_BUILD = true;
-			Environment.SetEnvironmentVariable("HOME", home);
 		}
 	}
 
@@ -302,7 +269,7 @@ public class DebugMenuTests : IDisposable
 			POINTER_INFO tap = new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP };
 			button.OnInput(ref tap);
 			Program.Wait(0.5f);
-			Assert.Equal(online, log.Remove("[engine] open URL http://example.org/"));
+			Assert.Equal(online, TestGame.Log.Remove("[engine] open URL http://example.org/"));
 		}
 	}
 }

@@ -10,12 +10,11 @@ using Assert = Xunit.Assert;
 
 // Intro's start-up download, the DLC update at the loading screen and the forced upgrade, against a content
 // server folder that each test makes in its own work folder.
-public class DownloadTests : IDisposable
+public class DownloadTests
 {
 	const string TOC = "configs/1.0.2/stage_android/dlc_toc.xml";
 	const string UPGRADE = "forced_upgrade/stage_test/fu_data_android.xml";
 
-	readonly List<string> log = new List<string>();
 	string work;
 
 	public DownloadTests()
@@ -24,12 +23,6 @@ public class DownloadTests : IDisposable
 		// The DLC cache sits beside Assets: a copy in the work folder keeps it out of other tests.
 		Copy(Path.Combine(AppContext.BaseDirectory, "Assets"), Path.Combine(work, "Assets"));
 		EngineHost.SetPaths(Path.Combine(work, "Assets"), work);
-		EngineHost.Log = log.Add;
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Log = Console.WriteLine;
 	}
 
 	static void Copy(string from, string to)
@@ -63,7 +56,7 @@ public class DownloadTests : IDisposable
 	// Intro starts a player past the three tutorial missions: the loading screen updates the DLC on its way to the menu.
 	static void ToMenu()
 	{
-		for (int i = 0; i < 3; i++) SaveManager.instance.IncreaseLocationCurrentMissionIndex("location_0");
+		TestGame.PassTutorial();
 		Intro.StartGame();
 		Assert.True(TestGame.Until(() => TestGame.Loaded("Menu")));
 	}
@@ -77,11 +70,11 @@ public class DownloadTests : IDisposable
 		EngineHost.LoadScene("Intro");
 
 		Assert.True(TestGame.Until(() => TestGame.Loaded("LoadingScreen")));
-		Assert.Contains("[DLC] Downloading Flash", log);
-		Assert.Contains("[DLC] Valid Video Found On Device", log);
-		Assert.DoesNotContain("[DLC] Downloading Video", log);
+		Assert.Contains("[DLC] Downloading Flash", TestGame.Log);
+		Assert.Contains("[DLC] Valid Video Found On Device", TestGame.Log);
+		Assert.DoesNotContain("[DLC] Downloading Video", TestGame.Log);
 		Assert.Equal(0, new FileInfo(Path.Combine(work, "editor_menu.bytes")).Length);
-		Assert.Contains(log, l => l.StartsWith("[gui] Downloading... | Progress: "));
+		Assert.Contains(TestGame.Log, l => l.StartsWith("[gui] Downloading... | Progress: "));
 	}
 
 	[Fact]
@@ -91,14 +84,14 @@ public class DownloadTests : IDisposable
 		EngineHost.LoadScene("Intro");
 		Program.Wait(1f);
 		string noNetwork = "[gui] Additional game data | An active network connection is needed to download the game data. | [Retry] | [Exit]";
-		Assert.Equal(noNetwork, log.Last());
+		Assert.Equal(noNetwork, TestGame.Log.Last());
 
 		// A list that lacks a name is refused the same way.
 		Server("resources/1.0.2/stage/hash.txt", "fc-scenes.unity3d 1\neditor_menu.bytes 0\nintro_800x450.3gp 0\n");
-		log.Clear();
+		TestGame.Log.Clear();
 		Program.Play("click Retry");
 		Program.Wait(1f);
-		Assert.Equal("[DLC] Hash File Invalid - Setting to Network Error to Force Restart and Re-Download", log.Last());
+		Assert.Equal("[DLC] Hash File Invalid - Setting to Network Error to Force Restart and Re-Download", TestGame.Log.Last());
 
 		Server();
 		Program.Play("click Retry");
@@ -149,7 +142,7 @@ public class DownloadTests : IDisposable
 
 		Program.Play("flash message_box_button_pressed 1 forcedupgrade");
 		Program.Wait(0.5f);
-		Assert.Contains("[engine] open URL market://details?id=upgrade", log);
+		Assert.Contains("[engine] open URL market://details?id=upgrade", TestGame.Log);
 		Assert.True(EngineHost.QuitRequested);
 	}
 
@@ -160,7 +153,7 @@ public class DownloadTests : IDisposable
 		ToMenu();
 		Program.Play("flash get_locations");
 		Program.Wait(0.5f);
-		Assert.Contains(log, l => l.StartsWith("Exception while processing froced upgrade data, aborting"));
+		Assert.Contains(TestGame.Log, l => l.StartsWith("Exception while processing froced upgrade data, aborting"));
 		Assert.DoesNotContain("forcedupgrade", StartTests.LastInvoke());
 	}
 }

@@ -9,23 +9,6 @@ using Assert = Xunit.Assert;
 // The enemy kinds of missions m4 (soldiers with covers and a jeep), m5 (a rocketeer and a tank) and m6 (a helicopter).
 public class EnemyTests
 {
-	static void Mission(string id)
-	{
-		TestGame.Fresh();
-		foreach (LocationData location in Config.instance.allLocationData)
-		{
-			foreach (MissionData mission in location.missions)
-			{
-				if (mission.id_string == id)
-				{
-					SessionData.instance.RunLevel(mission, false);
-				}
-			}
-		}
-		Assert.True(TestGame.Until(() => TestGame.Loaded("EnemiesManager") && TestGame.Loaded("HUD")));
-		Program.Play("click");
-	}
-
 	static T Enemy<T>(float seconds = 20f) where T : Component
 	{
 		T found = null;
@@ -52,7 +35,7 @@ public class EnemyTests
 	[Fact]
 	public void ARocketeerFiresRocketsAndAWoundedSoldierDiesOnce()
 	{
-		Mission("m5");
+		TestGame.Mission("m5");
 		EnemyBehaviourHuman rocketeer = Enemy<EnemyBehaviourHuman>();
 		Assert.True(TestGame.Until(() => TestGame.Loaded("rocket(Clone)"), 40f));
 		int kills = GameStatistics.getValue("kills");
@@ -67,7 +50,7 @@ public class EnemyTests
 	[Fact]
 	public void AJeepDrivesItsRouteStopsWhenItsDriverDiesAndCountsOneKill()
 	{
-		Mission("m4");
+		TestGame.Mission("m4");
 		EnemyModelJeep jeep = Enemy<EnemyModelJeep>();
 		Transform body = jeep.GetJeep().transform;
 		Vector3 start = body.position;
@@ -92,7 +75,7 @@ public class EnemyTests
 	[Fact]
 	public void ATankFollowsItsPathAndTwoKillingHitsInOneFrameCountOneDeath()
 	{
-		Mission("m5");
+		TestGame.Mission("m5");
 		EnemyBehaviourTank tank = Enemy<EnemyBehaviourTank>(30f);
 		Vector3 start = tank.transform.position;
 		TestGame.Until(() => false, 2f);
@@ -110,7 +93,7 @@ public class EnemyTests
 	[Fact]
 	public void AHelicopterFiresARocketAlongASplineAndOnlyALauncherHurtsItsBody()
 	{
-		Mission("m6");
+		TestGame.Mission("m6");
 		EnemyBehaviourHelicopter helicopter = Enemy<EnemyBehaviourHelicopter>();
 		Assert.True(TestGame.Until(() => TestGame.Loaded("helicopter_rocket(Clone)"), 30f));
 		Assert.NotNull(GameObject.Find("helicopter_rocket(Clone)").GetComponent<SplineController>());
@@ -125,7 +108,7 @@ public class EnemyTests
 	[Fact]
 	public void MissionCoversTakeFreeSpotsAndABlownCoverLeavesItsNodeWithout()
 	{
-		Mission("m4");
+		TestGame.Mission("m4");
 		EnemyCover[] covers = UnityEngine.Object.FindObjectsOfType(typeof(EnemyCover)).Cast<EnemyCover>().ToArray();
 		Assert.Equal(2, covers.Length);
 		Assert.NotEqual(covers[0].transform.position, covers[1].transform.position);
@@ -144,7 +127,7 @@ public class EnemyTests
 	[Fact]
 	public void TheEnemyUnderTheCrosshairShowsItsHealthAndAFiringSoldierGetsAMarker()
 	{
-		Mission("m6");
+		TestGame.Mission("m6");
 		EnemyBehaviourHuman soldier = Enemy<EnemyBehaviourHuman>();
 		Transform camera = Camera.main.transform;
 		Hit(Body(soldier), 4f);

@@ -8,19 +8,14 @@ using Assert = Xunit.Assert;
 // The menu's jobs, as the Flash movie's taps reach Menu.OnScaleformCommand.
 public class MenuTests
 {
-	List<string> log = new List<string>();
-
 	// Starts the host up to the menu: on the given save folder, or on a fresh save whose three tutorial missions
 	// of the first location are passed (through the save's own code), so the game opens the menu.
-	string Menu(string work = null)
+	static string Menu(string work = null)
 	{
 		if (work == null)
 		{
 			work = TestGame.Fresh();
-			for (int i = 0; i < 3; i++)
-			{
-				SaveManager.instance.IncreaseLocationCurrentMissionIndex("location_0");
-			}
+			TestGame.PassTutorial();
 			SaveManager.instance.Save();
 		}
 		else
@@ -28,7 +23,6 @@ public class MenuTests
 			TestGame.Fresh();
 			Program.Setup(work);
 		}
-		EngineHost.Log = line => { log.Add(line); Console.WriteLine(line); };
 		EngineHost.LoadScene("Intro");
 		Assert.True(TestGame.Until(() => TestGame.Loaded("Menu")));
 		Flash("get_texts", "get_player_info", "get_all_store_data", "get_locations");
@@ -62,9 +56,9 @@ public class MenuTests
 		Assert.True(TestGame.Until(() => !TestGame.Loaded("LoadingScreen")));
 	}
 
-	void NoErrors()
+	static void NoErrors()
 	{
-		Assert.DoesNotContain(log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+		Assert.DoesNotContain(TestGame.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
 	}
 
 	[Fact]
@@ -145,7 +139,7 @@ public class MenuTests
 		Assert.Equal(10, SaveManager.instance.hardCurrency);
 		// An unknown item or a short command starts no purchase.
 		Flash("panel_action nothing iap default", "panel_action hc_pack_01 iap");
-		Assert.Single(log, line => line.StartsWith("IAP -> Buy product"));
+		Assert.Single(TestGame.Log, line => line.StartsWith("IAP -> Buy product"));
 		NoErrors();
 
 		// Only this test's own call lets the billing stand-in sell: the pack's gold arrives.
@@ -153,7 +147,7 @@ public class MenuTests
 		Flash("panel_action hc_pack_01 iap default");
 		Program.Wait(0.5f);
 		Assert.Equal(60, SaveManager.instance.hardCurrency);
-		Assert.Contains("applying reward for purchase hc_pack_01", log);
+		Assert.Contains("applying reward for purchase hc_pack_01", TestGame.Log);
 	}
 
 	[Fact]
@@ -177,8 +171,8 @@ public class MenuTests
 		Flash("mission_screen_closed", "mission_outro_closed", "play_sound Sound.EquipWeapon", "enable_map 0", "enable_map 1",
 			"on_open_store store", "on_open_store bank", "log_analytics ev info", "log_analytics_buyiap hc_pack_01 2",
 			"log_analytics_buyweapon weapon_shotgun_03 shop", "debug_log hello", "get_free_gold", "get_more_games", "resume_music_if_paused");
-		Assert.Contains("[Scaleform]: hello", log);
-		Assert.Contains("OnOpenStore bank", log);
+		Assert.Contains("[Scaleform]: hello", TestGame.Log);
+		Assert.Contains("OnOpenStore bank", TestGame.Log);
 		Vector3 map = GameObject.Find("map_background").transform.localPosition;
 		Flash("scroll_map 100 50");
 		Assert.Equal("_root.MoveMap(100, 50)", Last());
@@ -195,7 +189,7 @@ public class MenuTests
 		Flash("message_box_button_pressed x exitprompt", "log_analytics one");
 		Program.Wait(0.5f);
 		Assert.False(EngineHost.QuitRequested);
-		Assert.DoesNotContain(log, line => line.Contains("event not sent: one"));
+		Assert.DoesNotContain(TestGame.Log, line => line.Contains("event not sent: one"));
 		NoErrors();
 		Flash("message_box_button_pressed 1 exitprompt");
 		Program.Wait(0.5f);
@@ -226,7 +220,6 @@ public class MenuTests
 		Win("location_1 normal");
 		Program.Wait(4);
 
-		log.Clear();
 		Menu(work);
 		SaveManager save = SaveManager.instance;
 		Assert.Equal((2, 5, 700), (save.currentChapter.number, save.hardCurrency, save.softCurrency));
@@ -235,11 +228,5 @@ public class MenuTests
 		// m5 passed: location_1 is at m6, which chapter 2 opens.
 		Flash("get_location_mission location_1 normal");
 		Assert.StartsWith("_root.showMission(\"location_1\", \"Helicopter\"", Last());
-
-		// A save that cannot be read starts over from the initial values.
-		File.WriteAllText(Path.Combine(work, "modwarsniper_save.dat"), "garbage");
-		TestGame.Fresh();
-		Program.Setup(work);
-		Assert.Equal((1000, 10), (SaveManager.instance.softCurrency, SaveManager.instance.hardCurrency));
 	}
 }

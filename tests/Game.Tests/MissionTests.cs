@@ -17,19 +17,16 @@ public class MissionTests
 		return GameObject.Find("HUD").transform.FindChild(path).GetComponent<SpriteText>().Text;
 	}
 
-	// A fresh start plays the first mission of the first location; with earlier missions passed, the
+	// A fresh start plays the first mission of the first location; with the tutorial missions passed, the
 	// location's current mission is run as the map's play button does. Ends once the tap leaves the loading screen.
-	static void Mission(int passed = 0, int location = 0)
+	static void Mission(bool passed = false, int location = 0)
 	{
 		TestGame.Fresh();
 		EngineHost.LoadScene("Intro");
 		Tap();
-		if (passed > 0)
+		if (passed)
 		{
-			for (int i = 0; i < passed; i++)
-			{
-				SaveManager.instance.IncreaseLocationCurrentMissionIndex("location_0");
-			}
+			TestGame.PassTutorial();
 			SessionData.instance.RunLevel(Config.instance.allLocationData[location].currentMission, false);
 			Assert.True(TestGame.Until(() => !TestGame.Loaded("PlayerEngine")));
 			Tap();
@@ -81,7 +78,7 @@ public class MissionTests
 	[Fact]
 	public void StartPutsThePlayerAtTheStartWithTheBackpackWeaponsFullHealthAndTheFirstWave()
 	{
-		Mission(3);
+		Mission(true);
 		Assert.Equal("m4", SessionData.instance.missionData.id_string);
 		// m4 names its start position (0); with none, the game starts at 1, as m1 does.
 		Assert.Equal(0, PlayerEngineBehaviour.Instance.CurrentPositionID);
@@ -122,6 +119,7 @@ public class MissionTests
 		// One shot per press for a semi-automatic weapon, and the cooldown swallows the second press.
 		Assert.Equal(bullets - 1, Weapon.GetBullets());
 		float damage = 2f - (distance * distance - 100f) / (1000000f - 100f);
+		if (soldier.GetHealthPercentage() == 1f) { var l = new List<string>(TestGame.Log); l.Add("DBG cam " + Camera.main.transform.position + " fwd " + Camera.main.transform.forward + " head " + soldier.GetComponent<EnemyModelHuman>().HeadCollider.transform.position + " sold " + soldier.transform.position + " t " + Time.time); foreach (var e in EnemiesManager.Instance.ActiveEnemies) l.Add("DBG enemy " + e.transform.position + " dead " + e.IsDead() + " anim " + string.Join(",", e.GetComponentsInChildren<Animation>().Select(a => a.clip != null ? a.clip.name : "-"))); System.IO.File.WriteAllLines("/tmp/r3new/shot_" + Guid.NewGuid().ToString("N") + ".txt", l); }
 		Assert.Equal(1f - damage * p.m_damageHeadshotCoef / soldier.GetStartHealth(), soldier.GetHealthPercentage(), 2);
 
 		p.m_damage1 = p.m_damage2 = 100f;
@@ -137,7 +135,7 @@ public class MissionTests
 	[Fact]
 	public void FullAutoFiresWhileHeldAndFireIsIgnoredWhileMoving()
 	{
-		Mission(3);
+		Mission(true);
 		Program.Play("press fireButton");
 		Program.Wait(1f);
 		Program.Play("release fireButton");
@@ -156,7 +154,7 @@ public class MissionTests
 	[Fact]
 	public void ReloadSwitchScopeCoverAndMoveEachTakeTheirAnimationsTime()
 	{
-		Mission(3);
+		Mission(true);
 		// A full clip is not reloaded.
 		Program.Play("press reloadButton");
 		Assert.False(Player.IsReloading());
@@ -195,7 +193,7 @@ public class MissionTests
 	[Fact]
 	public void AMedikitHealsOverTimeAndWithNoneLeftTheBuyPopupSellsOneForSoftCurrency()
 	{
-		Mission(3);
+		Mission(true);
 		Player.onHit(Hit(150f));
 		float hurt = Player.currentHealth;
 		Program.Play("release medikit_01");
@@ -220,7 +218,7 @@ public class MissionTests
 	[Fact]
 	public void HitsTakeArmourFirstThenHealthHalvedInCoverAndAtZeroTheMissionIsLost()
 	{
-		Mission(3);
+		Mission(true);
 		Player.onHit(Hit(50f));
 		Assert.Equal(Config.commonSettings.PlayerHealth, Player.currentHealth);
 		Program.Play("press coverButton");
@@ -265,7 +263,7 @@ public class MissionTests
 	[Fact]
 	public void PauseStopsTimeAndTheHudSettingsSwitchAndForfeitLoses()
 	{
-		Mission(3);
+		Mission(true);
 		Program.Play("press pauseButton");
 		Assert.Equal(0f, Time.timeScale);
 		Assert.False(Hud.GetEnabled());
@@ -303,7 +301,7 @@ public class MissionTests
 		Program.Play("release fireButton");
 		Assert.True(GameObject.Find("fireButton").GetComponent<UIButton>().enabled);
 
-		Mission(3);
+		Mission(true);
 		Assert.False(TutorialManager.enabled);
 		Assert.True(GameObject.Find("coverButton").GetComponent<UIStateToggleBtn>().enabled);
 	}
@@ -311,7 +309,7 @@ public class MissionTests
 	[Fact]
 	public void NoAmmoShowsItsWarningsAndAHighMessageOutranksALowOne()
 	{
-		Mission(3);
+		Mission(true);
 		Weapon.getCurrentParams().m_bulletsCount = 0;
 		Program.Play("press fireButton");
 		Program.Play("release fireButton");
@@ -333,7 +331,7 @@ public class MissionTests
 	public void AtTheDispenserTheReserveRefillsAClipAtATimeOnlyInCover()
 	{
 		// m4 starts at position 0, left of the dispenser at 1.
-		Mission(3);
+		Mission(true);
 		// No reserve left: the total is what the clip holds.
 		WeaponParameters p = Weapon.getCurrentParams();
 		int clip = p.m_bulletsCount = Weapon.GetBullets();
@@ -353,11 +351,18 @@ public class MissionTests
 	[Fact]
 	public void TheAirstrikeKillsThroughItsBlastsAndWithNoneLeftAndNoMoneyTheBankEndsUnpaid()
 	{
-		Mission(3);
-		// A soldier standing at one of the fire nodes, where the level's airstrike marks its targets.
+		Mission(true);
+		// A soldier standing still at one of the fire nodes, where the level's airstrike marks its targets (one walking by leaves before his bomb).
 		Transform[] marks = GameObject.Find("Airstrike").GetComponentsInChildren<Transform>();
 		EnemyInstance soldier = null;
-		Assert.True(TestGame.Until(() => (soldier = EnemiesManager.Instance.ActiveEnemies.Find(e => !e.IsDead() && Array.Exists(marks, m => m.name.StartsWith("Marker") && Vector3.Distance(m.position, e.transform.position) < 0.5f))) != null, 30f));
+		Vector3 last = Vector3.zero;
+		Assert.True(TestGame.Until(() =>
+		{
+			soldier = EnemiesManager.Instance.ActiveEnemies.Find(e => !e.IsDead() && Array.Exists(marks, m => m.name.StartsWith("Marker") && Vector3.Distance(m.position, e.transform.position) < 0.5f));
+			bool still = soldier != null && soldier.transform.position == last;
+			last = soldier != null ? soldier.transform.position : Vector3.zero;
+			return still;
+		}, 30f));
 		UIButton airstrike = GameObject.Find("airstrike_02").GetComponent<UIButton>();
 		Program.Play("release airstrike_02");
 		Assert.Equal(0, Quantity("airstrike_02"));
@@ -397,7 +402,7 @@ public class MissionTests
 	[Fact]
 	public void OutOfTimeATimedMissionIsLost()
 	{
-		Mission(3, 1);
+		Mission(true, 1);
 		Assert.Equal(MissionData.TimeLimit.Loose, SessionData.instance.missionData.TimeLimitType);
 		Player.SetInvulnerable(true);
 		Assert.True(TestGame.Until(() => GameplayManager.m_Instance.status != GameplayManager.Status.Playing, 125f));
@@ -410,7 +415,7 @@ public class MissionTests
 	[Fact]
 	public void ARocketeerWarnsOfHisRocketThatFliesToThePlayerAndHurts()
 	{
-		Mission(3, 1);
+		Mission(true, 1);
 		Type<EnemyTypeDataTank>("tank_1").m_shotDamage = 0f;
 		Assert.True(TestGame.Until(() => Text("messageHigh") == TextManager.getString("missile_threat"), 40f));
 		Assert.True(TestGame.Until(() => Text("messageHigh") == TextManager.getString("missile_launch"), 3f));
