@@ -119,7 +119,6 @@ public class MissionTests
 		// One shot per press for a semi-automatic weapon, and the cooldown swallows the second press.
 		Assert.Equal(bullets - 1, Weapon.GetBullets());
 		float damage = 2f - (distance * distance - 100f) / (1000000f - 100f);
-		if (soldier.GetHealthPercentage() == 1f) { var l = new List<string>(TestGame.Log); l.Add("DBG cam " + Camera.main.transform.position + " fwd " + Camera.main.transform.forward + " head " + soldier.GetComponent<EnemyModelHuman>().HeadCollider.transform.position + " sold " + soldier.transform.position + " t " + Time.time); foreach (var e in EnemiesManager.Instance.ActiveEnemies) l.Add("DBG enemy " + e.transform.position + " dead " + e.IsDead() + " anim " + string.Join(",", e.GetComponentsInChildren<Animation>().Select(a => a.clip != null ? a.clip.name : "-"))); System.IO.File.WriteAllLines("/tmp/r3new/shot_" + Guid.NewGuid().ToString("N") + ".txt", l); }
 		Assert.Equal(1f - damage * p.m_damageHeadshotCoef / soldier.GetStartHealth(), soldier.GetHealthPercentage(), 2);
 
 		p.m_damage1 = p.m_damage2 = 100f;
