@@ -8,6 +8,9 @@ namespace UnityEngine
 
 	public class Object
 	{
+		static int s_instanceIDs;
+		// As the engine's instance ID: objects made in the same order hash the same in every run.
+		readonly int m_instanceID = ++s_instanceIDs;
 		string m_name;
 		internal bool destroyed;
 		public virtual string name { get { return m_name; } set { m_name = value; } }
@@ -22,7 +25,7 @@ namespace UnityEngine
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return o == null ? destroyed : o is Object ob && this == ob; }
-		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
+		public override int GetHashCode() { return m_instanceID; }
 		public override string ToString() { return (name ?? "") + " (" + GetType().FullName + ")"; }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
