@@ -35,7 +35,7 @@ public class BulletSplineTrail : BulletTrail
         points[2] = lastPoint;
 
         var enu = Interpolate.NewBezier(Interpolate.Ease(Interpolate.EaseType.EaseInCubic), points, m_qualityParts).GetEnumerator();
-        if (enu != null)
+        if (enu != null && (enu.Current != null))
         {
             int i = 0;
             while (enu.MoveNext())

@@ -1,10 +1,9 @@
-using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Spline helpers that hand out their points one at a time: a Catmull-Rom curve through transforms and
-/// an eased Bezier curve over control points. The enumerators are untyped, so Current is null until
-/// the first MoveNext.
+/// an eased Bezier curve over control points.
 /// </summary>
 public static class Interpolate
 {
@@ -35,7 +34,7 @@ public static class Interpolate
 	/// <summary>
 	/// slices + 1 points from the first to the last control point, spaced by the easing curve.
 	/// </summary>
-	public static IEnumerable NewBezier(Function ease, Vector3[] points, int slices)
+	public static IEnumerable<Vector3> NewBezier(Function ease, Vector3[] points, int slices)
 	{
 		for (int i = 0; i <= slices; i++)
 		{
@@ -64,7 +63,7 @@ public static class Interpolate
 	/// Without loop it ends on the last node; with loop it joins the last node to the first and never
 	/// ends.
 	/// </summary>
-	public static IEnumerable NewCatmullRom(Transform[] nodes, int slices, bool loop)
+	public static IEnumerable<Vector3> NewCatmullRom(Transform[] nodes, int slices, bool loop)
 	{
 		int n = nodes.Length;
 		int spans = loop ? n : n - 1;
@@ -78,8 +77,7 @@ public static class Interpolate
 				Vector3 p3 = nodes[loop ? (i + 2) % n : Mathf.Min(i + 2, n - 1)].position;
 				for (int s = 0; s < slices; s++)
 				{
-					float t = (float)s / slices;
-					yield return 0.5f * (2.0f * p1 + (p2 - p0) * t + (2.0f * p0 - 5.0f * p1 + 4.0f * p2 - p3) * (t * t) + (3.0f * p1 - p0 - 3.0f * p2 + p3) * (t * t * t));
+					yield return CatmullRom(p0, p1, p2, p3, (float)s / slices);
 				}
 			}
 		}
@@ -88,5 +86,13 @@ public static class Interpolate
 		{
 			yield return nodes[n - 1].position;
 		}
+	}
+
+	/// <summary>
+	/// The point at t (0 to 1) of the span from p1 to p2, p0 and p3 being the nodes either side.
+	/// </summary>
+	public static Vector3 CatmullRom(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
+	{
+		return 0.5f * (2.0f * p1 + (p2 - p0) * t + (2.0f * p0 - 5.0f * p1 + 4.0f * p2 - p3) * (t * t) + (3.0f * p1 - p0 - 3.0f * p2 + p3) * (t * t * t));
 	}
 }

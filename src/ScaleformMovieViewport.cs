@@ -13,6 +13,5 @@ public partial class ScaleformMovie
             (int)newViewport.viewport.width, (int)newViewport.viewport.height,
             (int)newViewport.orientation);
         viewport = newViewport;
-        GL.InvalidateState();
     }
 }

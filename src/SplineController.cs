@@ -97,8 +97,7 @@ public class SplineController : MonoBehaviour
 			float u = t * spans;
 			int i = Mathf.Min((int)u, spans - 1);
 			u -= i;
-			Vector3 p0 = Node(i - 1), p1 = Node(i), p2 = Node(i + 1), p3 = Node(i + 2);
-			position = 0.5f * (2.0f * p1 + (p2 - p0) * u + (2.0f * p0 - 5.0f * p1 + 4.0f * p2 - p3) * (u * u) + (3.0f * p1 - p0 - 3.0f * p2 + p3) * (u * u * u));
+			position = Interpolate.CatmullRom(Node(i - 1), Node(i), Node(i + 1), Node(i + 2), u);
 		}
 		// A step too short to give a direction keeps the last heading.
 		Vector3 step = position - transform.position;

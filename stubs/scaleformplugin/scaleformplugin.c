@@ -11,6 +11,8 @@ typedef struct { uint32_t id; Msg *head, *tail; } Movie;
 #define MAX_MOVIES 1024
 static Movie movies[MAX_MOVIES];
 static char *lastInvoke;
+static char *taken, *pending;
+static size_t pendingLen;
 
 // movieID 0 means the newest live movie.
 static Movie *find(uint32_t id)
@@ -106,6 +108,11 @@ int scaleformInvoke(uint32_t movieID, const char *route, void *result, const uns
 	fclose(f);
 	free(lastInvoke);
 	lastInvoke = buf;
+	pending = realloc(pending, pendingLen + len + 2);
+	memcpy(pending + pendingLen, buf, len);
+	pendingLen += len + 1;
+	pending[pendingLen - 1] = '\n';
+	pending[pendingLen] = 0;
 	printf("[scaleform] %s\n", lastInvoke);
 	fflush(stdout);
 	return 1;
@@ -154,3 +161,13 @@ int scaleformQueueMessage(uint32_t movieID, const char *command, const char *arg
 
 // Extra export for tests: the last invoke as printed, "route(args)".
 const char *scaleformLastInvoke(void) { return lastInvoke ? lastInvoke : ""; }
+
+// Extra export for tests: the invokes since the last take, one per line; valid until the next take.
+const char *scaleformTakeInvokes(void)
+{
+	free(taken);
+	taken = pending ? pending : strdup("");
+	pending = NULL;
+	pendingLen = 0;
+	return taken;
+}

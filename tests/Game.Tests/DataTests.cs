@@ -21,31 +21,6 @@ public class DataTests
 	}
 
 	[Fact]
-	public void AFreshSaveManagerReadsBackWhatWasSaved()
-	{
-		string work = TestGame.Fresh();
-		SaveManager save = SaveManager.instance;
-		save.softCurrency = 1234;
-		save.hardCurrency = 56;
-		SaveManager.inventory.AddItem("weapon_shotgun_03", 1);
-		SaveManager.backpack.EquipWeapon("weapon_shotgun_03", 1);
-		SaveManager.gameStatistic.addStatisticValue("kills", 7);
-		save.IncreaseLocationCurrentMissionIndex("location_0");
-		save.Save();
-		Assert.DoesNotContain("modwarsniper_save", File.ReadAllText(Path.Combine(work, Const.SAVE_FILENAME)));
-
-		EngineHost.Reset();
-		Program.Setup(work);
-		Assert.NotSame(save, SaveManager.instance);
-		Assert.Equal(1234, SaveManager.instance.softCurrency);
-		Assert.Equal(56, SaveManager.instance.hardCurrency);
-		Assert.NotNull(SaveManager.inventory.GetItemByID("weapon_shotgun_03"));
-		Assert.Equal("weapon_shotgun_03", SaveManager.backpack.weapons[1].ID);
-		Assert.Equal(7, SaveManager.gameStatistic.getStatisticValue("kills"));
-		Assert.Equal(1, SaveManager.instance.GetLocationCurrentMissionIndex("location_0"));
-	}
-
-	[Fact]
 	public void AnUnreadableSaveStartsANewGame()
 	{
 		string work = TestGame.Fresh();

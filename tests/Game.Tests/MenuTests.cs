@@ -168,11 +168,25 @@ public class MenuTests
 	public void MenuFlowCommandsReachTheirCode()
 	{
 		Menu();
-		Flash("mission_screen_closed", "mission_outro_closed", "play_sound Sound.EquipWeapon", "enable_map 0", "enable_map 1",
-			"on_open_store store", "on_open_store bank", "log_analytics ev info", "log_analytics_buyiap hc_pack_01 2",
-			"log_analytics_buyweapon weapon_shotgun_03 shop", "debug_log hello", "get_free_gold", "get_more_games", "resume_music_if_paused");
+		Flash("enable_map 0");
+		Assert.False(GameObject.Find("map_background").renderer.enabled);
+		Flash("enable_map 1");
+		Assert.True(GameObject.Find("map_background").renderer.enabled);
+		Flash("play_sound Sound.EquipWeapon");
+		Assert.Equal("EquipWeapon", GameObject.Find("One shot audio").GetComponent<AudioSource>().clip.name);
+		MusicController.Instance.enabled = false;
+		Flash("resume_music_if_paused");
+		Assert.True(MusicController.Instance.enabled);
+		// The analytics events carry the chapter, the pack's gold and the weapon's price.
+		Flash("log_analytics ev info", "log_analytics_buyiap hc_pack_01 2", "log_analytics_buyweapon weapon_shotgun_03 shop");
+		Assert.Contains("CFlurry: analytics off, event not sent: ev info 1", TestGame.Log);
+		Assert.Contains("CFlurry: analytics off, event not sent: FC_IAP_CLICKED hc_pack_01 50 2", TestGame.Log);
+		Assert.Contains("CFlurry: analytics off, event not sent: FC_WEAPON_PURCHASED weapon_shotgun_03 1 20", TestGame.Log);
+		Flash("debug_log hello", "on_open_store bank", "get_free_gold", "get_more_games");
 		Assert.Contains("[Scaleform]: hello", TestGame.Log);
 		Assert.Contains("OnOpenStore bank", TestGame.Log);
+		Assert.Contains("TapjoyInterface: offers off, offer wall not shown", TestGame.Log);
+		Assert.Contains(TestGame.Log, line => line.StartsWith("[engine] open URL market://"));
 		Vector3 map = GameObject.Find("map_background").transform.localPosition;
 		Flash("scroll_map 100 50");
 		Assert.Equal("_root.MoveMap(100, 50)", Last());

@@ -11,9 +11,18 @@ public class StartTests
 	[DllImport("scaleformplugin")]
 	static extern IntPtr scaleformLastInvoke();
 
+	[DllImport("scaleformplugin")]
+	static extern IntPtr scaleformTakeInvokes();
+
 	public static string LastInvoke()
 	{
 		return Marshal.PtrToStringUTF8(scaleformLastInvoke());
+	}
+
+	// What the movie was told since the last call, one call a line.
+	public static string[] TakeInvokes()
+	{
+		return Marshal.PtrToStringUTF8(scaleformTakeInvokes()).Split('\n', StringSplitOptions.RemoveEmptyEntries);
 	}
 
 	[Fact]
@@ -33,9 +42,12 @@ public class StartTests
 
 		Program.Play("flash get_texts");
 		Program.Play("flash get_player_info");
+		TakeInvokes();
 		Program.Play("flash get_all_store_data");
+		Assert.Contains(TakeInvokes(), call => call.StartsWith("_global.setStoreItem(\"equip\", \"medikit_01\", 1, \"Medkit\""));
 		Assert.Equal("_root.onAllStoreDataLoaded(\"\")", LastInvoke());
 		Program.Play("flash get_locations");
+		Assert.StartsWith("_root.addMission(\"location_0\", ", TakeInvokes()[0]);
 		Assert.Equal("_root.onAllMissionsAdded()", LastInvoke());
 		// The recap on the loading screen waits for a tap.
 		Program.Play("click");
