@@ -233,6 +233,25 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void WinningTheThirdTutorialMissionPaysItsRewardAndTheTutorialReward()
+	{
+		TestGame.Fresh();
+		SaveManager save = SaveManager.instance;
+		save.IncreaseLocationCurrentMissionIndex("location_0");
+		save.IncreaseLocationCurrentMissionIndex("location_0");
+		SessionData.instance.RunLevel(Config.instance.allLocationData[0].currentMission, false);
+		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD") && Time.timeScale == 0f));
+		Program.Play("click");
+		Assert.True(TutorialManager.enabled);
+		int soft = save.softCurrency;
+		GameplayManager.m_Instance.ProcessGameEvent(GameplayManager.GameEvent.InstantWin);
+		Program.Wait(0.1f);
+		// m3 pays 200, the tutorial 500.
+		Assert.Equal(soft + 700, save.softCurrency);
+		Assert.False(TutorialManager.enabled);
+	}
+
+	[Fact]
 	public void KillingEveryWaveWinsPaysTheRewardAndGoesBackToTheMenu()
 	{
 		Mission();
