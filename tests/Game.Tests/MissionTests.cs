@@ -208,6 +208,7 @@ public class MissionTests
 		Program.Wait(3f);
 		Program.Play("release medikit_01");
 		Assert.True(TestGame.Loaded("popupBuyItem(Clone)"));
+		Assert.Equal("BUY MEDKIT", GameObject.Find("popupBuyItem(Clone)").transform.FindChild("base/title").GetComponent<SpriteText>().Text);
 		int soft = SaveManager.instance.softCurrency;
 		Program.Play("release buttonOk");
 		Assert.True(SaveManager.instance.softCurrency < soft);
