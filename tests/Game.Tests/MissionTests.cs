@@ -208,6 +208,7 @@ public class MissionTests
 		Program.Wait(3f);
 		Program.Play("release medikit_01");
 		Assert.True(TestGame.Loaded("popupBuyItem(Clone)"));
+		Assert.Equal("BUY MEDKIT", GameObject.Find("popupBuyItem(Clone)").transform.FindChild("base/title").GetComponent<SpriteText>().Text);
 		int soft = SaveManager.instance.softCurrency;
 		Program.Play("release buttonOk");
 		Assert.True(SaveManager.instance.softCurrency < soft);
@@ -230,6 +231,25 @@ public class MissionTests
 		// A hit after death changes nothing.
 		Player.onHit(Hit(10f));
 		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+	}
+
+	[Fact]
+	public void WinningTheThirdTutorialMissionPaysItsRewardAndTheTutorialReward()
+	{
+		TestGame.Fresh();
+		SaveManager save = SaveManager.instance;
+		save.IncreaseLocationCurrentMissionIndex("location_0");
+		save.IncreaseLocationCurrentMissionIndex("location_0");
+		SessionData.instance.RunLevel(Config.instance.allLocationData[0].currentMission, false);
+		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD") && Time.timeScale == 0f));
+		Program.Play("click");
+		Assert.True(TutorialManager.enabled);
+		int soft = save.softCurrency;
+		GameplayManager.m_Instance.ProcessGameEvent(GameplayManager.GameEvent.InstantWin);
+		Program.Wait(0.1f);
+		// m3 pays 200, the tutorial 500.
+		Assert.Equal(soft + 700, save.softCurrency);
+		Assert.False(TutorialManager.enabled);
 	}
 
 	[Fact]
