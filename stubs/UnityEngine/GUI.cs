@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GUI: immediate-mode controls that draw nothing; a button reports the host's click; the log shows what the labels and buttons drew when it changes.
+// Stand-in for UnityEngine.GUI: immediate-mode controls that draw nothing; a button reports the host's click; the log shows what the labels, buttons and textures drew when it changes.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,15 +22,22 @@ namespace UnityEngine
 		public static void Label(Rect position, string text, GUIStyle style) { drawn.Add(text); }
 		public static bool Button(Rect position, string text) { drawn.Add("[" + text + "]"); return TakeClick(text); }
 
-		// What this frame's Label and Button calls drew; the log shows it as one "[gui]" line whenever it changes.
+		// What this frame's Label, Button and DrawTexture calls drew; the log shows it as one "[gui]" line whenever it changes.
 		internal static List<string> drawn = new List<string>(), shown = new List<string>();
 		internal static void EndFrame()
 		{
 			if (drawn.Count > 0 && !drawn.SequenceEqual(shown)) Debug.Log("[gui] " + string.Join(" | ", drawn));
 			shown = drawn;
 			drawn = new List<string>();
+			// Unity starts each OnGUI from the identity matrix; here each frame does, so a scale one screen set does not carry over.
+			matrix = Matrix4x4.identity;
 		}
-		public static void DrawTexture(Rect position, Texture image) { }
+		// A texture shows as its name and the centre of its rect through GUI.matrix, in px (y down).
+		public static void DrawTexture(Rect position, Texture image)
+		{
+			float x = position.x + position.width / 2, y = position.y + position.height / 2;
+			drawn.Add(image.name + " at " + Mathf.RoundToInt(matrix.m00 * x + matrix.m01 * y + matrix.m03) + "," + Mathf.RoundToInt(matrix.m10 * x + matrix.m11 * y + matrix.m13));
+		}
 		public static void BeginGroup(Rect position) { }
 		public static void EndGroup() { }
 	}
