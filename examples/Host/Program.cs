@@ -25,7 +25,9 @@ static class Program
 		Environment.SetEnvironmentVariable("CONTENT_ROOT", content != null ? Path.GetFullPath(content) : null);
 		Directory.CreateDirectory(work);
 		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
-		SpriteText.TextChanged = text => Console.WriteLine("[hud] " + text.name + ": " + text.Text);
+		SpriteText.TextChanged = text => Console.WriteLine("[hud] " + text.name + ": " + text.Text + (text.IsHidden() ? ", hidden" : string.Empty));
+		UIProgressBar.Changed = bar => Console.WriteLine("[bar] " + bar.transform.parent.name + "/" + bar.name + ": " + Mathf.RoundToInt(bar.Value * 100) + "%" + (bar.IsHidden() ? ", hidden" : string.Empty));
+		UIStateToggleBtn.StateChanged = toggle => Console.WriteLine("[toggle] " + toggle.name + ": state " + toggle.state);
 		Start(work);
 		string line;
 		while ((line = input.ReadLine()) != null && !EngineHost.QuitRequested)

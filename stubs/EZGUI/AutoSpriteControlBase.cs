@@ -108,18 +108,48 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 		base.OnInput(ref ptr);
 	}
 
+	// Told of each change of state, as the screen would show it.
+	public static System.Action<UIStateToggleBtn> StateChanged;
+
+	public int state { get; private set; }
+
 	public void SetState(int s)
 	{
+		if (state != s && StateChanged != null)
+		{
+			state = s;
+			StateChanged(this);
+		}
+		state = s;
 	}
 }
 
 public class UIProgressBar : AutoSpriteControlBase
 {
 	float value;
+	// Told of each change of value and of each hiding or showing, as the screen would show it.
+	public static System.Action<UIProgressBar> Changed;
 
 	public float Value
 	{
 		get { return value; }
-		set { this.value = Mathf.Clamp01(value); }
+		set
+		{
+			float v = Mathf.Clamp01(value);
+			if (this.value != v && Changed != null)
+			{
+				this.value = v;
+				Changed(this);
+			}
+			this.value = v;
+		}
+	}
+
+	public override void Hide(bool tf)
+	{
+		bool was = IsHidden();
+		base.Hide(tf);
+		if (was != tf && Changed != null)
+			Changed(this);
 	}
 }

@@ -50,7 +50,7 @@ public class SpriteRoot : MonoBehaviour
 		spriteMesh.UpdateVerts();
 	}
 
-	public void Hide(bool tf)
+	public virtual void Hide(bool tf)
 	{
 		hidden = tf;
 	}

@@ -1,10 +1,11 @@
-// Stand-in for EZ GUI's SpriteText: keeps its text and colour, draws nothing.
+// Stand-in for EZ GUI's SpriteText: keeps its text, colour and hiding, draws nothing.
 using UnityEngine;
 
 public class SpriteText : MonoBehaviour
 {
 	public string text = string.Empty;
 	public Color color = Color.white;
+	bool hidden;
 	// Told of each change of text, as the screen would show it.
 	public static System.Action<SpriteText> TextChanged;
 
@@ -29,5 +30,11 @@ public class SpriteText : MonoBehaviour
 
 	public void Hide(bool tf)
 	{
+		hidden = tf;
+	}
+
+	public bool IsHidden()
+	{
+		return hidden;
 	}
 }

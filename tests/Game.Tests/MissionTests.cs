@@ -277,6 +277,8 @@ public class MissionTests
 		bool sound = SaveManager.instance.settingsSound;
 		Program.Play("release buttonSound");
 		Assert.NotEqual(sound, SaveManager.instance.settingsSound);
+		// The toggle shows it: state 0 is On, 1 Off.
+		Assert.Equal(sound ? 1 : 0, GameObject.Find("buttonSound").GetComponent<UIStateToggleBtn>().state);
 		Program.Play("release buttonClose");
 		Program.Wait(0.1f);
 		Program.Play("release buttonForfeit");
