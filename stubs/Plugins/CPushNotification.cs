@@ -1,11 +1,16 @@
-// Stand-in for the push notification plugin: registers nothing and says so in the log.
+// Stand-in for the push notification plugin: registers nothing and says so in the log; reports a normal launch.
 using UnityEngine;
 
 public static class CPushNotification
 {
+	/// <summary>
+	/// As the device's plugin does, tells the GlobalManager object how the app was launched: normally,
+	/// since no notification can arrive.
+	/// </summary>
 	public static void Init()
 	{
 		Debug.Log("CPushNotification: push off, not registered");
+		GameObject.Find("GlobalManager").SendMessage("StartNormally", null);
 	}
 
 	public static void ToggleEnable(bool enable)

@@ -224,6 +224,19 @@ public class DebugMenuTests
 	}
 
 	[Fact]
+	public void TheLaunchIsLoggedAndTheQuitCountsOnlyTheSessionsMissions()
+	{
+		TestGame.Fresh();
+		SaveManager.gameStatistic.addStatisticValue("completed_missions", 3);
+		_ = GlobalManager.instance;
+		Program.Wait(Program.FRAME);
+		Assert.Contains(TestGame.Log, l => l.StartsWith("CFlurry: analytics off, event not sent: FC_APP_START") && l.EndsWith(" 0"));
+		SaveManager.gameStatistic.addStatisticValue("completed_missions", 1);
+		Application.Quit();
+		Assert.Contains(TestGame.Log, l => l.StartsWith("CFlurry: analytics off, event not sent: FC_APP_STOP") && l.EndsWith(" 1"));
+	}
+
+	[Fact]
 	public void LoggerWritesToTheDocumentsFolderOnlyInDevelopmentBuilds()
 	{
 		// The host's work folder is the device's home, with its Documents folder.
