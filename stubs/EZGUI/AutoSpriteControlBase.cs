@@ -115,12 +115,11 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 
 	public void SetState(int s)
 	{
-		if (state != s && StateChanged != null)
+		if (state != s)
 		{
 			state = s;
-			StateChanged(this);
+			StateChanged?.Invoke(this);
 		}
-		state = s;
 	}
 }
 
@@ -136,12 +135,11 @@ public class UIProgressBar : AutoSpriteControlBase
 		set
 		{
 			float v = Mathf.Clamp01(value);
-			if (this.value != v && Changed != null)
+			if (this.value != v)
 			{
 				this.value = v;
-				Changed(this);
+				Changed?.Invoke(this);
 			}
-			this.value = v;
 		}
 	}
 
@@ -149,7 +147,7 @@ public class UIProgressBar : AutoSpriteControlBase
 	{
 		bool was = IsHidden();
 		base.Hide(tf);
-		if (was != tf && Changed != null)
-			Changed(this);
+		if (was != tf)
+			Changed?.Invoke(this);
 	}
 }
