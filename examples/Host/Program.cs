@@ -49,7 +49,9 @@ static class Program
 
 	public static void Setup(string persistentDataPath)
 	{
-		string assets = Path.Combine(AppContext.BaseDirectory, "Assets");
+		// The data folder is the run's own copy of the build's Assets: the DLC cache and the upgrade lock written beside it stay in the run.
+		string assets = Path.Combine(persistentDataPath, "Assets");
+		Copy(Path.Combine(AppContext.BaseDirectory, "Assets"), assets);
 		// As in the editor, the save file and the menu's movie are read relative to the working folder.
 		Directory.SetCurrentDirectory(persistentDataPath);
 		Directory.CreateDirectory("StreamingAssets");
@@ -59,6 +61,17 @@ static class Program
 		Directory.CreateDirectory("Documents");
 		EngineHost.SetPaths(assets, persistentDataPath);
 		Scenes.Register();
+	}
+
+	// Copies a folder's files, with their subfolders, into another.
+	public static void Copy(string from, string to)
+	{
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string dest = Path.Combine(to, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(dest));
+			File.Copy(file, dest, true);
+		}
 	}
 
 	public static void Wait(float seconds)

@@ -20,26 +20,13 @@ public class DownloadTests
 	public DownloadTests()
 	{
 		work = TestGame.Fresh();
-		// The DLC cache sits beside Assets: a copy in the work folder keeps it out of other tests.
-		Copy(Path.Combine(AppContext.BaseDirectory, "Assets"), Path.Combine(work, "Assets"));
-		EngineHost.SetPaths(Path.Combine(work, "Assets"), work);
-	}
-
-	static void Copy(string from, string to)
-	{
-		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-		{
-			string dest = Path.Combine(to, Path.GetRelativePath(from, file));
-			Directory.CreateDirectory(Path.GetDirectoryName(dest));
-			File.Copy(file, dest, true);
-		}
 	}
 
 	// The server folder: the host's content plus the given files (path, text, path, text...); null = offline.
 	void Server(params string[] files)
 	{
 		string root = Path.Combine(work, "server");
-		Copy(Path.Combine(AppContext.BaseDirectory, "content"), root);
+		Program.Copy(Path.Combine(AppContext.BaseDirectory, "content"), root);
 		for (int i = 0; i < files.Length; i += 2)
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, files[i])));
