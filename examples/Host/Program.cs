@@ -1,6 +1,7 @@
 // The start: does Unity's part (paths, scenes, assets, frames) and plays the player's input, read as lines
 // from a script file or stdin: wait SECONDS, flash COMMAND ARGS..., press NAME, release NAME, drag DX DY,
-// click LABEL (an OnGUI button; with no label, a tap on the screen), quit.
+// click LABEL (an OnGUI button; with no label, a tap on the screen), key NAME (e.g. Escape, the back button),
+// pause, resume (the app to the background and back), quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -218,7 +219,17 @@ static class Program
 				}
 				EngineHost.ClickedLabel = rest;
 				break;
+			case "key":
+				EngineHost.PressKey(Enum.Parse<KeyCode>(rest, true));
+				break;
+			case "pause":
+			case "resume":
+				// The app goes to the background and back, as the device tells every script.
+				EngineHost.Broadcast("OnApplicationPause", words[0] == "pause");
+				break;
 			case "quit":
+				// As the device quits: the game hears it (OnApplicationQuit).
+				Application.Quit();
 				return false;
 			default:
 				Console.WriteLine("? unknown command: " + words[0]);
