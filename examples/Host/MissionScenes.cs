@@ -32,7 +32,13 @@ static partial class Scenes
 		BoxCollider ground = Make.Obj("ground").AddComponent<BoxCollider>();
 		ground.center = new Vector3(0f, -0.5f, 0f);
 		ground.size = new Vector3(400f, 1f, 400f);
+		Player();
+		Enemies(number);
+	}
 
+	// The player with his camera and his positions.
+	static void Player()
+	{
 		GameObject engine = Make.Obj("PlayerEngine");
 		Transform et = engine.transform;
 		Transform player = Make.Path(et, "PlayerController/Player").transform;
@@ -61,7 +67,11 @@ static partial class Scenes
 			// Placed once its dummies exist: a child keeps its world position when parented.
 			position.transform.position = new Vector3(-4f + 4f * i, 0f, 0f);
 		}
+	}
 
+	// The enemies' manager and walkway, the airstrike and the vehicles.
+	static void Enemies(int number)
+	{
 		GameObject enemies = Make.Obj("EnemiesManager");
 		EnemiesManager manager = enemies.AddComponent<EnemiesManager>();
 		manager.m_wavesFilename = "waves";

@@ -43,8 +43,14 @@ static class Program
 	public static void Start(string persistentDataPath)
 	{
 		Setup(persistentDataPath);
-		// As the editor plays the scene it has open: Intro unless HOST_SCENE names another.
-		EngineHost.LoadScene(Environment.GetEnvironmentVariable("HOST_SCENE") ?? "Intro");
+		// As the editor plays the scene it has open: Intro unless HOST_SCENE names another, whose builder may read the
+		// settings that Intro would have parsed (Awake is held back while a scene builds).
+		string scene = Environment.GetEnvironmentVariable("HOST_SCENE");
+		if (scene != null)
+		{
+			_ = Config.instance;
+		}
+		EngineHost.LoadScene(scene ?? "Intro");
 		Wait(FRAME);
 	}
 

@@ -13,7 +13,7 @@ static partial class Scenes
 		EngineHost.RegisterScene("dlc_test_scene", () => TestScene<DLC_Test_Script>());
 		EngineHost.RegisterScene("iap_test_scene", () => TestScene<IAP_Test_Script>());
 		EngineHost.RegisterScene("test_empty_scene", EmptyTest);
-		EngineHost.RegisterScene("hud_test_scene", () => TestScene<TestHUDScript>());
+		EngineHost.RegisterScene("hud_test_scene", HudTest);
 		// The HUD that TestHUDScript loads is the one the missions load; both have the debug menu's buttons.
 		EngineHost.RegisterScene("hud_scene", HudWithDebugMenu);
 		EngineHost.RegisterScene("hud2_scene", HudWithDebugMenu);
@@ -63,6 +63,16 @@ static partial class Scenes
 		TestScene<TestEmptySceneScript>();
 		// The soldiers read the enemies' data (shadow, sounds) from the manager; it stays off, so no wave starts.
 		Make.Obj("EnemiesManager").AddComponent<EnemiesManager>().enabled = false;
+	}
+
+	// The HUD's test: the player, gameplay and enemies' manager (off: no wave starts) that the HUD's scripts look up; the script loads the HUD.
+	static void HudTest()
+	{
+		RegisterMissionResources();
+		Make.Obj("GameplayManager").AddComponent<GameplayManager>();
+		Player();
+		Make.Obj("EnemiesManager").AddComponent<EnemiesManager>().enabled = false;
+		Make.Obj("TestHUDScript").AddComponent<TestHUDScript>();
 	}
 
 	// A Flash movie whose commands the test script takes.

@@ -124,6 +124,9 @@ public class DebugTests
 		Open("hud_test_scene", "TestHUDScript");
 		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD"), 1f));
 		Assert.True(TestGame.Loaded("TestHUDScript"));
+		// The scene holds the player and managers the HUD's scripts look up.
+		Program.Wait(1f);
+		Assert.DoesNotContain(TestGame.Log, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
