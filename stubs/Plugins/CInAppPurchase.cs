@@ -56,7 +56,8 @@ public static class CInAppPurchase
 
 	public static void SyncTransactions()
 	{
-		listener.SyncTransactionsComplete(ICInAppPurchaseDelegate.SyncTransactionsState.SYNC_TRANSACTIONS_STATE_SUCCESS, null);
+		// Nothing answers before Init has set the listener.
+		listener?.SyncTransactionsComplete(ICInAppPurchaseDelegate.SyncTransactionsState.SYNC_TRANSACTIONS_STATE_SUCCESS, null);
 	}
 
 	public static void RequestProductData(string[] products, int timeoutMs)
