@@ -1,6 +1,7 @@
 // The start: does Unity's part (paths, scenes, assets, frames) and plays the player's input, read as lines
 // from a script file or stdin: wait SECONDS, flash COMMAND ARGS..., press NAME, release NAME, drag DX DY,
-// click LABEL (an OnGUI button; with no label, a tap on the screen), quit.
+// click LABEL (an OnGUI button; with no label, a tap on the screen), key NAME (e.g. Escape, the back button),
+// pause, resume (the app to the background and back), quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -44,14 +45,22 @@ static class Program
 	public static void Start(string persistentDataPath)
 	{
 		Setup(persistentDataPath);
-		// As the editor plays the scene it has open: Intro unless HOST_SCENE names another.
-		EngineHost.LoadScene(Environment.GetEnvironmentVariable("HOST_SCENE") ?? "Intro");
+		// As the editor plays the scene it has open: Intro unless HOST_SCENE names another, whose builder may read the
+		// settings that Intro would have parsed (Awake is held back while a scene builds).
+		string scene = Environment.GetEnvironmentVariable("HOST_SCENE");
+		if (scene != null)
+		{
+			_ = Config.instance;
+		}
+		EngineHost.LoadScene(scene ?? "Intro");
 		Wait(FRAME);
 	}
 
 	public static void Setup(string persistentDataPath)
 	{
-		string assets = Path.Combine(AppContext.BaseDirectory, "Assets");
+		// The data folder is the run's own copy of the build's Assets: the DLC cache and the upgrade lock written beside it stay in the run.
+		string assets = Path.Combine(persistentDataPath, "Assets");
+		Copy(Path.Combine(AppContext.BaseDirectory, "Assets"), assets);
 		// As in the editor, the save file and the menu's movie are read relative to the working folder.
 		Directory.SetCurrentDirectory(persistentDataPath);
 		Directory.CreateDirectory("StreamingAssets");
@@ -61,6 +70,17 @@ static class Program
 		Directory.CreateDirectory("Documents");
 		EngineHost.SetPaths(assets, persistentDataPath);
 		Scenes.Register();
+	}
+
+	// Copies a folder's files, with their subfolders, into another.
+	public static void Copy(string from, string to)
+	{
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string dest = Path.Combine(to, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(dest));
+			File.Copy(file, dest, true);
+		}
 	}
 
 	public static void Wait(float seconds)
@@ -207,7 +227,17 @@ static class Program
 				}
 				EngineHost.ClickedLabel = rest;
 				break;
+			case "key":
+				EngineHost.PressKey(Enum.Parse<KeyCode>(rest, true));
+				break;
+			case "pause":
+			case "resume":
+				// The app goes to the background and back, as the device tells every script.
+				EngineHost.Broadcast("OnApplicationPause", words[0] == "pause");
+				break;
 			case "quit":
+				// As the device quits: the game hears it (OnApplicationQuit).
+				Application.Quit();
 				return false;
 			default:
 				Console.WriteLine("? unknown command: " + words[0]);
