@@ -367,8 +367,8 @@ static partial class Scenes
 		Make.Add<Rigidbody>(data.RagdollPrefab.transform, "Bip01/Bip01 Pelvis/Bip01 Spine2");
 		EngineHost.RegisterResource("Enemy/EnemiesManagerData", data);
 
-		// One soldier type per enemy in enemies.xml, each with its own model.
-		foreach (XmlNode node in DLC_Manager.instance.GetPackageXML("enemies.xml").SelectNodes("enemies/enemy"))
+		// One soldier type per soldier (one that runs) in enemies.xml, each with its own model; Vehicles builds the vehicles'.
+		foreach (XmlNode node in DLC_Manager.instance.GetPackageXML("enemies.xml").SelectNodes("enemies/enemy[@run_speed]"))
 		{
 			string type = node.Attributes["type"].Value;
 			EnemyTypeDataHuman enemy = ScriptableObject.CreateInstance<EnemyTypeDataHuman>();
