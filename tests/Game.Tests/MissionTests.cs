@@ -190,6 +190,18 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void AKillWithTheSniperRifleCountsUnderIt()
+	{
+		Mission(true);
+		Program.Play("press weaponChangeButton");
+		Program.Wait(1f);
+		EnemyInstance soldier = null;
+		Assert.True(TestGame.Until(() => (soldier = EnemiesManager.Instance.ActiveEnemies.Find(e => e.GetComponent<EnemyBehaviourHuman>() != null)) != null));
+		soldier.GetComponent<EnemyBehaviourHuman>().OnHit(Hit(1000f));
+		Assert.Equal(1, GameStatistics.getValue("kill_with_sniperrifle"));
+	}
+
+	[Fact]
 	public void AMedikitHealsOverTimeAndWithNoneLeftTheBuyPopupSellsOneForSoftCurrency()
 	{
 		Mission(true);
