@@ -377,6 +377,17 @@ static partial class Scenes
 			enemy.m_model = SoldierModel(type);
 			EngineHost.RegisterResource("Enemy/Type/" + type, enemy);
 		}
+		Trail<BulletTrail>(BulletTrailsManager.ETrailType.TRAIL_BULLET);
+		Trail<BulletSplineTrail>(BulletTrailsManager.ETrailType.TRAIL_SELF_GUIDED);
+	}
+
+	// A shot's trail (Trail/<type>): a line of two points that fades.
+	static void Trail<T>(BulletTrailsManager.ETrailType type) where T : BulletTrail
+	{
+		GameObject trail = EngineHost.CreatePrefab(type.ToString());
+		trail.AddComponent<LineRenderer>().SetVertexCount(2);
+		trail.AddComponent<T>().m_trailTime = 0.2f;
+		EngineHost.RegisterResource("Trail/" + type, trail);
 	}
 
 	static GameObject Projectile(string name)

@@ -142,7 +142,8 @@ public class EnemyTests
 		soldier.transform.position += Vector3.right * 30f;
 		TestGame.Until(() => false, 1.5f);
 		Assert.True(bar.IsHidden());
-		// A soldier who fires at the player gets a marker.
+		// A soldier who fires at the player gets a marker, and his shots draw their trails.
 		Assert.True(TestGame.Until(() => kinds.Cast<object>().Any(k => k.ToString() != "None"), 40f));
+		Assert.True(TestGame.Until(() => TestGame.Loaded("TRAIL_BULLET(Clone)"), 5f));
 	}
 }
