@@ -338,6 +338,11 @@ static partial class Scenes
 		{
 			GameObject weapon = EngineHost.CreatePrefab(item.assetFilename);
 			Make.Path(weapon.transform, "dummy_muzzleFlash");
+			// A mount for each part the weapon takes.
+			foreach (string part in item.parts)
+			{
+				Make.Path(weapon.transform, WeaponsHelper.getPartDummyName(Config.weaponsPartsCollection.GetItemByID(part).type));
+			}
 			WeaponBehaviour behaviour = weapon.AddComponent<WeaponBehaviour>();
 			behaviour.m_weaponModel = item.assetFilename + "_model";
 			behaviour.m_baseParams = ScriptableObject.CreateInstance<WeaponParameters>();
@@ -349,6 +354,10 @@ static partial class Scenes
 			Make.Anim(model, "shot", 0.1f);
 			EngineHost.RegisterResource("Weapon/" + behaviour.m_weaponModel, model);
 			EngineHost.RegisterResource("WeaponHUD/" + item.hud_image, Make.Texture(item.hud_image));
+		}
+		foreach (WeaponPartItem item in Config.weaponsPartsCollection.Items)
+		{
+			EngineHost.RegisterResource("WeaponPart/prefabs/" + item.assetFilename, EngineHost.CreatePrefab(item.assetFilename));
 		}
 		foreach (StoreItem item in Config.store.Items)
 		{

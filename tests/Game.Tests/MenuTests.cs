@@ -213,6 +213,15 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ABoughtScopeIsOnItsWeaponInTheMission()
+	{
+		Menu();
+		Flash("buy_upgrades weapon_assault_rifle_01 part_scope_01", "play_location_mission location_1 normal");
+		Assert.True(TestGame.Until(() => PlayerBehaviour.m_Instance != null && PlayerBehaviour.m_Instance.getCurrentWeapon() != null));
+		Assert.NotNull(PlayerBehaviour.m_Instance.getCurrentWeapon().transform.FindChild("dummy_scope/part_scope_01(Clone)"));
+	}
+
+	[Fact]
 	public void PurchasesAndProgressSurviveARestart()
 	{
 		string work = Menu();
