@@ -45,7 +45,8 @@ static partial class Scenes
 		player.gameObject.AddComponent<PlayerModelBehaviour>();
 		Transform camera = Make.Path(et, "CameraController/Main Camera").transform;
 		camera.parent.gameObject.AddComponent<CameraController>();
-		Make.Camera(camera.gameObject, true);
+		// At the field of view of the weapons' data (m_fov): the game only applies changes to it.
+		Make.Camera(camera.gameObject, true).fov = 45f;
 		PlayerEngineBehaviour engineBehaviour = engine.AddComponent<PlayerEngineBehaviour>();
 		engineBehaviour.m_playerPositionMarkTexture = Make.Texture("position_mark");
 		// Four positions in a row, 4 m apart, facing the enemies' ground (+z); pos_02 looks straight up the middle of it.

@@ -101,9 +101,10 @@ static partial class Scenes
 		engine.size = new Vector3(2f, 1f, 1.5f);
 		engine.transform.localPosition = new Vector3(0f, 1f, 1.5f);
 		Make.Path(t, "car_collider");
+		// In the gun's axes, which the game turns -90 degrees about x once aimed: z up, y away from the target.
 		Transform gunner = Make.Path(t, "jeep_shooter/car_gun_shooter/Bip01").transform;
-		gunner.localPosition = new Vector3(0f, 2f, -0.5f);
-		Make.Path(gunner, "Bip01 Head").transform.localPosition = new Vector3(0f, 0.6f, 0f);
+		gunner.localPosition = new Vector3(0f, 0.5f, 2f);
+		Make.Path(gunner, "Bip01 Head").transform.localPosition = new Vector3(0f, 0f, 0.6f);
 		Make.Path(t, "jeep_shooter/dummy_car_fire");
 		Make.Anim(Make.Path(t, "jeep_shooter"), "shooter_idle", 2f, "shoot", 0.2f, "shooter_death", 1.5f);
 		Transform driver = Make.Path(t, "jeep_driver/Bip01").transform;

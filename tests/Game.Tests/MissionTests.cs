@@ -168,11 +168,10 @@ public class MissionTests
 		Program.Play("press weaponChangeButton");
 		Program.Wait(1f);
 		Assert.Equal(1, Player.currentWeaponID);
-		float fov = Camera.main.fov;
 		Program.Play("press scopeButton");
 		Program.Wait(0.3f);
 		Assert.True(Weapon.IsScopeMode);
-		Assert.Equal(fov - Weapon.getCurrentParams().m_fov + Weapon.getCurrentParams().m_aimingFov, Camera.main.fov, 1);
+		Assert.Equal(Weapon.getCurrentParams().m_aimingFov, Camera.main.fov, 1);
 		Program.Play("press scopeButton");
 		Program.Wait(0.3f);
 
