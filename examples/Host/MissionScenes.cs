@@ -51,7 +51,8 @@ static partial class Scenes
 		player.gameObject.AddComponent<PlayerModelBehaviour>();
 		Transform camera = Make.Path(et, "CameraController/Main Camera").transform;
 		camera.parent.gameObject.AddComponent<CameraController>();
-		Make.Camera(camera.gameObject, true);
+		// At the field of view of the weapons' data (m_fov): the game only applies changes to it.
+		Make.Camera(camera.gameObject, true).fov = 45f;
 		PlayerEngineBehaviour engineBehaviour = engine.AddComponent<PlayerEngineBehaviour>();
 		engineBehaviour.m_playerPositionMarkTexture = Make.Texture("position_mark");
 		// Four positions in a row, 4 m apart, facing the enemies' ground (+z); pos_02 looks straight up the middle of it.
@@ -348,16 +349,26 @@ static partial class Scenes
 		{
 			GameObject weapon = EngineHost.CreatePrefab(item.assetFilename);
 			Make.Path(weapon.transform, "dummy_muzzleFlash");
+			// A mount for each part the weapon takes.
+			foreach (string part in item.parts)
+			{
+				Make.Path(weapon.transform, WeaponsHelper.getPartDummyName(Config.weaponsPartsCollection.GetItemByID(part).type));
+			}
 			WeaponBehaviour behaviour = weapon.AddComponent<WeaponBehaviour>();
 			behaviour.m_weaponModel = item.assetFilename + "_model";
 			behaviour.m_baseParams = ScriptableObject.CreateInstance<WeaponParameters>();
 			behaviour.m_baseParams.name = item.assetFilename;
+			behaviour.m_baseParams.m_weaponType = item.recommend_type == "sniper" ? WeaponParameters.WeaponType.SniperRifle : item.recommend_type == "shotgun" ? WeaponParameters.WeaponType.Shotgun : WeaponParameters.WeaponType.Gun;
 			SetSounds(behaviour.m_baseParams);
 			EngineHost.RegisterResource("Weapon/" + item.assetFilename, weapon);
 			GameObject model = EngineHost.CreatePrefab(behaviour.m_weaponModel);
 			Make.Anim(model, "shot", 0.1f);
 			EngineHost.RegisterResource("Weapon/" + behaviour.m_weaponModel, model);
 			EngineHost.RegisterResource("WeaponHUD/" + item.hud_image, Make.Texture(item.hud_image));
+		}
+		foreach (WeaponPartItem item in Config.weaponsPartsCollection.Items)
+		{
+			EngineHost.RegisterResource("WeaponPart/prefabs/" + item.assetFilename, EngineHost.CreatePrefab(item.assetFilename));
 		}
 		foreach (StoreItem item in Config.store.Items)
 		{
@@ -377,8 +388,8 @@ static partial class Scenes
 		Make.Add<Rigidbody>(data.RagdollPrefab.transform, "Bip01/Bip01 Pelvis/Bip01 Spine2");
 		EngineHost.RegisterResource("Enemy/EnemiesManagerData", data);
 
-		// One soldier type per enemy in enemies.xml, each with its own model.
-		foreach (XmlNode node in DLC_Manager.instance.GetPackageXML("enemies.xml").SelectNodes("enemies/enemy"))
+		// One soldier type per soldier (one that runs) in enemies.xml, each with its own model; Vehicles builds the vehicles'.
+		foreach (XmlNode node in DLC_Manager.instance.GetPackageXML("enemies.xml").SelectNodes("enemies/enemy[@run_speed]"))
 		{
 			string type = node.Attributes["type"].Value;
 			EnemyTypeDataHuman enemy = ScriptableObject.CreateInstance<EnemyTypeDataHuman>();
@@ -386,6 +397,17 @@ static partial class Scenes
 			enemy.m_model = SoldierModel(type);
 			EngineHost.RegisterResource("Enemy/Type/" + type, enemy);
 		}
+		Trail<BulletTrail>(BulletTrailsManager.ETrailType.TRAIL_BULLET);
+		Trail<BulletSplineTrail>(BulletTrailsManager.ETrailType.TRAIL_SELF_GUIDED);
+	}
+
+	// A shot's trail (Trail/<type>): a line of two points that fades.
+	static void Trail<T>(BulletTrailsManager.ETrailType type) where T : BulletTrail
+	{
+		GameObject trail = EngineHost.CreatePrefab(type.ToString());
+		trail.AddComponent<LineRenderer>().SetVertexCount(2);
+		trail.AddComponent<T>().m_trailTime = 0.2f;
+		EngineHost.RegisterResource("Trail/" + type, trail);
 	}
 
 	static GameObject Projectile(string name)

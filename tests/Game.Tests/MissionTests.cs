@@ -168,11 +168,10 @@ public class MissionTests
 		Program.Play("press weaponChangeButton");
 		Program.Wait(1f);
 		Assert.Equal(1, Player.currentWeaponID);
-		float fov = Camera.main.fov;
 		Program.Play("press scopeButton");
 		Program.Wait(0.3f);
 		Assert.True(Weapon.IsScopeMode);
-		Assert.Equal(fov - Weapon.getCurrentParams().m_fov + Weapon.getCurrentParams().m_aimingFov, Camera.main.fov, 1);
+		Assert.Equal(Weapon.getCurrentParams().m_aimingFov, Camera.main.fov, 1);
 		Program.Play("press scopeButton");
 		Program.Wait(0.3f);
 
@@ -187,6 +186,18 @@ public class MissionTests
 		Program.Wait(1.2f);
 		Assert.Equal(1, PlayerEngineBehaviour.Instance.CurrentPositionID);
 		Assert.Equal(GameObject.Find("PlayerEngine/pos_02/player").transform.position, Player.transform.position);
+	}
+
+	[Fact]
+	public void AKillWithTheSniperRifleCountsUnderIt()
+	{
+		Mission(true);
+		Program.Play("press weaponChangeButton");
+		Program.Wait(1f);
+		EnemyInstance soldier = null;
+		Assert.True(TestGame.Until(() => (soldier = EnemiesManager.Instance.ActiveEnemies.Find(e => e.GetComponent<EnemyBehaviourHuman>() != null)) != null));
+		soldier.GetComponent<EnemyBehaviourHuman>().OnHit(Hit(1000f));
+		Assert.Equal(1, GameStatistics.getValue("kill_with_sniperrifle"));
 	}
 
 	[Fact]
