@@ -112,7 +112,12 @@ namespace UnityEngine
 		static void ForEach(string name, bool camerasOnly = false)
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (mb.started && Live(mb) && (!camerasOnly || mb.go.GetComponent<Camera>() != null)) Call(mb, name);
+				if (mb.started && Live(mb) && (!camerasOnly || mb.go.GetComponent<Camera>() != null))
+				{
+					// As in Unity, each script's OnGUI starts from the identity matrix.
+					if (name == "OnGUI") GUI.matrix = Matrix4x4.identity;
+					Call(mb, name);
+				}
 		}
 
 		// ---- life cycle ----

@@ -29,8 +29,6 @@ namespace UnityEngine
 			if (drawn.Count > 0 && !drawn.SequenceEqual(shown)) Debug.Log("[gui] " + string.Join(" | ", drawn));
 			shown = drawn;
 			drawn = new List<string>();
-			// Unity starts each OnGUI from the identity matrix; here each frame does, so a scale one screen set does not carry over.
-			matrix = Matrix4x4.identity;
 		}
 		// A texture shows as its name and the centre of its rect through GUI.matrix, in px (y down).
 		public static void DrawTexture(Rect position, Texture image)
