@@ -29,9 +29,7 @@ static partial class Scenes
 	static void Loading()
 	{
 		GameObject root = Make.Obj("LoadingScreen");
-		// The main camera while a level loads behind it, so the one whose field of view the mission's camera
-		// controller starts from: that of the weapons' data, as the level's camera.
-		Make.Camera(root, true).fov = 45f;
+		Make.Camera(root, true);
 		root.AddComponent<PixelPerfectCamera>();
 		Transform t = root.transform;
 		Make.Anim(Make.Text(t, "loading_value", true).gameObject, "animBlinkingText", 0.8f);

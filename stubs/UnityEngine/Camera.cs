@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Camera: perspective projection of points and rays; Camera.main is the first enabled camera tagged MainCamera.
+// Stand-in for UnityEngine.Camera: perspective projection of points and rays; Camera.main is the newest enabled camera tagged MainCamera (a loaded scene's before one kept from the scene before).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -16,7 +18,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject g in EngineCore.SceneObjects())
+				List<GameObject> objects = EngineCore.SceneObjects();
+				objects.Reverse();
+				foreach (GameObject g in objects)
 					if (g.m_active && g.tag == "MainCamera") { Camera c = g.GetComponent<Camera>(); if (c != null && c.m_enabled) return c; }
 				return null;
 			}

@@ -144,6 +144,13 @@ public class EnemyTests
 		Assert.True(bar.IsHidden());
 		// A soldier who fires at the player gets a marker, and his shots draw their trails.
 		Assert.True(TestGame.Until(() => kinds.Cast<object>().Any(k => k.ToString() != "None"), 40f));
+		// Brought straight in front of the turned camera, the marked soldier's marker stands straight above the crosshair.
+		Program.Play("drag 100 0");
+		int marked = Array.FindIndex(kinds.Cast<object>().ToArray(), k => k.ToString() != "None");
+		markers.GetComponentsInChildren<EnemyBehaviourHuman>(true)[marked].transform.position = camera.position + camera.forward * 20f;
+		EngineHost.Step(Program.FRAME);
+		float[] angles = (float[])typeof(EnemiesMarkers).GetField("m_markerAngles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(markers);
+		Assert.Equal(0f, angles[marked], 0);
 		Assert.True(TestGame.Until(() => TestGame.Loaded("TRAIL_BULLET(Clone)"), 5f));
 	}
 }

@@ -278,6 +278,8 @@ public class MissionTests
 			return GameplayManager.m_Instance.status != GameplayManager.Status.Playing;
 		}, 120f));
 		Assert.Equal(GameplayManager.Status.Win, GameplayManager.m_Instance.status);
+		// The camera controller steps the mission's camera back from the player.
+		Assert.True(TestGame.Until(() => Camera.main.transform.localPosition.z < -1.4f, 2f));
 		Assert.True(SessionData.instance.isWon);
 		int kills = SessionData.instance.kill_human;
 		Assert.True(kills > 0);
