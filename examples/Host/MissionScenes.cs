@@ -338,9 +338,13 @@ static partial class Scenes
 		return effect;
 	}
 
-	// The Resources assets the mission code loads, from the lists in the game's data.
+	// The Resources assets the mission code loads, from the lists in the game's data; registered once, as a build holds them.
 	static void RegisterMissionResources()
 	{
+		if (Resources.Load("Player/PlayerData") != null)
+		{
+			return;
+		}
 		PlayerData playerData = ScriptableObject.CreateInstance<PlayerData>();
 		SetSounds(playerData);
 		EngineHost.RegisterResource("Player/PlayerData", playerData);

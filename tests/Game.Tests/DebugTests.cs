@@ -116,6 +116,10 @@ public class DebugTests
 		Program.Play("click PLAYHAVEN");
 		Assert.Contains("PlayHaven: offers off, placement game_launch not shown", TestGame.Log);
 		Assert.True(GlobalManager.instance.PlayHavenRequestHandled);
+		// Unloading loads the scene again, and it lists what it listed the first time.
+		Program.Play("click UNLOAD ALL");
+		Assert.True(TestGame.Until(() => TestGame.Log.Count(l => l.StartsWith("All ")) == 2, 1f));
+		Assert.Single(TestGame.Log.Where(l => l.StartsWith("All ")).Distinct());
 	}
 
 	[Fact]
