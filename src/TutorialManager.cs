@@ -158,8 +158,10 @@ public class TutorialManager
 		GameplayManager gameplay = GameplayManager.m_Instance;
 		if (gameplay.status != GameplayManager.Status.Playing)
 		{
-			// Winning the third mission completes the tutorial.
-			if (gameplay.status == GameplayManager.Status.Win && m_part == 3)
+			// Winning the third mission (the first location's third, matched by id) completes the tutorial; the
+			// third part also runs in other missions played meanwhile, and winning those pays nothing more.
+			MissionData third = Config.instance.allLocationData[0].missions[2];
+			if (gameplay.status == GameplayManager.Status.Win && m_part == 3 && SessionData.instance.missionData.id_string == third.id_string)
 			{
 				SaveManager.instance.ApplyReward(Config.instance.GetTutorialReward());
 			}

@@ -245,21 +245,35 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void WinningTheThirdTutorialMissionPaysItsRewardAndTheTutorialReward()
+	public void WinningTheThirdTutorialMissionPaysItsRewardAndTheTutorialRewardOnce()
 	{
 		TestGame.Fresh();
 		SaveManager save = SaveManager.instance;
 		save.IncreaseLocationCurrentMissionIndex("location_0");
 		save.IncreaseLocationCurrentMissionIndex("location_0");
-		SessionData.instance.RunLevel(Config.instance.allLocationData[0].currentMission, false);
+		// m5, won while m3 is the first location's current mission, runs the tutorial's third part and pays its 200 alone.
+		int soft = save.softCurrency;
+		WinWithTheTutorial(Config.instance.allLocationData[1].missions[0]);
+		Assert.Equal(soft + 200, save.softCurrency);
+		Assert.True(TestGame.Until(() => TestGame.Loaded("Menu")));
+		Program.Play("flash get_player_info");
+		Program.Play("flash get_locations");
+		Program.Play("click");
+		Assert.True(TestGame.Until(() => !TestGame.Loaded("LoadingScreen")));
+		// m3 pays 200, the tutorial 500.
+		soft = save.softCurrency;
+		WinWithTheTutorial(Config.instance.allLocationData[0].currentMission);
+		Assert.Equal(soft + 700, save.softCurrency);
+	}
+
+	static void WinWithTheTutorial(MissionData mission)
+	{
+		SessionData.instance.RunLevel(mission, false);
 		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD") && Time.timeScale == 0f));
 		Program.Play("click");
 		Assert.True(TutorialManager.enabled);
-		int soft = save.softCurrency;
 		GameplayManager.m_Instance.ProcessGameEvent(GameplayManager.GameEvent.InstantWin);
 		Program.Wait(0.1f);
-		// m3 pays 200, the tutorial 500.
-		Assert.Equal(soft + 700, save.softCurrency);
 		Assert.False(TutorialManager.enabled);
 	}
 
