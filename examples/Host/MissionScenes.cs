@@ -362,7 +362,7 @@ static partial class Scenes
 			behaviour.m_weaponModel = item.assetFilename + "_model";
 			behaviour.m_baseParams = ScriptableObject.CreateInstance<WeaponParameters>();
 			behaviour.m_baseParams.name = item.assetFilename;
-			behaviour.m_baseParams.m_weaponType = item.recommend_type == "sniper" ? WeaponParameters.WeaponType.SniperRifle : item.recommend_type == "shotgun" ? WeaponParameters.WeaponType.Shotgun : WeaponParameters.WeaponType.Gun;
+			behaviour.m_baseParams.m_weaponType = item.recommend_type == "sniper" ? WeaponParameters.WeaponType.SniperRifle : WeaponsHelper.WeaponTypeFromString(item.recommend_type);
 			SetSounds(behaviour.m_baseParams);
 			EngineHost.RegisterResource("Weapon/" + item.assetFilename, weapon);
 			GameObject model = EngineHost.CreatePrefab(behaviour.m_weaponModel);

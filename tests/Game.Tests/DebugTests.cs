@@ -110,7 +110,8 @@ public class DebugTests
 	{
 		Open("test_empty_scene", "TestEmptySceneScript");
 		Program.Play("click LOAD WEAPONS");
-		Assert.NotNull(GameObject.Find("weapon_assault_rifle_01(Clone)"));
+		// The nine weapons it names are all in the data.
+		Assert.Equal(9, UnityEngine.Object.FindObjectsOfType(typeof(WeaponBehaviour)).Length);
 		Program.Play("click LOAD REBELS");
 		Assert.Equal(4, UnityEngine.Object.FindObjectsOfType(typeof(EnemyModelHuman)).Length);
 		Program.Play("click PLAYHAVEN");
