@@ -269,8 +269,7 @@ public class MissionTests
 	static void WinWithTheTutorial(MissionData mission)
 	{
 		SessionData.instance.RunLevel(mission, false);
-		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD") && Time.timeScale == 0f));
-		Program.Play("click");
+		Tap();
 		Assert.True(TutorialManager.enabled);
 		GameplayManager.m_Instance.ProcessGameEvent(GameplayManager.GameEvent.InstantWin);
 		Program.Wait(0.1f);
