@@ -60,14 +60,15 @@ public class MissionTests
 		return hit;
 	}
 
-	// The first mission's middle soldier, once he stands at his fire node straight ahead of pos_02.
+	// The first mission's middle soldier, once he stands at his fire node straight ahead of pos_02: in front of the
+	// spawn nodes (z 64), where a soldier may stand still before he runs, behind another one spawned there.
 	static EnemyBehaviourHuman SoldierAhead()
 	{
 		EnemyInstance target = null;
 		Vector3 last = Vector3.zero;
 		Assert.True(TestGame.Until(() =>
 		{
-			target = EnemiesManager.Instance.ActiveEnemies.Find(e => !e.IsDead() && Mathf.Abs(e.transform.position.x) < 0.1f);
+			target = EnemiesManager.Instance.ActiveEnemies.Find(e => !e.IsDead() && Mathf.Abs(e.transform.position.x) < 0.1f && e.transform.position.z < 60f);
 			bool still = target != null && target.transform.position == last;
 			last = target != null ? target.transform.position : Vector3.zero;
 			return still;
