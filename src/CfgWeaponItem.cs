@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CfgWeaponItem : Item
 {
@@ -80,7 +81,7 @@ public class CfgWeaponItem : Item
 			return false;
 		}
 
-		val = float.Parse(m_parameters[param].Value);
+		val = float.Parse(m_parameters[param].Value, CultureInfo.InvariantCulture);
 
 		return true;
 	}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public class CommonSettings
 {
@@ -28,8 +29,7 @@ public class CommonSettings
         XmlAttribute attribute = node.Attributes["player_health"];
         if ( attribute != null)
         {
-            // float.Parse follows the current culture's decimal separator.
-            m_playerHealth = float.Parse(node.Attributes["player_health"].Value); 
+            m_playerHealth = float.Parse(node.Attributes["player_health"].Value, CultureInfo.InvariantCulture); 
         }
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Cover settings read from optional attributes. Defaults are count 0 and both coefficients 1; an
@@ -27,10 +28,10 @@ public class CoverData
                 int.TryParse(node.Attributes["count"].Value, out m_count);
             
             if(null != node.Attributes["defenceCoeff"])
-                float.TryParse(node.Attributes["defenceCoeff"].Value, out m_defenceCoeff);
+                float.TryParse(node.Attributes["defenceCoeff"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out m_defenceCoeff);
             
             if(null != node.Attributes["healthCoeff"])
-                float.TryParse(node.Attributes["healthCoeff"].Value, out m_healthCoeff);
+                float.TryParse(node.Attributes["healthCoeff"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out m_healthCoeff);
         }
     }
 
@@ -61,10 +62,10 @@ public class PlayerCoverData
                 m_controllerName = node.Attributes["name"].Value;
             
             if(null != node.Attributes["defenceCoeff"])
-                float.TryParse(node.Attributes["defenceCoeff"].Value, out m_defenceCoeff);
+                float.TryParse(node.Attributes["defenceCoeff"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out m_defenceCoeff);
             
             if(null != node.Attributes["healthCoeff"])
-                float.TryParse(node.Attributes["healthCoeff"].Value, out m_healthCoeff);
+                float.TryParse(node.Attributes["healthCoeff"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out m_healthCoeff);
         }
     }
 

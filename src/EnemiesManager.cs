@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 // Info about enemies to spawn
@@ -533,9 +534,7 @@ public class EnemiesManager : MonoBehaviour
 		// Time till next wave, if the attribute exists, then read the value
 		if (groupNode.Attributes["wait"] != null)
 		{
-			// Parsed with the current culture, so decimal separators in the file depend on the
-			// device locale.
-			waveGroup.m_timeLeftBeforeSpawn = float.Parse(groupNode.Attributes["wait"].Value);
+			waveGroup.m_timeLeftBeforeSpawn = float.Parse(groupNode.Attributes["wait"].Value, CultureInfo.InvariantCulture);
 		}
 
 		return waveGroup;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 using System.Xml;
 
@@ -52,7 +53,7 @@ public class Item{
 	
 	public static float XmlAttrFloat(XmlNode node, string attrName)
 	{
-		return float.Parse(XmlAttrStr(node, attrName));
+		return float.Parse(XmlAttrStr(node, attrName), CultureInfo.InvariantCulture);
 	}	
 	
 	public static void AddAtrribute(XmlNode node, string attrName, string attrValue)

@@ -1,9 +1,10 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
 /// All seven values are required floats; a missing node or attribute throws while the config
-/// parses. float.Parse follows the current culture's decimal separator.
+/// parses.
 /// </summary>
 public class PlayerHitsReactionData
 {
@@ -17,12 +18,12 @@ public class PlayerHitsReactionData
 
     public PlayerHitsReactionData(XmlNode node)
     {
-        m_min_hit_damage_level                  = float.Parse(node.Attributes[ "min_hit_damage_level" ].Value );
-        m_max_hit_damage_level                  = float.Parse(node.Attributes[ "max_hit_damage_level" ].Value );
-        m_first_blood_health_level              = float.Parse(node.Attributes[ "first_blood_health_level" ].Value );
-        m_second_blood_health_level             = float.Parse(node.Attributes[ "second_blood_health_level" ].Value );
-        m_blood_fog_health_level                = float.Parse(node.Attributes[ "blood_fog_health_level" ].Value );
-        m_max_hit_damage_camera_delta           = float.Parse(node.Attributes[ "max_hit_damage_camera_delta" ].Value );
-        m_min_hit_damage_camera_delta           = float.Parse(node.Attributes[ "min_hit_damage_camera_delta" ].Value );
+        m_min_hit_damage_level                  = float.Parse(node.Attributes[ "min_hit_damage_level" ].Value, CultureInfo.InvariantCulture );
+        m_max_hit_damage_level                  = float.Parse(node.Attributes[ "max_hit_damage_level" ].Value, CultureInfo.InvariantCulture );
+        m_first_blood_health_level              = float.Parse(node.Attributes[ "first_blood_health_level" ].Value, CultureInfo.InvariantCulture );
+        m_second_blood_health_level             = float.Parse(node.Attributes[ "second_blood_health_level" ].Value, CultureInfo.InvariantCulture );
+        m_blood_fog_health_level                = float.Parse(node.Attributes[ "blood_fog_health_level" ].Value, CultureInfo.InvariantCulture );
+        m_max_hit_damage_camera_delta           = float.Parse(node.Attributes[ "max_hit_damage_camera_delta" ].Value, CultureInfo.InvariantCulture );
+        m_min_hit_damage_camera_delta           = float.Parse(node.Attributes[ "min_hit_damage_camera_delta" ].Value, CultureInfo.InvariantCulture );
     }
 }
