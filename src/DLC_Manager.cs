@@ -177,15 +177,15 @@ public class DLC_Manager : MonoBehaviour {
 						foreach (string package_name in m_packagesRequested) {
 
 							TableOfContents.PackageData pd = m_TOC.m_packagesData[package_name] as TableOfContents.PackageData;
-							if (pd != null) {
-								CacheableServerXML package_xml = m_currentPackages[package_name] as CacheableServerXML;
+							CacheableServerXML package_xml = m_currentPackages[package_name] as CacheableServerXML;
+							if (pd != null && package_xml != null) {
 								if (pd.server_checksum != pd.cache_checksum || 
 									(package_xml.status == CacheableServerTextDocument.PackageStatus.ST_DEFAULT && pd.server_checksum != pd.default_checksum) ) {
 									m_packagesPending.Add(package_xml);
 								}
 							} 
 							else {
-								DebugLogError("[DLC_Manager] Package requested for updated is not contained in TOC; ignoring");
+								DebugLogError("[DLC_Manager] Package requested for updated is not contained in TOC or not loaded; ignoring");
 							}
 						}
 						if (m_packagesPending.Count > 0) {

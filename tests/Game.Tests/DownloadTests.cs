@@ -119,6 +119,17 @@ public class DownloadTests
 	}
 
 	[Fact]
+	public void APackageNewInTheServersListIsLeftOutOfTheNextUpdate()
+	{
+		Server(TOC, "<tableOfContents><package name=\"modwarsniper_extra.xml\" checksum=\"1\" server_url=\"extra.xml\"/></tableOfContents>");
+		ToMenu();
+		Program.Play("pause");
+		Program.Play("resume");
+		Assert.True(TestGame.Until(() => !DLC_Manager.instance.isUpdating, 2f));
+		Assert.DoesNotContain(TestGame.Log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void AnUpgradeListNamingThisVersionShowsTheBoxWhoseButtonOpensTheUpgradeAddress()
 	{
 		Server(UPGRADE, "<forced_upgrade><obsolete_version version=\"1.0.2\" upgrade_url=\"market://details?id=upgrade\"/></forced_upgrade>");
