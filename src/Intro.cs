@@ -513,7 +513,7 @@ public class Intro : MonoBehaviour {
             case DL_STATE.DOWNLOADING: {
                 string downloadingText = TextManager.getString("download_dling");
                 string progressText = TextManager.getString("download_progress") + " " +
-                                      (int) (((float) bytesReceived / (float) bytesRequired) * 100.0f) + "%";
+                                      (bytesRequired > 0 ? (int) (((float) bytesReceived / (float) bytesRequired) * 100.0f) : 0) + "%";
 
                 float downloadingTextWidth = style.CalcSize(new GUIContent(downloadingText)).x;
                 float downloadingTextHeight = style.CalcSize(new GUIContent(downloadingText)).y;
@@ -734,6 +734,12 @@ public class Intro : MonoBehaviour {
                                                  download_video.progress);
                     }
                 }
+                else {
+                    // Without a list the requests' own progress, in thousandths, shows that the download moves on.
+                    bytesReceived = (long) (((download_scenes != null ? download_scenes.progress : 0f) +
+                                             (download_flash != null ? download_flash.progress : 0f) +
+                                             (download_video != null ? download_video.progress : 0f)) * 1000);
+                }
 
                 // DateTime ticks are 100 ns, so dividing by 10000 gives milliseconds.
                 int elapsedTicks = (int) ((DateTime.Now.Ticks - prevTick) / 10000);
@@ -757,7 +763,7 @@ public class Intro : MonoBehaviour {
         }
 
         // Releases the bundle and requests so a retry can start fresh.
-        if (state == DL_STATE.NETWORK_ERROR) {
+        if (state == DL_STATE.NETWORK_ERROR || state == DL_STATE.SPACE_ERROR) {
             if (bundle != null) {
                 bundle.Unload(false);
                 bundle = null;
