@@ -87,6 +87,9 @@ abstract class CacheableServerTextDocument
 
             byte[] decrypted_data = new byte[defaultPackage.bytes.Length];
             System.Array.Resize(ref decrypted_data, csDecrypt.ReadAtLeast(decrypted_data, decrypted_data.Length, false));
+            csDecrypt.Close();
+            encryptor.Dispose();
+            rijndaelCSP.Clear();
             // end of copy
 
             byte[] applied_data = decrypted_data;

@@ -323,6 +323,9 @@ public class Config : MonoBehaviour
                 DLC_Manager.instance.ClearCache();
 
                 Parse(DLC_Manager.instance.GetPackageXML("modwarsniper_settings.xml"), DLC_Manager.instance.GetPackageXML("modwarsniper_store.xml"));
+
+                DLC_Manager.instance.UnloadXML("modwarsniper_settings.xml");
+                DLC_Manager.instance.UnloadXML("modwarsniper_store.xml");
             }
 
             return true;

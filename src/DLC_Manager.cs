@@ -96,7 +96,7 @@ public class DLC_Manager : MonoBehaviour {
 	// Clears the cache including the TOC file
 	public void ClearCache() {
 
-		if (m_TOC == null) return;
+		if (m_TOC == null || m_currentPackages == null) return;
 
 		m_TOC.ClearCache();
 		foreach (CacheableServerXML package_xml in m_currentPackages.Values) {
@@ -460,9 +460,9 @@ public class DLC_Manager : MonoBehaviour {
 		/// returns true if success
 		public bool ApplyServerChangesIfAny() {
 
-			bool result = m_TocXml.ApplyServerChangesIfAny();
+			bool result = m_TocXml.ApplyServerChangesIfAny() && UpdateFromXml( m_TocXml.XmlDoc, false );
 
-			if (result && UpdateFromXml( m_TocXml.XmlDoc, false )) {
+			if (result) {
 				WriteLocalCache();
 			}
 
@@ -479,7 +479,7 @@ public class DLC_Manager : MonoBehaviour {
 		private bool UpdateFromXml(XmlDocument tocDoc, bool isDefault) {
 
 			try {
-				if (tocDoc.GetElementsByTagName(TOC_ROOT_ELEMENT) == null) {
+				if (tocDoc.GetElementsByTagName(TOC_ROOT_ELEMENT).Count == 0) {
 					throw new Exception("invalid TOC format");
 				}
 				

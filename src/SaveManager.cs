@@ -193,6 +193,7 @@ public class SaveManager : MonoBehaviour
         }
 
         m_doc = new XmlDocument();
+        FileStream fs = null;
 
         try
         {
@@ -201,7 +202,7 @@ public class SaveManager : MonoBehaviour
                 throw new IOException();
             }
 
-            FileStream fs = new FileStream(m_saveFilename, FileMode.Open);
+            fs = new FileStream(m_saveFilename, FileMode.Open);
 
             DESCryptoServiceProvider cryptic = new DESCryptoServiceProvider();
             byte[] keyEncr = System.Text.Encoding.ASCII.GetBytes(ENCRYPTION_KEY);
@@ -253,6 +254,7 @@ public class SaveManager : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log("Save file reading failed, creating new file: " + e.Message);
+            if (fs != null) fs.Close();
 
             CreateEmpty();
 

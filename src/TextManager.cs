@@ -135,10 +135,10 @@ public class TextManager : MonoBehaviour {
 		bool res = DLC_Manager.instance.ApplyServerChangesIfAny();
 		if(res)
 		{
-			// m_currentLocale still points at the old Locale object, so text keeps coming from the
-			// old strings until setLocale runs again.
 			Parse(DLC_Manager.instance.GetPackageXML("modwarsniper_strings.xml"));
 			DLC_Manager.instance.UnloadXML("modwarsniper_strings.xml");
+			// The current locale is picked again from the newly parsed list.
+			setLocale(m_currentLocaleId);
 		}
 		return res;		
     }
