@@ -34,16 +34,21 @@ public static class ScaleformAPI
     };
 	
     /// <summary>
-    /// Explicit layout must match the native struct byte for byte. i and f share offset 8, so only
-    /// the one named by type is meaningful.
+    /// Sequential layout matches the native struct byte for byte in a 32-bit and a 64-bit process:
+    /// the string pointer at its own alignment, then the int. f shares i's bytes, so only the one
+    /// named by type is meaningful.
     /// </summary>
-    [StructLayout(LayoutKind.Explicit)]
+    [StructLayout(LayoutKind.Sequential)]
     public struct ScaleformValue
     {
-        [FieldOffset(0)]public Int32 type;
-        [FieldOffset(4)]public IntPtr s;
-        [FieldOffset(8)]public Int32 i;
-        [FieldOffset(8)]public float f;
+        public Int32 type;
+        public IntPtr s;
+        public Int32 i;
+        public float f
+        {
+            get { return BitConverter.Int32BitsToSingle(i); }
+            set { i = BitConverter.SingleToInt32Bits(value); }
+        }
     };
 	
     [DllImport(__importName)]

@@ -78,8 +78,10 @@ int scaleformLoadMovieFromBuffer(uint32_t movieID, const char *filename, const v
 	return buffer && len > 0 && movieID && find(movieID);
 }
 
-// ScaleformAPI.ScaleformValue: type at 0, string pointer at 4, int/float at 8; stride as the managed struct.
-int scaleformInvoke(uint32_t movieID, const char *route, void *result, const unsigned char *args, int32_t argc)
+// The plugin's value, as ScaleformAPI.ScaleformValue passes it: a type (0 string, 1 int, 2 float) and the value.
+typedef struct { int32_t type; const char *s; union { int32_t i; float f; }; } Value;
+
+int scaleformInvoke(uint32_t movieID, const char *route, Value *result, const Value *args, int32_t argc)
 {
 	char *buf = NULL;
 	size_t len = 0;
@@ -87,22 +89,14 @@ int scaleformInvoke(uint32_t movieID, const char *route, void *result, const uns
 	fprintf(f, "%s(", route);
 	for (int i = 0; i < argc; i++)
 	{
-		const unsigned char *v = args + i * (sizeof(void *) == 8 ? 16 : 12);
-		int32_t type, n;
-		float x;
-		const char *s;
-		memcpy(&type, v, 4);
-		memcpy(&s, v + 4, sizeof s);
-		memcpy(&n, v + 8, 4);
-		memcpy(&x, v + 8, 4);
 		if (i)
 			fputs(", ", f);
-		if (type == 0)
-			fprintf(f, "\"%s\"", s ? s : "");
-		else if (type == 1)
-			fprintf(f, "%d", n);
+		if (args[i].type == 0)
+			fprintf(f, "\"%s\"", args[i].s ? args[i].s : "");
+		else if (args[i].type == 1)
+			fprintf(f, "%d", args[i].i);
 		else
-			fprintf(f, "%g", x);
+			fprintf(f, "%g", args[i].f);
 	}
 	fputc(')', f);
 	fclose(f);
