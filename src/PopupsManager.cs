@@ -129,6 +129,12 @@ public class PopupsManager : MonoBehaviour
             Destroy(g.transform.root.gameObject);
         }
 
+        // As closing the last popup one by one: play and sound resume.
+        if (popups.Count > 0)
+        {
+            Time.timeScale = m_savedTimeScale;
+            AudioManager.Instance.SetVolumeAllSound(1);
+        }
         popups.Clear();
 
         // HUD input is re-enabled only while a game is in progress.
@@ -151,7 +157,9 @@ public class PopupsManager : MonoBehaviour
         popups.Remove(popup);
         Destroy(tr.gameObject);
         
-        if (HUD_ControlsEventsHandling.Instance
+        // HUD input comes back only with the last popup gone, as play does below.
+        if (popups.Count <= 0
+            && HUD_ControlsEventsHandling.Instance
             && GameplayManager.m_Instance
             && GameplayManager.m_Instance.status == GameplayManager.Status.Playing)
         {

@@ -318,6 +318,16 @@ public class MissionTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Hud.GetEnabled());
 
+		// With a second popup open, closing one keeps the HUD off; closing all resumes play and sound.
+		Program.Play("press pauseButton");
+		PopupsManager.instance.RunModalPopup(Hud.m_pauseMenu);
+		PopupsManager.instance.ClosePopup(GameObject.Find("popupPauseMenu(Clone)"));
+		Assert.False(Hud.GetEnabled());
+		PopupsManager.instance.CloseAllPopups();
+		Program.Wait(0.1f);
+		Assert.Equal((1f, 1f), (Time.timeScale, AudioListener.volume));
+		Assert.True(Hud.GetEnabled());
+
 		Program.Play("press pauseButton");
 		Program.Play("release buttonSettings");
 		Program.Wait(0.1f);
