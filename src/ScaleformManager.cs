@@ -145,6 +145,7 @@ internal class ScaleformManager
             else
             {
                 Debug.LogError("Scaleform plugin can only run in OpenGL mode");
+                return false;
             }
         }
         
