@@ -17,8 +17,8 @@ public static class GUIUtils {
 	}
 
 	/// <summary>
-	/// A colour change rebuilds the 1x1 texture, so alternating colours creates a new texture on
-	/// each call.
+	/// A colour change repaints the one cached 1x1 texture, so alternating colours make no new
+	/// textures.
 	/// </summary>
 	public static void DrawLine(Vector2 lineStart, Vector2 lineEnd, Color color, int thickness)
 	{
@@ -27,7 +27,8 @@ public static class GUIUtils {
 		{
 			_coloredLineColor = color;
 			
-			_coloredLineTexture = new Texture2D(1, 1);
+			if(_coloredLineTexture == null)
+				_coloredLineTexture = new Texture2D(1, 1);
 			_coloredLineTexture.SetPixel(0, 0, _coloredLineColor);
 			_coloredLineTexture.wrapMode = TextureWrapMode.Repeat;
 			_coloredLineTexture.Apply();
@@ -47,6 +48,9 @@ public static class GUIUtils {
 	{
 		// Note: this does not account for width changes in the texture. Only uses width of one. 
 		Vector2 lineAxis = lineEnd - lineStart;
+		// A line of no length has no angle (0/0) and draws nothing.
+		if(lineAxis.x == 0 && lineAxis.y == 0)
+			return;
 		// Atan covers only -90..90 degrees. Adding 180 for negative x covers lines pointing left.
 		// A vertical line gives infinity here, and Atan turns that into ±90.
 		float angleDegrees = 180 / Mathf.PI * Mathf.Atan(lineAxis.y / lineAxis.x);
@@ -91,6 +95,8 @@ public static class GUIUtils {
 		
 		// Note: this does not account for width changes in the texture. Only uses width of one. 
 		Vector2 lineAxis = lineEnd - lineStart;
+		if(lineAxis.x == 0 && lineAxis.y == 0)
+			return;
 		float angleDegrees = 180 / Mathf.PI * Mathf.Atan(lineAxis.y / lineAxis.x);
 		
 		if(lineAxis.x < 0)
