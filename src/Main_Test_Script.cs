@@ -72,7 +72,9 @@ public class Main_Test_Script : MonoBehaviour {
 			int cur_ch = SaveManager.instance.currentChapter.number;
 			foreach (LocationData loc_dat in Config.instance.allLocationData)
 			{
-				while (loc_dat.currentMission.chapter_index <= cur_ch)
+				// The location's last mission stays current: the index goes no further.
+				while (loc_dat.currentMission.chapter_index <= cur_ch
+				       && SaveManager.instance.GetLocationCurrentMissionIndex(loc_dat.location_id) < loc_dat.missions.Count - 1)
 				{
 					SaveManager.instance.IncreaseLocationCurrentMissionIndex(loc_dat.location_id);
 				}

@@ -353,9 +353,10 @@ public partial class ScaleformMovie : MonoBehaviour
             movieTextAsset = textAsset;
             movieFileName = string.Empty;
         }
-        else if (movieTextAsset != textAsset)
+        else if (movieTextAsset != textAsset && LoadAsset(textAsset.bytes))
         {
-            LoadAsset(textAsset.bytes);
+            // LoadAsset clears the source; the asset is kept so the same one is not loaded again.
+            movieTextAsset = textAsset;
         }
     }
 

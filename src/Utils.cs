@@ -176,8 +176,8 @@ public class Utils
 	public static void ShowEnemiesDamage(Vector3 enemyPos, float damage)
 	{
 		Vector3 pos = Camera.main.WorldToScreenPoint(enemyPos);
-		float posX = Random.Range(-2, 2);
-		float posY = Random.Range(-2, 2);
+		float posX = Random.Range(-2, 3);
+		float posY = Random.Range(-2, 3);
 		float amplitude = Random.Range(15, 25);
 
 		pos.x = pos.x + posX * amplitude;

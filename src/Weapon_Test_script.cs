@@ -21,7 +21,8 @@ public class Weapon_Test_script : MonoBehaviour {
 	private void LoadWeapon()
 	{
 		GameObject weapon = WeaponsHelper.createWeaponInstanceObject(WeaponID);
-		weapon.transform.position = Vector3.zero;
+		if (weapon != null)
+			weapon.transform.position = Vector3.zero;
 	}
 	void Update()
 	{
