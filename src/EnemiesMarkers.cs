@@ -97,11 +97,12 @@ public class EnemiesMarkers : MonoBehaviour
         for( int i = 0; i < m_enemies.Length; ++i )
         {
             EnemyBehaviourHuman enemy = m_enemies[i];
-            if( !enemy || !enemy.enabled )
-                continue;
 
             // Initial
             m_textureMarkers[i] = TextureMarker.None;
+
+            if( !enemy || !enemy.enabled )
+                continue;
 
             bool displayMarker = false;
 

@@ -95,8 +95,8 @@ public class EnemyBehaviourTank : EnemyBehaviour, IEnemyTarget {
 		Vector3 to = m_playerTransform.position;
 		// Aims one unit above the model's origin.
 		to.y += 1;
-		// Any geometry anywhere along the infinite ray, even behind the player, blocks the shot.
-		if( Physics.Raycast( from, to - from, Mathf.Infinity, m_collisionGeometryMask ) ) {
+		// Only geometry between the tank and the player blocks the shot.
+		if( Physics.Raycast( from, to - from, ( to - from ).magnitude, m_collisionGeometryMask ) ) {
 			return;
 		}
 		RaycastHit hit;

@@ -226,7 +226,7 @@ public class EnemyLaserPointer : MonoBehaviour
 	/// </summary>
 	void onEnemySetState (EnemyBehaviourHuman.State state)
 	{
-		if (m_enemyBehaviour == null)
+		if (m_enemyBehaviour == null || m_lineRenderer == null)
 		{
 		  return;	
 		}

@@ -152,5 +152,37 @@ public class EnemyTests
 		float[] angles = (float[])typeof(EnemiesMarkers).GetField("m_markerAngles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(markers);
 		Assert.Equal(0f, angles[marked], 0);
 		Assert.True(TestGame.Until(() => TestGame.Loaded("TRAIL_BULLET(Clone)"), 5f));
+		// A marked soldier taken out of the pool while his marker shows leaves no marker behind.
+		Assert.True(TestGame.Until(() => kinds.GetValue(marked).ToString() != "None", 40f));
+		UnityEngine.Object.Destroy(markers.GetComponentsInChildren<EnemyBehaviourHuman>(true)[marked].gameObject);
+		EngineHost.Step(Program.FRAME);
+		EngineHost.Step(Program.FRAME);
+		Assert.Equal("None", kinds.GetValue(marked).ToString());
+	}
+
+	[Fact]
+	public void ASoldierWithALaserPointerButNoLineMaterialAimsWithoutAnError()
+	{
+		TestGame.Mission("m6");
+		((EnemyTypeDataHuman)Resources.Load("Enemy/Type/rebel1_1", typeof(EnemyTypeData))).m_hasLaserPointer = true;
+		EnemyBehaviourHuman soldier = Enemy<EnemyBehaviourHuman>();
+		Assert.True(TestGame.Until(() => soldier.Aiming, 40f));
+		Assert.NotNull(soldier.GetComponent<EnemyLaserPointer>());
+		Assert.DoesNotContain(TestGame.Log, line => line.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void ATankShootsAPlayerInViewWithAWallBehindHim()
+	{
+		TestGame.Mission("m5");
+		Hit(Body(Enemy<EnemyBehaviourHuman>()), 50f);
+		Enemy<EnemyBehaviourTank>(30f);
+		GameObject wall = new GameObject("wall");
+		wall.AddComponent<BoxCollider>().size = new Vector3(20f, 5f, 1f);
+		wall.layer = LayerMask.NameToLayer("Collision Geometry");
+		wall.transform.position = PlayerBehaviour.m_Instance.transform.position + Vector3.back * 5f;
+		TestGame.Until(() => false, 3f);
+		float health = PlayerBehaviour.m_Instance.currentHealth;
+		Assert.True(TestGame.Until(() => PlayerBehaviour.m_Instance.currentHealth < health, 25f));
 	}
 }
