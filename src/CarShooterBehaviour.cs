@@ -243,6 +243,7 @@ public class CarShooterBehaviour : MonoBehaviour, IEnemyTarget
         //check visibility
         if (CanSeePlayer() == false)
         {
+            m_audio.Stop();
             DoIdle();
             return;
         }

@@ -876,9 +876,8 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 		}
 		component.velocity = leftHand.TransformDirection(new Vector3(0f, 0f, num6));
 		GrenadeHandler grenadeHandler = gameObject.GetComponent<GrenadeHandler>();
-		// Flight time is horizontal distance over launch speed, not the horizontal speed
-		// component.
-		grenadeHandler.FlyTime = magnitude / num6;
+		// Flight time is horizontal distance over the horizontal part of the launch speed.
+		grenadeHandler.FlyTime = magnitude / (num6 * num2);
 		Projectile component2 = gameObject.GetComponent<Projectile>();
 		Assert.Test(component2 != null, "Grenade prefab has not Projectile component");
 		component2.m_damage = m_enemyType.GrenadeDamage;

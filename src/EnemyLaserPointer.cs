@@ -102,6 +102,7 @@ public class EnemyLaserPointer : MonoBehaviour
 				{
 				    m_timeToTarget = 0.0f;
 				}
+				m_fullTimeToTarget = m_timeToTarget;
 				break;
 			}
 			case State.FLASH:
@@ -173,7 +174,8 @@ public class EnemyLaserPointer : MonoBehaviour
 				{
 					// Progress runs from 0 to 1 as m_timeToTarget falls, e.g. 0.5 s left of 2 s
 					// gives 0.75. It relies on m_fullTimeToTarget being non-zero, which
-					// generateRandomTarget sets from the moving-time range.
+					// generateRandomTarget sets from the moving-time range and the slide onto the
+					// head sets from its own time.
 					m_currentPos = Vector3.Lerp (m_startLinePos, m_targetPos, (m_fullTimeToTarget - m_timeToTarget) / m_fullTimeToTarget);
 				}
 				

@@ -29,7 +29,9 @@ public class EnemyModelHelicopter : EnemyModel {
 	}
 	
 	public void DoMuzzleFlash() {
-		m_muzzleFlash.Flash();
+		if (m_muzzleFlash) {
+			m_muzzleFlash.Flash();
+		}
 	}
 	
 	/// <summary>
@@ -163,12 +165,11 @@ public class EnemyModelHelicopter : EnemyModel {
 		AudioSource audioSource = m_helicopterGun.AddComponent<AudioSource>();
 		audioSource.clip = m_helicopterShotSound;
 		
-		// These settings go to the AudioSource on this object, not the one just added to the gun.
-		audio.minDistance = 1f;
-		audio.maxDistance = 100f;
-		audio.rolloffMode = AudioRolloffMode.Linear;
-		audio.playOnAwake = false;
-		audio.bypassEffects = true;
+		audioSource.minDistance = 1f;
+		audioSource.maxDistance = 100f;
+		audioSource.rolloffMode = AudioRolloffMode.Linear;
+		audioSource.playOnAwake = false;
+		audioSource.bypassEffects = true;
 		
 		Debug.Log(m_gunTransform);
 		

@@ -11,6 +11,7 @@ public class GrenadeHandler : MonoBehaviour
     private float m_soundTimeLeft;
     private float m_flyTime;
     private float m_flyTimeLeft;
+    private bool m_counted;
 
     private static int m_grenadesCount = 0;
     public static bool HaveGrenades { get { return m_grenadesCount > 0; } }
@@ -23,6 +24,7 @@ public class GrenadeHandler : MonoBehaviour
     private void Start()
     {
         ++m_grenadesCount;
+        m_counted = true;
 
         m_soundTimeLeft = 0;
         // FlyTime must be set before Start runs, or zero is copied and the fuse counts as
@@ -32,7 +34,8 @@ public class GrenadeHandler : MonoBehaviour
 
     private void OnDestroy()
     {
-        --m_grenadesCount;
+        if (m_counted)
+            --m_grenadesCount;
     }
 
     void PlaySound(AudioClip clip)
