@@ -42,7 +42,7 @@ public class EnemyBehaviourTank : EnemyBehaviour, IEnemyTarget {
 		m_enemyType = GetComponent<EnemyInstanceTank>().GetEnemyType() as EnemyTypeDataTank;
 		// Both start equal so GetHealthPercentage begins at 1.
 		m_health = m_healthTotal = m_enemyType.Health;
-		m_state = State.Flying;
+		SetState( State.Flying );
 	}
 
 	/// <summary>
