@@ -42,7 +42,7 @@ public class EnemyBehaviourTank : EnemyBehaviour, IEnemyTarget {
 		m_enemyType = GetComponent<EnemyInstanceTank>().GetEnemyType() as EnemyTypeDataTank;
 		// Both start equal so GetHealthPercentage begins at 1.
 		m_health = m_healthTotal = m_enemyType.Health;
-		m_state = State.Flying;
+		SetState( State.Flying );
 	}
 
 	/// <summary>
@@ -95,8 +95,8 @@ public class EnemyBehaviourTank : EnemyBehaviour, IEnemyTarget {
 		Vector3 to = m_playerTransform.position;
 		// Aims one unit above the model's origin.
 		to.y += 1;
-		// Any geometry anywhere along the infinite ray, even behind the player, blocks the shot.
-		if( Physics.Raycast( from, to - from, Mathf.Infinity, m_collisionGeometryMask ) ) {
+		// Only geometry between the tank and the player blocks the shot.
+		if( Physics.Raycast( from, to - from, ( to - from ).magnitude, m_collisionGeometryMask ) ) {
 			return;
 		}
 		RaycastHit hit;
