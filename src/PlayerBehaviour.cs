@@ -489,7 +489,9 @@ public class PlayerBehaviour : MonoBehaviour
 					{
 						TryShot();
 					}
-					else
+					// TryShot leaves the state alone when it does not fire (a weapon that fires on
+					// release), so the reload ends in idle.
+					if (m_state == State.Reloading)
 					{
 						DoIdle();
 					}					
@@ -1021,14 +1023,15 @@ public class PlayerBehaviour : MonoBehaviour
 			return;
 		}
 		
-		m_playerModel.DoEnterCover();
-		SetState(State.EnteringCover);
-		AudioManager.Play(Data.CoverEnterSound);
-		
+		// The scope is turned off while still standing, before the enter-cover animation starts.
 		if (InScope)
 		{
 			switchScope();
 		}
+		
+		m_playerModel.DoEnterCover();
+		SetState(State.EnteringCover);
+		AudioManager.Play(Data.CoverEnterSound);
 		
 		if (changeFOV)
 		{	
@@ -1072,6 +1075,8 @@ public class PlayerBehaviour : MonoBehaviour
 			case State.ReloadingCover:			
 			case State.SwitchingWeapon1:
 			case State.SwitchingWeapon2:
+			case State.SwitchingWeaponCover1:
+			case State.SwitchingWeaponCover2:
 			{
 				return;	
 			}

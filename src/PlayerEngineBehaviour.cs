@@ -506,9 +506,9 @@ public class PlayerEngineBehaviour : MonoBehaviour
 			m_activeAngleLimitUp = -(m_cameraAngles.x - m_cameraAngleLimitInCover);
 			
 			if(m_activeAngleLimitRight > m_cameraAngleLimitRight) m_activeAngleLimitRight = m_cameraAngleLimitRight;
-			if(m_activeAngleLimitLeft < -m_cameraAngleLimitLeft) m_activeAngleLimitLeft = -m_cameraAngleLimitLeft;
+			if(m_activeAngleLimitLeft > m_cameraAngleLimitLeft) m_activeAngleLimitLeft = m_cameraAngleLimitLeft;
 			if(m_activeAngleLimitDown > m_cameraAngleLimitDown) m_activeAngleLimitDown = m_cameraAngleLimitDown;
-			if(m_activeAngleLimitUp < -m_cameraAngleLimitUp) m_activeAngleLimitUp = -m_cameraAngleLimitUp;
+			if(m_activeAngleLimitUp > m_cameraAngleLimitUp) m_activeAngleLimitUp = m_cameraAngleLimitUp;
 		}
 		
 		ResetPlayerRotationAtEnd(enterCoverTime);
@@ -518,6 +518,8 @@ public class PlayerEngineBehaviour : MonoBehaviour
 	{
 		m_enterCoverFlag = false;
 		// Leaving cover clears the body aim offsets and restores the position's full angle limits.
+		// An entry cut short ends its rotation reset here, so the body follows the camera again.
+		m_resetingPlayerRotation = false;
 		m_playerAngles = Vector2.zero;
 		m_coverDuration = m_coverTimeLeft = exitCoverTime;
 		

@@ -471,7 +471,8 @@ public class WeaponBehaviour : MonoBehaviour
 		if ((bool)m_launchPathRenderer && (bool)((Component)m_launchPathRenderer).renderer)
 		{
 			Vector3 result = HUD_ControlsEventsHandling.Instance.CrosshairScreenPos();
-			enableLaunchPathRenderer(true);
+			// Shown when always shown, or while a launcher that fires on release is held.
+			enableLaunchPathRenderer(m_alwaysShowLaunchPath || (m_currentParams.m_shootByReleaseFireButton && m_isShooting));
 			if (PlayerBehaviour.m_Instance.IsInCover() || PlayerBehaviour.m_Instance.IsRunning() || PlayerBehaviour.m_Instance.IsReloading() || PlayerBehaviour.m_Instance.IsWin() || PlayerBehaviour.m_Instance.IsLose())
 			{
 				enableLaunchPathRenderer(false);

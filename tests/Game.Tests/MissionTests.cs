@@ -152,6 +152,28 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ALauncherThatFiresOnReleaseShowsItsPathWhileHeldAndEndsAReloadUnderTheHeldButton()
+	{
+		Mission(true);
+		WeaponParameters p = Weapon.getCurrentParams();
+		p.m_weaponType = WeaponParameters.WeaponType.Launcher;
+		p.m_shootByReleaseFireButton = true;
+		LineRenderer path = new GameObject("path").AddComponent<LineRenderer>();
+		Set(Weapon, "m_launchPathRenderer", path);
+		Set(Weapon, "m_projectileLaunchPosition", path.transform);
+		Program.Wait(0.1f);
+		Assert.False(path.enabled);
+		Program.Play("press fireButton");
+		Program.Wait(0.1f);
+		Assert.True(path.enabled);
+
+		Set(Weapon, "m_bullets", 1);
+		Program.Play("press reloadButton");
+		Program.Wait(p.m_reloadTime + 0.2f);
+		Assert.False(Player.IsReloading());
+	}
+
+	[Fact]
 	public void ReloadSwitchScopeCoverAndMoveEachTakeTheirAnimationsTime()
 	{
 		Mission(true);
@@ -187,6 +209,42 @@ public class MissionTests
 		Program.Wait(1.2f);
 		Assert.Equal(1, PlayerEngineBehaviour.Instance.CurrentPositionID);
 		Assert.Equal(GameObject.Find("PlayerEngine/pos_02/player").transform.position, Player.transform.position);
+	}
+
+	[Fact]
+	public void CoverTurnsTheScopeOffAndKeepsTheAimWithinThePositionsLimits()
+	{
+		Mission(true);
+		// Aimed as far left as the position allows.
+		for (int i = 0; i < 4; i++)
+		{
+			Program.Play("drag -100 0");
+		}
+		Vector3 left = Camera.main.transform.forward;
+		Program.Play("press scopeButton");
+		Program.Wait(0.3f);
+		// The player's own toggle, with the scope on (the HUD's button turns it off first).
+		Player.SwitchCover();
+		Program.Wait(0.7f);
+		Assert.False(Weapon.IsScopeMode);
+		Assert.True(Player.IsSittingInCover());
+		Program.Play("drag -100 0");
+		Assert.Equal(left.x, Camera.main.transform.forward.x, 3);
+	}
+
+	[Fact]
+	public void LeavingCoverBeforeItsEntryEndsLeavesTheBodyFollowingTheAim()
+	{
+		Mission(true);
+		PlayerEngineBehaviour engine = PlayerEngineBehaviour.Instance;
+		engine.EnterCover(1f);
+		Program.Wait(0.2f);
+		engine.ExitCover(0.5f);
+		Program.Wait(0.6f);
+		Vector3 body = engine.PlayerTransform.forward;
+		Program.Play("drag 50 0");
+		Program.Wait(0.5f);
+		Assert.True(Vector3.Angle(body, engine.PlayerTransform.forward) > 5f);
 	}
 
 	[Fact]
