@@ -30,6 +30,7 @@ public class CameraController : MonoBehaviour {
 	
 	private bool m_cameraLookChanging;
 	private Vector3   m_lookPointStart;
+	private Vector3   m_lookPointTarget;
 	private float m_lookParam;
 	
 	private Ray m_cameraRay = new Ray();
@@ -98,19 +99,23 @@ public class CameraController : MonoBehaviour {
 		m_cameraLookChanging=true;
 		// The look blend starts from a point 10 units ahead of the camera.
 		m_lookPointStart = m_cameraTransform.position+10*m_cameraTransform.forward;
+		m_lookPointTarget = pos;
 	}
 
 	
 	public void StarCameraFOVShiftChange(float changeTime)
 	{
 		m_changeTime = m_timeLeft = changeTime;
+		// A change begun midway through another starts from the field of view shown now.
+		m_sourceFOV = Camera.main.fov;
 		// Example: a changeTime of 0.2 gives a divider of 5.
 		m_timeDivider = 1/m_changeTime;
 	}
 	
 	void Update()
 	{
-		if (m_timeLeft<=0) return;
+		// A change time of zero still reaches the snap below once.
+		if (m_timeLeft<0) return;
 				
 		m_timeLeft-=Time.deltaTime; 
 		
@@ -120,6 +125,7 @@ public class CameraController : MonoBehaviour {
 			Camera.main.fov = m_sourceFOV = m_targetFOV;
 			m_cameraShift = m_targetShift;
 			m_cameraShiftDistance=m_targetShiftDistance;
+			m_lookParam = 1.0f;
 			return;
 		}
 	
@@ -143,7 +149,7 @@ public class CameraController : MonoBehaviour {
 		m_cameraTransform.localPosition = m_cameraShift;
 		if (m_cameraLookChanging)
 		{
-			Vector3 targetPoint = Vector3.Lerp(m_lookPointStart,PlayerModelBehaviour.Instance.bodyCollider.transform.TransformPoint(Vector3.zero),m_lookParam);
+			Vector3 targetPoint = Vector3.Lerp(m_lookPointStart,m_lookPointTarget,m_lookParam);
 
 			Camera.main.transform.LookAt(targetPoint, Vector3.up);
 		}

@@ -304,6 +304,30 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void TheCameraEasesItsViewFromWhereItIsAndLooksAtTheGivenPoint()
+	{
+		Mission(true);
+		CameraController camera = CameraController.Instance;
+		float fov = Camera.main.fov;
+		// Each change is followed by the camera's shift, as the game's calls are.
+		camera.SetFOV(fov + 20f, 1f);
+		camera.SetShift(Vector3.zero);
+		Program.Wait(0.5f);
+		float midway = Camera.main.fov;
+		camera.SetFOV(fov - 20f, 1f);
+		camera.SetShift(Vector3.zero);
+		Program.Wait(Program.FRAME);
+		Assert.InRange(Camera.main.fov, midway - 1f, midway);
+
+		Vector3 point = Camera.main.transform.position + new Vector3(10f, 0f, 10f);
+		camera.StarCameraFOVShiftChange(0.5f);
+		camera.SetShift(Vector3.zero);
+		camera.LookAt(point);
+		Program.Wait(0.6f);
+		Assert.InRange(Vector3.Angle(point - Camera.main.transform.position, Camera.main.transform.forward), 0f, 0.5f);
+	}
+
+	[Fact]
 	public void WinningTheThirdTutorialMissionPaysItsRewardAndTheTutorialRewardOnce()
 	{
 		TestGame.Fresh();
