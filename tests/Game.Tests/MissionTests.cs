@@ -328,6 +328,26 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ASplinePathSlowsTheGameUntilItEndsOrIsDestroyed()
+	{
+		TestGame.Fresh();
+		Transform[] nodes = { new GameObject("a").transform, new GameObject("b").transform };
+		SplinePath ended = new GameObject("ended").AddComponent<SplinePath>();
+		ended.path = nodes;
+		ended.betweenNodeCount = 2;
+		Assert.Equal(0.2f, Time.timeScale);
+		Program.Wait(0.2f);
+		Assert.Equal(1f, Time.timeScale);
+
+		SplinePath destroyed = new GameObject("destroyed").AddComponent<SplinePath>();
+		destroyed.path = nodes;
+		Program.Wait(Program.FRAME);
+		UnityEngine.Object.Destroy(destroyed.gameObject);
+		Program.Wait(Program.FRAME);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void WinningTheThirdTutorialMissionPaysItsRewardAndTheTutorialRewardOnce()
 	{
 		TestGame.Fresh();
