@@ -403,10 +403,11 @@ public class MedikitScript : UseableButton
             if (PlayerBehaviour.m_Instance.currentHealth <= 0)
             { // if player is dead - cure will NOT work
                 m_working = false;
+                SetGroupAvailable(true);
+                return;
             }
             // With max 100, a 100 percent cure and 20 percent per second, this adds 20 health per
-            // second. It still runs in the frame the player is found dead, and the group is not
-            // re-enabled on that path.
+            // second.
             PlayerBehaviour.m_Instance.currentHealth += Config.commonSettings.PlayerHealth * (cures_health_percent / 100.0f) * (percent_per_second * Time.deltaTime / 100.0f);
             if (PlayerBehaviour.m_Instance.currentHealth >= m_target_health)
             {

@@ -283,6 +283,15 @@ public class MissionTests
 		Program.Play("release buttonOk");
 		Assert.True(SaveManager.instance.softCurrency < soft);
 		Assert.Equal(1, Quantity("medikit_01"));
+
+		// A cure under way when the player dies stops and gives the medikits back.
+		Program.Wait(0.1f);
+		Player.onHit(Hit(30f));
+		Program.Play("release medikit_01");
+		Assert.Equal(0, Quantity("medikit_01"));
+		Player.onHit(Hit(1000f));
+		Program.Wait(0.1f);
+		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, GameObject.Find("medikit_01").GetComponent<UIButton>().controlState);
 	}
 
 	[Fact]
