@@ -368,9 +368,10 @@ public class GameplayManager : MonoBehaviour {
                 break;
             case GameEvent.InstantLose:
                 Fail("recap_fail_reason_forfeit");
-                // Logged after Fail; this reads missionData without a null check, unlike the timer
-                // path.
-                CFlurry.LogCustomEvent ("FC_MISSION_QUIT", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number);
+                // Logged after Fail.
+                if (SessionData.instance.missionData != null) {
+                    CFlurry.LogCustomEvent ("FC_MISSION_QUIT", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number);
+                }
                 break;
             case GameEvent.Headshot:
                 HUD_MessageManager.Instance.AddMessage(TextManager.getString("headshot"), 0);

@@ -344,7 +344,10 @@ public class AirstrikeScript : UseableButton
         SetGroupAvailable(false);
 
         GameStatistics.addValue("airstrikes_used");
-        CFlurry.LogCustomEvent("FC_GAMEPLAY_ITEM_USED", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number, 0);
+        if (SessionData.instance.missionData != null)
+        {
+            CFlurry.LogCustomEvent("FC_GAMEPLAY_ITEM_USED", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number, 0);
+        }
 		
         FakeStrike.StartStrike(this);
 
@@ -391,7 +394,10 @@ public class MedikitScript : UseableButton
             }
 
             GameStatistics.addValue("medkits_used");
-            CFlurry.LogCustomEvent("FC_GAMEPLAY_ITEM_USED", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number, 1);
+            if (SessionData.instance.missionData != null)
+            {
+                CFlurry.LogCustomEvent("FC_GAMEPLAY_ITEM_USED", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number, 1);
+            }
         }
     }
 

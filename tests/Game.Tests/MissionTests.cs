@@ -447,6 +447,29 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ALevelOpenedWithoutAMissionTakesAMedikitAndAForfeit()
+	{
+		TestGame.Fresh();
+		_ = GlobalManager.instance;
+		TestGame.PassTutorial();
+		// As the editor plays a level's scene: no mission runs.
+		EngineHost.LoadScene("level_1");
+		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD")));
+		Program.Wait(0.5f);
+		Assert.Null(SessionData.instance.missionData);
+		int medikits = Quantity("medikit_01");
+		Player.onHit(Hit(150f));
+		Program.Play("release medikit_01");
+		Assert.Equal(medikits - 1, Quantity("medikit_01"));
+		Program.Play("press pauseButton");
+		Program.Play("release buttonForfeit");
+		Program.Wait(0.1f);
+		Program.Play("release buttonYes");
+		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+		Assert.DoesNotContain(TestGame.Log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void TheFirstThreeMissionsRunTheirTutorialAndLaterOnesDoNot()
 	{
 		Mission();
