@@ -102,7 +102,8 @@ public class GameplayManager : MonoBehaviour {
         GlobalManager.instance.ReportLeaderboard(SaveManager.instance.currentChapter.number, "1007627");
         // kills
         GlobalManager.instance.ReportLeaderboard(GameStatistics.getValue("kills"), "1007637");
-        // kills in a row
+        // kills in a row, with this session's best stored first
+        GameStatistics.setValue("kills_in_a_row", SessionData.instance.max_multikills);
         GlobalManager.instance.ReportLeaderboard(GameStatistics.getValue("kills_in_a_row"), "1007657");
         // headshots
         GlobalManager.instance.ReportLeaderboard(GameStatistics.getValue("headshots"), "1007647");
@@ -312,8 +313,6 @@ public class GameplayManager : MonoBehaviour {
 
     private void DisplayMissionRecap()
     {
-
-        GameStatistics.setValue("kills_in_a_row", SessionData.instance.max_multikills);
 
         Debug.Log("mission recap");
         // The recap is shown by the loading scene, which then loads the menu and asks for a server
