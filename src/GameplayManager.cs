@@ -102,7 +102,8 @@ public class GameplayManager : MonoBehaviour {
         GlobalManager.instance.ReportLeaderboard(SaveManager.instance.currentChapter.number, "1007627");
         // kills
         GlobalManager.instance.ReportLeaderboard(GameStatistics.getValue("kills"), "1007637");
-        // kills in a row
+        // kills in a row, with this session's best stored first
+        GameStatistics.setValue("kills_in_a_row", SessionData.instance.max_multikills);
         GlobalManager.instance.ReportLeaderboard(GameStatistics.getValue("kills_in_a_row"), "1007657");
         // headshots
         GlobalManager.instance.ReportLeaderboard(GameStatistics.getValue("headshots"), "1007647");
@@ -313,8 +314,6 @@ public class GameplayManager : MonoBehaviour {
     private void DisplayMissionRecap()
     {
 
-        GameStatistics.setValue("kills_in_a_row", SessionData.instance.max_multikills);
-
         Debug.Log("mission recap");
         // The recap is shown by the loading scene, which then loads the menu and asks for a server
         // config update first.
@@ -368,9 +367,10 @@ public class GameplayManager : MonoBehaviour {
                 break;
             case GameEvent.InstantLose:
                 Fail("recap_fail_reason_forfeit");
-                // Logged after Fail; this reads missionData without a null check, unlike the timer
-                // path.
-                CFlurry.LogCustomEvent ("FC_MISSION_QUIT", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number);
+                // Logged after Fail.
+                if (SessionData.instance.missionData != null) {
+                    CFlurry.LogCustomEvent ("FC_MISSION_QUIT", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number);
+                }
                 break;
             case GameEvent.Headshot:
                 HUD_MessageManager.Instance.AddMessage(TextManager.getString("headshot"), 0);

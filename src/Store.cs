@@ -344,7 +344,10 @@ public class AirstrikeScript : UseableButton
         SetGroupAvailable(false);
 
         GameStatistics.addValue("airstrikes_used");
-        CFlurry.LogCustomEvent("FC_GAMEPLAY_ITEM_USED", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number, 0);
+        if (SessionData.instance.missionData != null)
+        {
+            CFlurry.LogCustomEvent("FC_GAMEPLAY_ITEM_USED", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number, 0);
+        }
 		
         FakeStrike.StartStrike(this);
 
@@ -391,7 +394,10 @@ public class MedikitScript : UseableButton
             }
 
             GameStatistics.addValue("medkits_used");
-            CFlurry.LogCustomEvent("FC_GAMEPLAY_ITEM_USED", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number, 1);
+            if (SessionData.instance.missionData != null)
+            {
+                CFlurry.LogCustomEvent("FC_GAMEPLAY_ITEM_USED", SessionData.instance.missionData.id_string, SaveManager.instance.currentChapter.number, 1);
+            }
         }
     }
 
@@ -403,10 +409,11 @@ public class MedikitScript : UseableButton
             if (PlayerBehaviour.m_Instance.currentHealth <= 0)
             { // if player is dead - cure will NOT work
                 m_working = false;
+                SetGroupAvailable(true);
+                return;
             }
             // With max 100, a 100 percent cure and 20 percent per second, this adds 20 health per
-            // second. It still runs in the frame the player is found dead, and the group is not
-            // re-enabled on that path.
+            // second.
             PlayerBehaviour.m_Instance.currentHealth += Config.commonSettings.PlayerHealth * (cures_health_percent / 100.0f) * (percent_per_second * Time.deltaTime / 100.0f);
             if (PlayerBehaviour.m_Instance.currentHealth >= m_target_health)
             {

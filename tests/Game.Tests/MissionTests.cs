@@ -152,6 +152,28 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ALauncherThatFiresOnReleaseShowsItsPathWhileHeldAndEndsAReloadUnderTheHeldButton()
+	{
+		Mission(true);
+		WeaponParameters p = Weapon.getCurrentParams();
+		p.m_weaponType = WeaponParameters.WeaponType.Launcher;
+		p.m_shootByReleaseFireButton = true;
+		LineRenderer path = new GameObject("path").AddComponent<LineRenderer>();
+		Set(Weapon, "m_launchPathRenderer", path);
+		Set(Weapon, "m_projectileLaunchPosition", path.transform);
+		Program.Wait(0.1f);
+		Assert.False(path.enabled);
+		Program.Play("press fireButton");
+		Program.Wait(0.1f);
+		Assert.True(path.enabled);
+
+		Set(Weapon, "m_bullets", 1);
+		Program.Play("press reloadButton");
+		Program.Wait(p.m_reloadTime + 0.2f);
+		Assert.False(Player.IsReloading());
+	}
+
+	[Fact]
 	public void ReloadSwitchScopeCoverAndMoveEachTakeTheirAnimationsTime()
 	{
 		Mission(true);
@@ -190,6 +212,42 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void CoverTurnsTheScopeOffAndKeepsTheAimWithinThePositionsLimits()
+	{
+		Mission(true);
+		// Aimed as far left as the position allows.
+		for (int i = 0; i < 4; i++)
+		{
+			Program.Play("drag -100 0");
+		}
+		Vector3 left = Camera.main.transform.forward;
+		Program.Play("press scopeButton");
+		Program.Wait(0.3f);
+		// The player's own toggle, with the scope on (the HUD's button turns it off first).
+		Player.SwitchCover();
+		Program.Wait(0.7f);
+		Assert.False(Weapon.IsScopeMode);
+		Assert.True(Player.IsSittingInCover());
+		Program.Play("drag -100 0");
+		Assert.Equal(left.x, Camera.main.transform.forward.x, 3);
+	}
+
+	[Fact]
+	public void LeavingCoverBeforeItsEntryEndsLeavesTheBodyFollowingTheAim()
+	{
+		Mission(true);
+		PlayerEngineBehaviour engine = PlayerEngineBehaviour.Instance;
+		engine.EnterCover(1f);
+		Program.Wait(0.2f);
+		engine.ExitCover(0.5f);
+		Program.Wait(0.6f);
+		Vector3 body = engine.PlayerTransform.forward;
+		Program.Play("drag 50 0");
+		Program.Wait(0.5f);
+		Assert.True(Vector3.Angle(body, engine.PlayerTransform.forward) > 5f);
+	}
+
+	[Fact]
 	public void AKillWithTheSniperRifleCountsUnderIt()
 	{
 		Mission(true);
@@ -225,6 +283,15 @@ public class MissionTests
 		Program.Play("release buttonOk");
 		Assert.True(SaveManager.instance.softCurrency < soft);
 		Assert.Equal(1, Quantity("medikit_01"));
+
+		// A cure under way when the player dies stops and gives the medikits back.
+		Program.Wait(0.1f);
+		Player.onHit(Hit(30f));
+		Program.Play("release medikit_01");
+		Assert.Equal(0, Quantity("medikit_01"));
+		Player.onHit(Hit(1000f));
+		Program.Wait(0.1f);
+		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, GameObject.Find("medikit_01").GetComponent<UIButton>().controlState);
 	}
 
 	[Fact]
@@ -243,6 +310,50 @@ public class MissionTests
 		// A hit after death changes nothing.
 		Player.onHit(Hit(10f));
 		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+	}
+
+	[Fact]
+	public void TheCameraEasesItsViewFromWhereItIsAndLooksAtTheGivenPoint()
+	{
+		Mission(true);
+		CameraController camera = CameraController.Instance;
+		float fov = Camera.main.fov;
+		// Each change is followed by the camera's shift, as the game's calls are.
+		camera.SetFOV(fov + 20f, 1f);
+		camera.SetShift(Vector3.zero);
+		Program.Wait(0.5f);
+		float midway = Camera.main.fov;
+		camera.SetFOV(fov - 20f, 1f);
+		camera.SetShift(Vector3.zero);
+		Program.Wait(Program.FRAME);
+		Assert.InRange(Camera.main.fov, midway - 1f, midway);
+
+		Vector3 point = Camera.main.transform.position + new Vector3(10f, 0f, 10f);
+		camera.StarCameraFOVShiftChange(0.5f);
+		camera.SetShift(Vector3.zero);
+		camera.LookAt(point);
+		Program.Wait(0.6f);
+		Assert.InRange(Vector3.Angle(point - Camera.main.transform.position, Camera.main.transform.forward), 0f, 0.5f);
+	}
+
+	[Fact]
+	public void ASplinePathSlowsTheGameUntilItEndsOrIsDestroyed()
+	{
+		TestGame.Fresh();
+		Transform[] nodes = { new GameObject("a").transform, new GameObject("b").transform };
+		SplinePath ended = new GameObject("ended").AddComponent<SplinePath>();
+		ended.path = nodes;
+		ended.betweenNodeCount = 2;
+		Assert.Equal(0.2f, Time.timeScale);
+		Program.Wait(0.2f);
+		Assert.Equal(1f, Time.timeScale);
+
+		SplinePath destroyed = new GameObject("destroyed").AddComponent<SplinePath>();
+		destroyed.path = nodes;
+		Program.Wait(Program.FRAME);
+		UnityEngine.Object.Destroy(destroyed.gameObject);
+		Program.Wait(Program.FRAME);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
@@ -343,6 +454,29 @@ public class MissionTests
 		Program.Play("release buttonYes");
 		Program.Wait(0.1f);
 		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+	}
+
+	[Fact]
+	public void ALevelOpenedWithoutAMissionTakesAMedikitAndAForfeit()
+	{
+		TestGame.Fresh();
+		_ = GlobalManager.instance;
+		TestGame.PassTutorial();
+		// As the editor plays a level's scene: no mission runs.
+		EngineHost.LoadScene("level_1");
+		Assert.True(TestGame.Until(() => TestGame.Loaded("HUD")));
+		Program.Wait(0.5f);
+		Assert.Null(SessionData.instance.missionData);
+		int medikits = Quantity("medikit_01");
+		Player.onHit(Hit(150f));
+		Program.Play("release medikit_01");
+		Assert.Equal(medikits - 1, Quantity("medikit_01"));
+		Program.Play("press pauseButton");
+		Program.Play("release buttonForfeit");
+		Program.Wait(0.1f);
+		Program.Play("release buttonYes");
+		Assert.Equal(GameplayManager.Status.Fail, GameplayManager.m_Instance.status);
+		Assert.DoesNotContain(TestGame.Log, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
