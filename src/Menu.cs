@@ -35,7 +35,6 @@ public class Menu : MonoBehaviour
     bool m_waitingBankItems;
     bool m_waitingIAPpurchase;
     float m_iapSimulationRequestTimeLeft;
-    static Dictionary<string, int> dl;
 
     //////// utils ////////////////////////////////////////////////
     PixelPerfectCamera m_PCamera;
@@ -280,8 +279,7 @@ public class Menu : MonoBehaviour
                 break;
             case "buy_upgrades":
                 // Trimming keeps a trailing space from adding an empty part ID.
-                string args_ex = args.Trim();
-                BuyUpgrades(args_ex.Split(' '));
+                BuyUpgrades(args.Trim().Split(' '));
                 break;
             case "buy_pack":
                 s = args.Split(' ');
@@ -400,12 +398,11 @@ public class Menu : MonoBehaviour
     {
         string locationID = missionData.location_id;
         LocationData location = Config.instance.GetLocationDataForID(locationID);
-        MissionData data = missionData;
         
-        CallScaleform("_root.showMissionOutro", locationID, data.title, data.description_outro, "outro", data.previewImage);
-        if (data.voiceover_outro != null)
+        CallScaleform("_root.showMissionOutro", locationID, missionData.title, missionData.description_outro, "outro", missionData.previewImage);
+        if (missionData.voiceover_outro != null)
         {
-            MenuSounds.PlayVoiceover(data.voiceover_outro);
+            MenuSounds.PlayVoiceover(missionData.voiceover_outro);
         }
     }
 
@@ -897,7 +894,7 @@ public class Menu : MonoBehaviour
         {
             if (GlobalManager.instance.IAPRequestDataComplete)
             {
-                if ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue == GlobalManager.IAPErrorCode.IAPOperationComplete)
+                if (GlobalManager.instance.IAPErrorCodeValue == GlobalManager.IAPErrorCode.IAPOperationComplete)
                 {
                     m_waitingBankItems = false;
                     SendBankItems();
@@ -1044,7 +1041,7 @@ public class Menu : MonoBehaviour
         {
             // A request is sent only if data is missing or errored. The current bank list is sent
             // either way, with the waiting indicator set from the flag.
-            if (!GlobalManager.instance.IAPRequestDataComplete || ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPOperationComplete))
+            if (!GlobalManager.instance.IAPRequestDataComplete || (GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPOperationComplete))
             {       
                 GlobalManager.instance.IAPRequestProductData(Config.IAP_List.productIDs);
                 m_waitingBankItems = true;
@@ -1062,7 +1059,7 @@ public class Menu : MonoBehaviour
                 CallScaleform("_root.enableErrorMessage", TextManager.getString("iap_disabled_text"));
                 return;
             }
-            if (!GlobalManager.instance.IAPRequestDataComplete || ((GlobalManager.IAPErrorCode)GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPOperationComplete))
+            if (!GlobalManager.instance.IAPRequestDataComplete || (GlobalManager.instance.IAPErrorCodeValue != GlobalManager.IAPErrorCode.IAPOperationComplete))
             {
                 GlobalManager.instance.IAPRequestProductData(Config.IAP_List.productIDs);
                 m_waitingBankItems = true;
