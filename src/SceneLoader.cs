@@ -295,28 +295,26 @@ public class SceneLoader : MonoBehaviour
         float aspectRatio = FindAppropriateAspectRatio(out m_suffix);
         Debug.Log("FindAppropriateAspectRatio: " + aspectRatio);
 
-        // The names are swapped: "screenHeight" holds the width and "screenWidth" the height, and
-        // the sprite size below uses them swapped back.
-        float screenHeight = Camera.main.pixelWidth;
-        float screenWidth = Camera.main.pixelHeight;
+        float screenWidth = Camera.main.pixelWidth;
+        float screenHeight = Camera.main.pixelHeight;
         // Grows one side so the background covers the screen at the chosen ratio while keeping
         // that ratio.
-        if (screenHeight / screenWidth > aspectRatio)
+        if (screenWidth / screenHeight > aspectRatio)
         {
-            screenWidth = screenHeight / aspectRatio;
+            screenHeight = screenWidth / aspectRatio;
         }
-        else if (screenHeight / screenWidth < aspectRatio)
+        else if (screenWidth / screenHeight < aspectRatio)
         {
-            screenHeight = screenWidth * aspectRatio;
+            screenWidth = screenHeight * aspectRatio;
         }
 
         PixelPerfectCamera ppcam = GetComponent<Camera>().GetComponent<PixelPerfectCamera>();
-        screenWidth *= ppcam.worldUnitsPerPixel;
         screenHeight *= ppcam.worldUnitsPerPixel;
+        screenWidth *= ppcam.worldUnitsPerPixel;
 
-        sprite.width  = screenHeight;
-        sprite.height = screenWidth;
-        sprite.SetPixelDimensions((int)screenHeight, (int)screenWidth);
+        sprite.width  = screenWidth;
+        sprite.height = screenHeight;
+        sprite.SetPixelDimensions((int)screenWidth, (int)screenHeight);
 
         m_currentTexture = GetLoadingScreen();
         sprite.GetComponent<Renderer>().material.mainTexture = m_currentTexture;
