@@ -53,7 +53,7 @@ public static class GUIUtils {
 			return;
 		// Atan covers only -90..90 degrees. Adding 180 for negative x covers lines pointing left.
 		// A vertical line gives infinity here, and Atan turns that into ±90.
-		float angleDegrees = 180 / Mathf.PI * Mathf.Atan(lineAxis.y / lineAxis.x);
+		float angleDegrees = Mathf.Rad2Deg * Mathf.Atan(lineAxis.y / lineAxis.x);
 		
 		if(lineAxis.x < 0)
 		{
@@ -97,7 +97,7 @@ public static class GUIUtils {
 		Vector2 lineAxis = lineEnd - lineStart;
 		if(lineAxis.x == 0 && lineAxis.y == 0)
 			return;
-		float angleDegrees = 180 / Mathf.PI * Mathf.Atan(lineAxis.y / lineAxis.x);
+		float angleDegrees = Mathf.Rad2Deg * Mathf.Atan(lineAxis.y / lineAxis.x);
 		
 		if(lineAxis.x < 0)
 		{
