@@ -53,13 +53,9 @@ public class PopupSettingsMenu : PopupBase {
 	
 	private void InitControls()
 	{
-		bool s = AudioManager.Instance.sound;
-		bool m = AudioManager.Instance.music;
-		bool g = HUD_ControlsEventsHandling.m_gesturesEnabled;
-
-		m_soundButton.SetState(s ? 0 : 1);
-		m_musicButton.SetState(m ? 0 : 1);
-		m_gesturesButton.SetState(g ? 0 : 1);
+		m_soundButton.SetState(AudioManager.Instance.sound ? BTN_STATE_ON : BTN_STATE_OFF);
+		m_musicButton.SetState(AudioManager.Instance.music ? BTN_STATE_ON : BTN_STATE_OFF);
+		m_gesturesButton.SetState(HUD_ControlsEventsHandling.m_gesturesEnabled ? BTN_STATE_ON : BTN_STATE_OFF);
 	}
 	
 	protected override void Close() {
