@@ -163,8 +163,7 @@ public class PopupBuyIAP : PopupBase
 	public void BuyButton_InputDelegate(ref POINTER_INFO ptr)
 	{
 		string itemId;
-		POINTER_INFO.INPUT_EVENT evtype = ptr.evt;
-		switch( evtype )
+		switch( ptr.evt )
 		{
 		case POINTER_INFO.INPUT_EVENT.TAP:
 		{
@@ -193,7 +192,7 @@ public class PopupBuyIAP : PopupBase
 	}
 
 	void BuyItemCall(){
-		List<IAPItem> itemss = Config.IAP_List.availableItems;
+		List<IAPItem> availableItems = Config.IAP_List.availableItems;
 		Debug.Log("Item price = " + m_buyItem.price);
 		
 		GlobalManager.instance.IAPBuyProduct(m_buyItem.iap_product);

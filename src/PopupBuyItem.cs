@@ -97,10 +97,10 @@ public class PopupBuyItem : PopupBase {
 
 			m_itemAsset = m_storeItem.Image;
 			Texture2D tex = Resources.Load("UsableItems/"+m_itemAsset) as Texture2D;
-			SimpleSprite mIconSprite = base.transform.FindChild("item/image").GetComponent<SimpleSprite>();
-			mIconSprite.SetUVs(new Rect(0,0,1,1));
-			mIconSprite.renderer.material.mainTexture = tex;
-			mIconSprite.SetSize(tex.width*ITEM_SCALE_WIDTH, tex.height*ITEM_SCALE_HEIGHT);
+			SimpleSprite iconSprite = base.transform.FindChild("item/image").GetComponent<SimpleSprite>();
+			iconSprite.SetUVs(new Rect(0,0,1,1));
+			iconSprite.renderer.material.mainTexture = tex;
+			iconSprite.SetSize(tex.width*ITEM_SCALE_WIDTH, tex.height*ITEM_SCALE_HEIGHT);
 		}
 
 		if (!Configuration.Instance.IS_DEVELOPMENT_BUILD) {

@@ -38,8 +38,7 @@ public class PopupSubtleHint : MonoBehaviour {
 	
 	public void HintButton_InputDelegate(ref POINTER_INFO ptr)
 	{
-		POINTER_INFO.INPUT_EVENT evtype = ptr.evt;
-		switch( evtype )
+		switch( ptr.evt )
 		{
 		case POINTER_INFO.INPUT_EVENT.TAP :
 			HideHintPopup();

@@ -77,14 +77,14 @@ public class PopupsManager : MonoBehaviour
         
         // Set after the save above, so the saved value is the scale from before the pause.
         Time.timeScale = 0.0f;
-        GameObject obj = (GameObject) Instantiate(sample);
-        popups.Add(obj);
+        GameObject popup = (GameObject) Instantiate(sample);
+        popups.Add(popup);
         
-        PopupBase PopupComponent = obj.GetComponent<PopupBase>();
-        if (PopupComponent)
-            PopupComponent.param = param;
+        PopupBase popupComponent = popup.GetComponent<PopupBase>();
+        if (popupComponent)
+            popupComponent.param = param;
         
-        return obj;
+        return popup;
     }
     
     /**
@@ -107,14 +107,14 @@ public class PopupsManager : MonoBehaviour
             m_savedTimeScale = Time.timeScale;
         }
 
-        GameObject obj = (GameObject) Instantiate(sample);
-        popups.Add(obj);
+        GameObject popup = (GameObject) Instantiate(sample);
+        popups.Add(popup);
         
-        PopupBase PopupComponent = obj.GetComponent<PopupBase>();
-        if (PopupComponent)
-            PopupComponent.param = param;
+        PopupBase popupComponent = popup.GetComponent<PopupBase>();
+        if (popupComponent)
+            popupComponent.param = param;
         
-        return obj;
+        return popup;
     }
     
     /**
