@@ -55,8 +55,7 @@ public partial class ScaleformMovie : MonoBehaviour
         
         if (fileName != null && fileName != string.Empty)
         {
-            string swfName = fileName;
-            bool result = ScaleformAPI.scaleformLoadMovie(movieID, swfName);
+            bool result = ScaleformAPI.scaleformLoadMovie(movieID, fileName);
             
             if (result)
             {
@@ -158,21 +157,21 @@ public partial class ScaleformMovie : MonoBehaviour
         }
         
         // Copy array of structures to flat memory
-        int sze = Marshal.SizeOf(typeof(ScaleformAPI.ScaleformValue));
-        // Arguments are laid out contiguously with a stride of sze bytes.
-        IntPtr itargs = Marshal.AllocHGlobal(sze * args.Length);
+        int valueSize = Marshal.SizeOf(typeof(ScaleformAPI.ScaleformValue));
+        // Arguments are laid out contiguously with a stride of valueSize bytes.
+        IntPtr argsBuffer = Marshal.AllocHGlobal(valueSize * args.Length);
     
-        IntPtr tmp = itargs;
+        IntPtr argPtr = argsBuffer;
         for (int i = 0; i < args.Length; ++i)
         {
-            Marshal.StructureToPtr(sargs[i], tmp, false);
-            tmp = new IntPtr((long)tmp + sze);
+            Marshal.StructureToPtr(sargs[i], argPtr, false);
+            argPtr = new IntPtr((long)argPtr + valueSize);
         }
         
-        bool retVal = ScaleformAPI.scaleformInvoke(movieID, route, ref sresult, itargs, args.Length);
+        bool retVal = ScaleformAPI.scaleformInvoke(movieID, route, ref sresult, argsBuffer, args.Length);
         
         // Destroy allocated memory
-        Marshal.FreeHGlobal(itargs);
+        Marshal.FreeHGlobal(argsBuffer);
         // Only string arguments own unmanaged memory, and they are freed after the invoke.
         for (int i = 0; i < args.Length; ++i)
         {
@@ -195,8 +194,7 @@ public partial class ScaleformMovie : MonoBehaviour
         case (int)ScaleformAPI.ScaleformTypes.STRING:
             // The returned string is read as ANSI and released with FreeCoTaskMem, so the plugin
             // must allocate it with the matching allocator.
-            string s = Marshal.PtrToStringAnsi(sresult.s);
-            result = s;
+            result = Marshal.PtrToStringAnsi(sresult.s);
             // We need to delete the string
             Marshal.FreeCoTaskMem(sresult.s);
             break;
