@@ -67,7 +67,7 @@ public class NG_SpriteAnimation : MonoBehaviour
 		frame = frame % m_framesCount;
 		
 		int x = frame % m_uvAnimTilesCntX;
-		int y = (int)(frame / m_uvAnimTilesCntX);
+		int y = frame / m_uvAnimTilesCntX;
 		
 		m_curOffset.x = m_tileSize.x * x;
 		// Rows count from the top of the texture, for example row 0 of 4 has offset 0.75.

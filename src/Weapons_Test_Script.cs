@@ -12,13 +12,13 @@ public class Weapons_Test_Script : MonoBehaviour {
 		}
 
 		m_scrollpos = GUILayout.BeginScrollView(m_scrollpos, GUILayout.Width(Camera.main.pixelWidth), GUILayout.Height(Camera.main.pixelHeight-50));
-		foreach(var key in Config.weaponsCollection.Items)
+		foreach(var weapon in Config.weaponsCollection.Items)
 		{
 			// The chosen ID is passed through a static field because it must survive the scene
 			// change.
-			if (GUILayout.Button("\n"+key.ID+"\n"))
+			if (GUILayout.Button("\n"+weapon.ID+"\n"))
 			{
-				Weapon_Test_script.WeaponID = key.ID;
+				Weapon_Test_script.WeaponID = weapon.ID;
 				Application.LoadLevel("weapon_test_scene");
 			}
 		}
