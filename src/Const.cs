@@ -37,11 +37,11 @@ internal abstract class Const
 	public static void InitDlcIfNeeded ()
 	{
 		if (!DLC_Manager.instance.isInitialized) {
-			string dlc_toc_filename = Configuration.Instance.IS_DEVELOPMENT_BUILD ?	DLC_TOC_URL_DEVELOPMENT : DLC_TOC_URL_PRODUCTION;
+			string dlc_toc_url = Configuration.Instance.IS_DEVELOPMENT_BUILD ?	DLC_TOC_URL_DEVELOPMENT : DLC_TOC_URL_PRODUCTION;
 			string dlc_url = Configuration.Instance.IS_DEVELOPMENT_BUILD ?			DLC_SERVER_URL_DEVELOPMENT : DLC_SERVER_URL_PRODUCTION;
 			string cur_ver = VERSION_MAJOR + "." + VERSION_MINOR + "." + VERSION_MICRO;
 			
-			DLC_Manager.instance.Init (DLC_TOC_FILENAME,dlc_toc_filename,dlc_url,cur_ver);
+			DLC_Manager.instance.Init (DLC_TOC_FILENAME,dlc_toc_url,dlc_url,cur_ver);
 		}
 	}
 	
