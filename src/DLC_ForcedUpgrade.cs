@@ -48,7 +48,7 @@ public class DLC_ForcedUpgrade : MonoBehaviour
 
     string MyVersionString()
     {
-        return 1.ToString() + "." + 0.ToString() + "." + 2.ToString();
+        return Const.VERSION_MAJOR.ToString() + "." + Const.VERSION_MINOR.ToString() + "." + Const.VERSION_MICRO.ToString();
     }
 
     string LockFilename()

@@ -26,13 +26,13 @@ public class Logger : MonoBehaviour {
 				m_Instance = go.AddComponent<Logger>();
 				
 				if(Application.platform== RuntimePlatform.OSXEditor) {
-					m_Instance.m_saveFilename = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/log.txt";
+					m_Instance.m_saveFilename = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/" + Const.LOG_FILENAME;
 				}
 				else if( Application.platform==RuntimePlatform.Android ) {
-					m_Instance.m_saveFilename = Application.persistentDataPath + "/log.txt";
+					m_Instance.m_saveFilename = Application.persistentDataPath + "/" + Const.LOG_FILENAME;
 				}
 				else {
-					m_Instance.m_saveFilename = "log.txt";
+					m_Instance.m_saveFilename = Const.LOG_FILENAME;
 				}
 			}
 			return m_Instance;
@@ -52,13 +52,13 @@ public class Logger : MonoBehaviour {
 			m_Instance = this;
 					
 			if(Application.platform== RuntimePlatform.OSXEditor) {
-				m_Instance.m_saveFilename = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/log.txt";
+				m_Instance.m_saveFilename = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/" + Const.LOG_FILENAME;
 			}
 			else if( Application.platform==RuntimePlatform.Android ) {
-				m_Instance.m_saveFilename = Application.persistentDataPath + "/log.txt";
+				m_Instance.m_saveFilename = Application.persistentDataPath + "/" + Const.LOG_FILENAME;
 			}
 			else {
-				m_Instance.m_saveFilename = "log.txt";
+				m_Instance.m_saveFilename = Const.LOG_FILENAME;
 			}
 		}
 		
