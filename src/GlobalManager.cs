@@ -93,11 +93,11 @@ public class GlobalManager : MonoBehaviour
         QualitySetter.SetupQualitySettings();
 
         // Starting FlurrySession
-        string flurryKey = Configuration.Instance.IS_DEVELOPMENT_BUILD ? "YOUR_FLURRY_API_KEY" : "YOUR_FLURRY_API_KEY";
+        string flurryKey = Configuration.Instance.IS_DEVELOPMENT_BUILD ? Const.FLURRY_API_KEY_DEVELOPMENT : Const.FLURRY_API_KEY_PRODUCTION;
         CFlurry.StartSession(flurryKey);
 
         // TAP JOY
-        TapjoyInterface.Initialize("YOUR_TAPJOY_APP_ID", "YOUR_TAPJOY_SECRET_KEY");
+        TapjoyInterface.Initialize(Const.TAPJOY_GAME_APP_ID, Const.TAPJOY_APP_SECRET_KEY);
 
         // Getting FeaturedAdsCounter
         featuredAdsCounter = PlayerPrefs.GetInt("FADsF");
@@ -136,7 +136,7 @@ public class GlobalManager : MonoBehaviour
         bool is_large_screen = Mathf.Min(Intro.defaultRes.width, Intro.defaultRes.height) >= 600;
         string admarvel_site = is_large_screen ? "YOUR_ADMARVEL_IPAD_SITE_ID" : "YOUR_ADMARVEL_IPHONE_SITE_ID";
         CFlurry.LogCustomEvent("FC_ADMARVEL_ID", admarvel_site);
-        CFlurry.LogCustomEvent("FC_TAPJOY_ID", "YOUR_TAPJOY_APP_ID");
+        CFlurry.LogCustomEvent("FC_TAPJOY_ID", Const.TAPJOY_GAME_APP_ID);
 
         string pushKey = Configuration.Instance.IS_DEVELOPMENT_BUILD ? "YOUR_DEV_PUSH_APP_KEY" : "YOUR_PUSH_APP_KEY";
         string pushSecret = Configuration.Instance.IS_DEVELOPMENT_BUILD ? "YOUR_DEV_PUSH_APP_SECRET" : "YOUR_PUSH_APP_SECRET";
@@ -607,7 +607,7 @@ public class GlobalManager : MonoBehaviour
     #region Reporting
     public string GetComponentIDs()
     {
-        string flurryKey = Configuration.Instance.IS_DEVELOPMENT_BUILD ? "YOUR_FLURRY_API_KEY" : "YOUR_FLURRY_API_KEY";
+        string flurryKey = Configuration.Instance.IS_DEVELOPMENT_BUILD ? Const.FLURRY_API_KEY_DEVELOPMENT : Const.FLURRY_API_KEY_PRODUCTION;
         string pushKey = Configuration.Instance.IS_DEVELOPMENT_BUILD ? "YOUR_DEV_PUSH_APP_KEY" : "YOUR_PUSH_APP_KEY";
         string pushSecret = Configuration.Instance.IS_DEVELOPMENT_BUILD ? "YOUR_DEV_PUSH_APP_SECRET" : "YOUR_PUSH_APP_SECRET";
 
