@@ -34,9 +34,7 @@ public class DLC_Manager : MonoBehaviour {
 
 				GameObject go = new GameObject("DLC_Manager");
                 DontDestroyOnLoad(go);
-				DLC_Manager DLC_mgr	= go.AddComponent<DLC_Manager>();
-
-                m_Instance = DLC_mgr;
+				m_Instance = go.AddComponent<DLC_Manager>();
 			}
 
 			return m_Instance;
@@ -210,9 +208,9 @@ public class DLC_Manager : MonoBehaviour {
 			break;
 
 			case UpdateFlowState.UPD_LOAD_FILES:
-				CacheableServerTextDocument package_xml_1 = m_packagesPending[m_currPendingCounter] as CacheableServerTextDocument;
-				if (!package_xml_1.isUpdateInProgress) {
-					if (package_xml_1.hasValidServerUpdate) {
+				CacheableServerTextDocument current_package_xml = m_packagesPending[m_currPendingCounter] as CacheableServerTextDocument;
+				if (!current_package_xml.isUpdateInProgress) {
+					if (current_package_xml.hasValidServerUpdate) {
 						m_currPendingCounter++; 
 						if (m_currPendingCounter < m_packagesPending.Count) {
 							CacheableServerTextDocument package_xml	= m_packagesPending[m_currPendingCounter] as CacheableServerTextDocument; 
@@ -225,7 +223,7 @@ public class DLC_Manager : MonoBehaviour {
 						}
 					}
 					else {
-						DebugLog("[DLC_Manager] Update from server failed for file "+package_xml_1.filename+" - Aborting update flow");
+						DebugLog("[DLC_Manager] Update from server failed for file "+current_package_xml.filename+" - Aborting update flow");
 						m_updateFlowState = UpdateFlowState.UPD_FAILED;
 					}
 				}
@@ -256,14 +254,14 @@ public class DLC_Manager : MonoBehaviour {
 		if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.OSXEditor)
 			path = Application.dataPath +"/../"+ DLC_CACHE_DIR + "/"+m_cacheFolderName+"/";
 		else if (Application.platform == RuntimePlatform.IPhonePlayer) {
-			string path2 =  System.Environment.GetFolderPath (System.Environment.SpecialFolder.Personal);
-			path = path2 + "/../Library/Caches/"+ DLC_CACHE_DIR + "/"+m_cacheFolderName+"/";
+			string personal_path =  System.Environment.GetFolderPath (System.Environment.SpecialFolder.Personal);
+			path = personal_path + "/../Library/Caches/"+ DLC_CACHE_DIR + "/"+m_cacheFolderName+"/";
 		}
 		else if (Application.platform == RuntimePlatform.Android) {
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
                 using (AndroidJavaObject jo		= jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                    using (AndroidJavaObject path2		= jo.Call<AndroidJavaObject>("getFilesDir")) {
-                        path 				= path2.Call<string>("getPath");
+                    using (AndroidJavaObject files_dir		= jo.Call<AndroidJavaObject>("getFilesDir")) {
+                        path 				= files_dir.Call<string>("getPath");
                     }
                 }
             }
