@@ -43,8 +43,7 @@ public class SaveManager : MonoBehaviour
     {
         string tmp_file = Path.ChangeExtension(m_saveFilename, ".dau");
         RewriteAllRootNodes();
-        bool res = SaveTo(tmp_file);
-        if (!res)
+        if (!SaveTo(tmp_file))
         {
             Debug.LogWarning("Cannot save to " + tmp_file);
             return;
@@ -178,10 +177,9 @@ public class SaveManager : MonoBehaviour
             {
                 using (AndroidJavaObject act = unity_player.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
-                    using (AndroidJavaObject context_obj = act.Call<AndroidJavaObject>("getFilesDir"))
+                    using (AndroidJavaObject files_dir = act.Call<AndroidJavaObject>("getFilesDir"))
                     {
-                        string persistentDataPath = context_obj.Call<string>("getPath");
-                        m_saveFilename = persistentDataPath;
+                        m_saveFilename = files_dir.Call<string>("getPath");
                     }
                 }
             }
