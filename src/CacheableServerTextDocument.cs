@@ -92,12 +92,10 @@ abstract class CacheableServerTextDocument
             rijndaelCSP.Clear();
             // end of copy
 
-            byte[] applied_data = decrypted_data;
-
-            if (OnApplyData(applied_data))
+            if (OnApplyData(decrypted_data))
             {
                 m_status = PackageStatus.ST_DEFAULT;
-                m_data = applied_data;
+                m_data = decrypted_data;
                 DLC_Manager.DebugLog("[DLC_Manager] Using default version for " + m_filename);
             }
             else

@@ -287,15 +287,12 @@ public class Config : MonoBehaviour
         #endregion
 
         #region initial reward data
-        XmlNode n = doc.SelectSingleNode("modwarsniper_settings/initial_values/initial_reward");
-        m_initialReward = new RewardData(n);
-        XmlNode tn = doc.SelectSingleNode("modwarsniper_settings/initial_values/tutorial_reward");
-        m_tutorialReward = new RewardData(tn);
+        m_initialReward = new RewardData(doc.SelectSingleNode("modwarsniper_settings/initial_values/initial_reward"));
+        m_tutorialReward = new RewardData(doc.SelectSingleNode("modwarsniper_settings/initial_values/tutorial_reward"));
         #endregion
 
         #region initial inventory items
-        XmlNode inn = doc.SelectSingleNode("modwarsniper_settings/initial_values/inventory_items");
-        m_initialInventory = new Inventory(inn);
+        m_initialInventory = new Inventory(doc.SelectSingleNode("modwarsniper_settings/initial_values/inventory_items"));
         // Kept as a raw node, not parsed here, so consumers read the backpack items themselves.
         m_initialBackpackNode = doc.SelectSingleNode("modwarsniper_settings/initial_values/backpack_items");
         #endregion

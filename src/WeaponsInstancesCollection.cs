@@ -33,8 +33,6 @@ public class WeaponsInstancesCollection : ItemCollection<WeaponInstanceItem>
 			return;
 		}
 
-		WeaponInstanceItem item = new WeaponInstanceItem();
-
 		Items.Add(new WeaponInstanceItem(weaponID));
 	}
 }
