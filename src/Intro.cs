@@ -306,7 +306,7 @@ public class Intro : MonoBehaviour {
 
         // Always runs, even when the scenes are cached, because the bundle is needed below; a
         // cached version loads without network.
-        download_scenes = WWW.LoadFromCacheOrDownload(baseURL + SCENE_NAME, (int) usableSceneVersion);
+        download_scenes = WWW.LoadFromCacheOrDownload(baseURL + SCENE_NAME, usableSceneVersion);
         yield return download_scenes;
 
         if (state == DL_STATE.NETWORK_ERROR || (download_scenes != null && download_scenes.error != null)) {
@@ -314,7 +314,7 @@ public class Intro : MonoBehaviour {
             if (download_scenes != null) Debug.LogError("[DLC] " + download_scenes.error);
             yield break;
         }
-        else if (!Caching.IsVersionCached(SCENE_NAME, (int) usableSceneVersion)) {
+        else if (!Caching.IsVersionCached(SCENE_NAME, usableSceneVersion)) {
             state = DL_STATE.SPACE_ERROR;
             yield break;
         }

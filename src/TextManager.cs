@@ -84,7 +84,7 @@ public class TextManager : MonoBehaviour {
 				//create a game object, add the component to it, keep it forever
 				GameObject go = new GameObject("TextManager");
 				DontDestroyOnLoad(go);
-				m_Instance = (TextManager)go.AddComponent<TextManager>();
+				m_Instance = go.AddComponent<TextManager>();
 			}
 
 			return m_Instance;
