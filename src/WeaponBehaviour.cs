@@ -6,7 +6,7 @@ public class WeaponBehaviour : MonoBehaviour
 {
 	private const int MAX_TRAJECTORY_POINTS_COUNT = 100;
 	private static string WEAPON_ASSET_PREFIX = "Weapon/";
-	private static Vector3[] s_curvePoints = new Vector3[100];
+	private static Vector3[] s_curvePoints = new Vector3[MAX_TRAJECTORY_POINTS_COUNT];
 	private static int s_curvePointsCount = 0;
 
 	public string m_weaponModel;
@@ -173,18 +173,18 @@ public class WeaponBehaviour : MonoBehaviour
 		{
 			Debug.Log("ERROR!!!!!!!! WeaponBehaviour::onAwake() m_weaponModel doesn't setted");
 		}
-		GameObject original = Resources.Load(WEAPON_ASSET_PREFIX + m_weaponModel) as GameObject;
-		if (original != null)
+		GameObject model = Resources.Load(WEAPON_ASSET_PREFIX + m_weaponModel) as GameObject;
+		if (model != null)
 		{
-			original = (UnityEngine.Object.Instantiate(original) as GameObject);
-			if (original != null)
+			model = (UnityEngine.Object.Instantiate(model) as GameObject);
+			if (model != null)
 			{
-				original.transform.parent = base.gameObject.transform;
-				original.transform.localPosition = Vector3.zero;
-				original.transform.localRotation = Quaternion.identity;
+				model.transform.parent = base.gameObject.transform;
+				model.transform.localPosition = Vector3.zero;
+				model.transform.localRotation = Quaternion.identity;
 			}
 			// Requires the loaded model to have an Animation component.
-			m_modelAnimation = original.animation;
+			m_modelAnimation = model.animation;
 			m_modelAnimation.playAutomatically = false;
 		}
 		else
@@ -193,17 +193,17 @@ public class WeaponBehaviour : MonoBehaviour
 		}
 		if ((bool)m_secondayWeaponPrefab)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(m_secondayWeaponPrefab);
-			m_secondaryWeapon = gameObject.GetComponent<WeaponBehaviour>();
+			GameObject secondaryWeaponObject = (GameObject)UnityEngine.Object.Instantiate(m_secondayWeaponPrefab);
+			m_secondaryWeapon = secondaryWeaponObject.GetComponent<WeaponBehaviour>();
 			m_secondaryWeapon.gameObject.transform.localPosition = Vector3.zero;
 			m_secondaryWeapon.setParentWeapon(this);
 		}
 		m_muzzleFlashDummyTransform = Utils.FindTransform(base.gameObject.transform, "dummy_muzzleFlash");
 		if ((bool)m_muzzleFlashDummyTransform && (bool)m_muzzleFlashModel)
 		{
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(m_muzzleFlashModel, m_muzzleFlashDummyTransform.position, m_muzzleFlashDummyTransform.rotation);
-			gameObject2.transform.parent = base.gameObject.transform;
-			m_muzzleFlash = gameObject2.AddComponent<MuzzleFlash>();
+			GameObject muzzleFlashObject = (GameObject)UnityEngine.Object.Instantiate(m_muzzleFlashModel, m_muzzleFlashDummyTransform.position, m_muzzleFlashDummyTransform.rotation);
+			muzzleFlashObject.transform.parent = base.gameObject.transform;
+			m_muzzleFlash = muzzleFlashObject.AddComponent<MuzzleFlash>();
 		}
 		m_handDummy = base.transform;
 		if ((bool)m_baseParams)
@@ -223,12 +223,12 @@ public class WeaponBehaviour : MonoBehaviour
 		m_projectileLaunchPosition = Utils.FindTransform(base.gameObject.transform, "dummy_launchPosition");
 		if (m_currentParams.m_weaponType == WeaponParameters.WeaponType.Launcher && m_projectileLaunchPosition != null && m_currentParams.m_launchPathMaterial != null)
 		{
-			GameObject gameObject3 = new GameObject("lineRendererObject");
-			gameObject3.transform.parent = base.gameObject.transform;
-			m_launchPathRenderer = gameObject3.AddComponent<LineRenderer>();
+			GameObject lineRendererObject = new GameObject("lineRendererObject");
+			lineRendererObject.transform.parent = base.gameObject.transform;
+			m_launchPathRenderer = lineRendererObject.AddComponent<LineRenderer>();
 			if (m_currentParams.m_launchPathMaterial != null)
 			{
-				gameObject3.renderer.material = m_currentParams.m_launchPathMaterial;
+				lineRendererObject.renderer.material = m_currentParams.m_launchPathMaterial;
 			}
 			enableLaunchPathRenderer(m_alwaysShowLaunchPath);
 		}
@@ -243,7 +243,7 @@ public class WeaponBehaviour : MonoBehaviour
 	{
 		if (!(m_launchPathRenderer == null))
 		{
-			((Component)m_launchPathRenderer).renderer.enabled = enable;
+			m_launchPathRenderer.renderer.enabled = enable;
 			if (enable)
 			{
 				m_launchPathRenderer.SetWidth(m_currentParams.m_launchPathStartWidth, m_currentParams.m_launchPathEndWidth);
@@ -267,7 +267,7 @@ public class WeaponBehaviour : MonoBehaviour
 
 	public bool DoShot()
 	{
-		HUD_ControlsEventsHandling instance = HUD_ControlsEventsHandling.Instance;
+		HUD_ControlsEventsHandling hud = HUD_ControlsEventsHandling.Instance;
 		if (m_timeToNextShot > 0f)
 		{
 			return false;
@@ -285,21 +285,21 @@ public class WeaponBehaviour : MonoBehaviour
 		PlayShotAnimation();
 		// A multi-pellet shot never fires more pellets than remain in the clip; each pellet uses
 		// one round from both the clip and the reserve total.
-		int num = Mathf.Min(m_currentParams.m_shotCount, m_bullets);
-		for (int i = 0; i < num; i++)
+		int pelletCount = Mathf.Min(m_currentParams.m_shotCount, m_bullets);
+		for (int i = 0; i < pelletCount; i++)
 		{
 			m_bullets--;
 			if ((bool)m_bulletShellsEmitter)
 			{
 				m_bulletShellsEmitter.Shoot();
 			}
-			Vector3 result = instance.CrosshairScreenPos();
+			Vector3 aimPos = hud.CrosshairScreenPos();
 			// Spread is a square of half-side wander coefficient times half the screen height, in
 			// pixels. Example: coefficient 0.05 on a 720 px screen gives plus or minus 18 px.
-			float num2 = m_wanderCurrentCoef * (float)Screen.height / 2f;
-			result.x += UnityEngine.Random.Range(0f - num2, num2);
-			result.y += UnityEngine.Random.Range(0f - num2, num2);
-			proccessShot(result);
+			float spread = m_wanderCurrentCoef * (float)Screen.height / 2f;
+			aimPos.x += UnityEngine.Random.Range(0f - spread, spread);
+			aimPos.y += UnityEngine.Random.Range(0f - spread, spread);
+			proccessShot(aimPos);
 			m_currentParams.m_bulletsCount--;
 		}
 		incWanderCoef(m_currentParams.m_wanderIncreasingStep);
@@ -312,7 +312,7 @@ public class WeaponBehaviour : MonoBehaviour
 				m_muzzleFlash.Flash();
 			}
 		}
-		instance.SetCrosshairShootQuake();
+		hud.SetCrosshairShootQuake();
 		if (m_currentParams.m_bulletsCount <= 0)
 		{
 			DisplayMessageNoAmmo();
@@ -348,7 +348,7 @@ public class WeaponBehaviour : MonoBehaviour
 		{
 			if (m_currentParams.m_projectile != null)
 			{
-				int num = LayerMask.NameToLayer("Projectiles");
+				int projectilesLayer = LayerMask.NameToLayer("Projectiles");
 				Ray ray = Camera.mainCamera.ScreenPointToRay(screenPos);
 				m_projectileLaunchPosition.rotation = Quaternion.LookRotation(ray.direction);
 				m_projectileLaunchPosition.Rotate(m_currentParams.m_launchAngleDelta);
@@ -356,8 +356,8 @@ public class WeaponBehaviour : MonoBehaviour
 				projectile.m_damage = m_currentParams.m_damage1;
 				projectile.m_explosionSoundPrefab = m_currentParams.m_explosionSoundPrefab;
 				Rigidbody rigidbody = projectile.rigidbody;
-				rigidbody.gameObject.layer = num;
-				Physics.IgnoreLayerCollision(num, num);
+				rigidbody.gameObject.layer = projectilesLayer;
+				Physics.IgnoreLayerCollision(projectilesLayer, projectilesLayer);
 				if (base.collider != null)
 				{
 					Physics.IgnoreCollision(rigidbody.collider, base.collider);
@@ -366,99 +366,98 @@ public class WeaponBehaviour : MonoBehaviour
 			}
 			return;
 		}
-		Ray ray2 = Camera.mainCamera.ScreenPointToRay(screenPos);
-		int num2 = ~m_playerLayerMask;
+		Ray shotRay = Camera.mainCamera.ScreenPointToRay(screenPos);
+		int layerMask = ~m_playerLayerMask;
 		// Replaces the whole mask, so only the Enemy layer (plus Civilian below) can be hit; walls
 		// no longer block the ray.
 		if (m_currentParams.m_ignoreCollisions)
 		{
-			num2 = 1 << LayerMask.NameToLayer("Enemy");
+			layerMask = 1 << LayerMask.NameToLayer("Enemy");
 		}
 		if (!m_currentParams.m_selfGuidedIgnoreCivilians)
 		{
 			// Masking with 0x1F keeps the shift within 0..31, so a missing layer (-1) shifts by 31
 			// instead of being negative.
-			num2 |= 1 << (LayerMask.NameToLayer("Civilian") & 0x1F);
+			layerMask |= 1 << (LayerMask.NameToLayer("Civilian") & 0x1F);
 		}
 		if (m_currentParams.m_isSelfGuided)
 		{
 			System.Collections.Generic.List<EnemyInstance> activeEnemies = EnemiesManager.Instance.ActiveEnemies;
 			if (activeEnemies.Count > 0)
 			{
-				bool flag = false;
-				Vector3 position = Vector3.zero;
-				Vector3 result = Vector3.zero;
-				float num3 = 1000000f;
+				bool targetFound = false;
+				Vector3 targetPos = Vector3.zero;
+				Vector3 targetScreenPos = Vector3.zero;
+				float targetDistanceSqr = 1000000f;
 				float selfGuidedScreenRadius = m_currentParams.m_selfGuidedScreenRadius;
-				float num4 = selfGuidedScreenRadius * selfGuidedScreenRadius;
-				foreach (EnemyInstance item in activeEnemies)
+				float screenRadiusSqr = selfGuidedScreenRadius * selfGuidedScreenRadius;
+				foreach (EnemyInstance enemy in activeEnemies)
 				{
-					if (item.IsDead() || (m_currentParams.m_selfGuidedIgnoreCivilians && isEnemyCivilianForSelfGuided(item.GetEnemyType())))
+					if (enemy.IsDead() || (m_currentParams.m_selfGuidedIgnoreCivilians && isEnemyCivilianForSelfGuided(enemy.GetEnemyType())))
 					{
 						continue;
 					}
 					// Aims half a unit above the model center unless a human head collider is
 					// available below.
-					Vector3 vector = item.GetComponent<EnemyModel>().Center() + new Vector3(0f, 0.5f, 0f);
+					Vector3 aimPoint = enemy.GetComponent<EnemyModel>().Center() + new Vector3(0f, 0.5f, 0f);
 					if (m_currentParams.m_isSeflGuidedTargetedToHead)
 					{
-						EnemyModelHuman component = item.GetComponent<EnemyModelHuman>();
-						if (component != null)
+						EnemyModelHuman humanModel = enemy.GetComponent<EnemyModelHuman>();
+						if (humanModel != null)
 						{
-							vector = component.HeadCollider.transform.position;
+							aimPoint = humanModel.HeadCollider.transform.position;
 						}
 					}
-					Vector3 vector2 = Camera.main.WorldToScreenPoint(vector);
-					float num5 = vector2.x - screenPos.x;
-					float num6 = vector2.y - screenPos.y;
-					float sqrMagnitude = (vector - m_muzzleFlashDummyTransform.position).sqrMagnitude;
+					Vector3 aimScreenPoint = Camera.main.WorldToScreenPoint(aimPoint);
+					float dx = aimScreenPoint.x - screenPos.x;
+					float dy = aimScreenPoint.y - screenPos.y;
+					float distanceSqr = (aimPoint - m_muzzleFlashDummyTransform.position).sqrMagnitude;
 					// The first candidate inside the screen radius is always taken; later ones
 					// replace it only when no farther from the muzzle and a random roll passes
 					// m_selfGuidedRandom, so a low value mostly keeps the earlier pick.
-					if (num5 * num5 + num6 * num6 <= num4 && (!flag || (sqrMagnitude <= num3 && UnityEngine.Random.Range(0f, 1f) < m_currentParams.m_selfGuidedRandom)))
+					if (dx * dx + dy * dy <= screenRadiusSqr && (!targetFound || (distanceSqr <= targetDistanceSqr && UnityEngine.Random.Range(0f, 1f) < m_currentParams.m_selfGuidedRandom)))
 					{
-						num3 = sqrMagnitude;
-						position = vector;
-						result = vector2;
-						flag = true;
+						targetDistanceSqr = distanceSqr;
+						targetPos = aimPoint;
+						targetScreenPos = aimScreenPoint;
+						targetFound = true;
 					}
 				}
-				if (flag)
+				if (targetFound)
 				{
-					BulletTrailsManager.Instance.Shoot(BulletTrailsManager.ETrailType.TRAIL_SELF_GUIDED, m_muzzleFlashDummyTransform.position, m_muzzleFlashDummyTransform.position + m_muzzleFlashDummyTransform.right * 10f, position);
-					ray2 = Camera.mainCamera.ScreenPointToRay(result);
+					BulletTrailsManager.Instance.Shoot(BulletTrailsManager.ETrailType.TRAIL_SELF_GUIDED, m_muzzleFlashDummyTransform.position, m_muzzleFlashDummyTransform.position + m_muzzleFlashDummyTransform.right * 10f, targetPos);
+					shotRay = Camera.mainCamera.ScreenPointToRay(targetScreenPos);
 				}
 			}
 		}
-		if (Physics.Raycast(ray2, out m_hit, float.PositiveInfinity, num2))
+		if (Physics.Raycast(shotRay, out m_hit, float.PositiveInfinity, layerMask))
 		{
-			Collider collider = m_hit.collider;
-			float num3 = m_hit.distance * m_hit.distance;
-			float num7 = m_currentParams.m_damage1;
+			float hitDistanceSqr = m_hit.distance * m_hit.distance;
+			float damage = m_currentParams.m_damage1;
 			// Between the two ranges damage is interpolated on squared distance, not distance.
 			// Example: ranges 10 and 20 (squares 100 and 400), hit at 15 (225) gives t = 125/300 =
 			// 0.42, so damage1 + 0.42*(damage2 - damage1).
-			if (num3 > m_effectiveRange1Sqr && num3 <= m_effectiveRange2Sqr)
+			if (hitDistanceSqr > m_effectiveRange1Sqr && hitDistanceSqr <= m_effectiveRange2Sqr)
 			{
-				float num8 = 0f;
+				float t = 0f;
 				// Equal ranges would divide by zero; t stays 0 and this branch then yields
 				// damage1.
 				if (m_effectiveRange1Sqr != m_effectiveRange2Sqr)
 				{
-					num8 = (num3 - m_effectiveRange1Sqr) / (m_effectiveRange2Sqr - m_effectiveRange1Sqr);
+					t = (hitDistanceSqr - m_effectiveRange1Sqr) / (m_effectiveRange2Sqr - m_effectiveRange1Sqr);
 				}
-				num7 = m_currentParams.m_damage1 + (m_currentParams.m_damage2 - m_currentParams.m_damage1) * num8;
+				damage = m_currentParams.m_damage1 + (m_currentParams.m_damage2 - m_currentParams.m_damage1) * t;
 			}
-			else if (num3 > m_effectiveRange2Sqr)
+			else if (hitDistanceSqr > m_effectiveRange2Sqr)
 			{
-				num7 = m_currentParams.m_damage2;
+				damage = m_currentParams.m_damage2;
 			}
-			if (num7 > 0f)
+			if (damage > 0f)
 			{
-				m_hit.collider.SendMessage("onHit", HitParametersObject.create(m_hit, ray2.origin, num7, m_currentParams), SendMessageOptions.DontRequireReceiver);
+				m_hit.collider.SendMessage("onHit", HitParametersObject.create(m_hit, shotRay.origin, damage, m_currentParams), SendMessageOptions.DontRequireReceiver);
 			}
 		}
-		PlayerTrailsManager.instance.Shoot(m_weaponItemID, m_muzzleFlashDummyTransform.position, ray2.origin + ray2.direction * 1000f);
+		PlayerTrailsManager.instance.Shoot(m_weaponItemID, m_muzzleFlashDummyTransform.position, shotRay.origin + shotRay.direction * 1000f);
 		base.gameObject.SendMessage("Shoot", SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -468,27 +467,27 @@ public class WeaponBehaviour : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)m_launchPathRenderer && (bool)((Component)m_launchPathRenderer).renderer)
+		if ((bool)m_launchPathRenderer && (bool)m_launchPathRenderer.renderer)
 		{
-			Vector3 result = HUD_ControlsEventsHandling.Instance.CrosshairScreenPos();
+			Vector3 crosshairPos = HUD_ControlsEventsHandling.Instance.CrosshairScreenPos();
 			// Shown when always shown, or while a launcher that fires on release is held.
 			enableLaunchPathRenderer(m_alwaysShowLaunchPath || (m_currentParams.m_shootByReleaseFireButton && m_isShooting));
 			if (PlayerBehaviour.m_Instance.IsInCover() || PlayerBehaviour.m_Instance.IsRunning() || PlayerBehaviour.m_Instance.IsReloading() || PlayerBehaviour.m_Instance.IsWin() || PlayerBehaviour.m_Instance.IsLose())
 			{
 				enableLaunchPathRenderer(false);
 			}
-			if (((Component)m_launchPathRenderer).renderer.enabled)
+			if (m_launchPathRenderer.renderer.enabled)
 			{
-				Ray ray = Camera.mainCamera.ScreenPointToRay(result);
+				Ray ray = Camera.mainCamera.ScreenPointToRay(crosshairPos);
 				m_projectileLaunchPosition.rotation = Quaternion.LookRotation(ray.direction);
 				m_projectileLaunchPosition.Rotate(m_currentParams.m_launchAngleDelta);
 				if (m_currentParams.m_launchPathType == WeaponParameters.LaunchPathType.SPLINE)
 				{
 					// Converts the angle from vertical into an elevation above horizontal, minus
 					// the configured pitch offset already applied by Rotate above.
-					float num = Vector3.Angle(Vector3.up, m_projectileLaunchPosition.forward);
-					num = 90f - num - m_currentParams.m_launchAngleDelta.x;
-					CreateGrenadePathCurve(m_projectileLaunchPosition, m_currentParams.m_projectileInitialSpeed, num);
+					float elevation = Vector3.Angle(Vector3.up, m_projectileLaunchPosition.forward);
+					elevation = 90f - elevation - m_currentParams.m_launchAngleDelta.x;
+					CreateGrenadePathCurve(m_projectileLaunchPosition, m_currentParams.m_projectileInitialSpeed, elevation);
 					m_launchPathRenderer.SetVertexCount(s_curvePointsCount);
 					for (int i = 0; i < s_curvePointsCount; i++)
 					{
@@ -508,49 +507,48 @@ public class WeaponBehaviour : MonoBehaviour
 
 	public static void CreateGrenadePathCurve(Transform transform, float velocity, float angle)
 	{
-		float num = Mathf.Tan(angle * ((float)Math.PI / 180f));
-		float num2 = Mathf.Cos(angle * ((float)Math.PI / 180f));
-		float t = num;
+		float tan = Mathf.Tan(angle * Mathf.Deg2Rad);
+		float cos = Mathf.Cos(angle * Mathf.Deg2Rad);
 		// Coefficient of the parabola y = tan(a)*z - g*z^2 / (2*v^2*cos^2(a)) in launch-plane
 		// coordinates; at 90 degrees cos is zero and this becomes infinite.
-		float num3 = 9.81f / (2f * velocity * velocity * num2 * num2);
-		float num4 = 0f;
+		float drop = 9.81f / (2f * velocity * velocity * cos * cos);
+		float x = 0f;
 		// Starting y at +infinity only forces the loop to run once; it is overwritten with the
 		// first sample.
-		float num5 = float.PositiveInfinity;
-		float num6 = 0f;
-		Vector3 v = new Vector3(num4, num5, num6);
-		Quaternion left = Quaternion.identity;
-		Quaternion right = Quaternion.identity;
-		left.eulerAngles = new Vector3(angle, 0f, 0f);
-		right.eulerAngles = new Vector3(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, 0f);
-		Quaternion rotation = right * left;
+		float y = float.PositiveInfinity;
+		float z = 0f;
+		Vector3 v = new Vector3(x, y, z);
+		Quaternion pitchRotation = Quaternion.identity;
+		Quaternion launcherRotation = Quaternion.identity;
+		pitchRotation.eulerAngles = new Vector3(angle, 0f, 0f);
+		launcherRotation.eulerAngles = new Vector3(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, 0f);
+		Quaternion rotation = launcherRotation * pitchRotation;
 		s_curvePointsCount = 0;
 		// Samples every 0.5 units of horizontal distance until the curve, after rotation and
 		// offset into world space, drops to or below world height zero; a path that never goes
 		// below zero stops at the 100-point cap.
 		while (v.y > 0f)
 		{
-			num5 = t * num6 - num3 * num6 * num6;
-			v.x = num4;
-			v.y = num5;
-			v.z = num6;
+			y = tan * z - drop * z * z;
+			v.x = x;
+			v.y = y;
+			v.z = z;
 			// Rotates the local (0, y, z) point by the launch pitch and the launcher's yaw/pitch,
 			// then offsets by the launch position, so v.y tested by the loop is a world height.
 			v = rotation * v + transform.position;
 			// Points within the first 0.5 units are skipped so the drawn path starts just ahead of
 			// the launcher.
-			if (num6 > 0.5f)
+			if (z > 0.5f)
 			{
 				s_curvePoints[s_curvePointsCount++] = v;
 				// s_curvePoints holds 100 entries; stopping here keeps the index in range.
-				if (s_curvePointsCount >= 100)
+				if (s_curvePointsCount >= MAX_TRAJECTORY_POINTS_COUNT)
 				{
 					Debug.LogWarning("Trajectory points count exceeds max value");
 					break;
 				}
 			}
-			num6 += 0.5f;
+			z += 0.5f;
 		}
 	}
 
@@ -558,7 +556,7 @@ public class WeaponBehaviour : MonoBehaviour
 	{
 		if ((bool)m_launchPathRenderer)
 		{
-			((Renderer)m_launchPathRenderer).enabled = false;
+			m_launchPathRenderer.enabled = false;
 		}
 		PlayWeaponSound(m_currentParams.m_reloadSound);
 	}
@@ -567,7 +565,7 @@ public class WeaponBehaviour : MonoBehaviour
 	{
 		if ((bool)m_launchPathRenderer)
 		{
-			((Renderer)m_launchPathRenderer).enabled = true;
+			m_launchPathRenderer.enabled = true;
 		}
 		// The clip is filled from the reserve total, which already includes any rounds still in
 		// the clip.
@@ -661,12 +659,12 @@ public class WeaponBehaviour : MonoBehaviour
 		m_wanderResultCoef = m_wanderCurrentCoef;
 		// FOV is applied as a delta, so scope on and off must alternate to return the camera to
 		// its base FOV.
-		float num = m_currentParams.m_aimingFov - m_currentParams.m_fov;
+		float fovDifference = m_currentParams.m_aimingFov - m_currentParams.m_fov;
 		if (!m_isScopeMode)
 		{
-			num = 0f - num;
+			fovDifference = 0f - fovDifference;
 		}
-		applyState(num);
+		applyState(fovDifference);
 	}
 
 	public HUD_Crosshair CurrentCrosshairPrefab
@@ -748,15 +746,15 @@ public class WeaponBehaviour : MonoBehaviour
 		{
 			m_wanderLastCoef = m_wanderCurrentCoef;
 			m_wanderResultCoef = m_wanderCurrentCoef + value;
-			float num = (!m_isScopeMode) ? m_currentParams.m_wanderCoefMin : m_currentParams.m_aimingWanderCoefMin;
-			float num2 = (!m_isScopeMode) ? m_currentParams.m_wanderCoefMax : m_currentParams.m_aimingWanderCoefMax;
-			if (m_wanderResultCoef < num)
+			float wanderMin = (!m_isScopeMode) ? m_currentParams.m_wanderCoefMin : m_currentParams.m_aimingWanderCoefMin;
+			float wanderMax = (!m_isScopeMode) ? m_currentParams.m_wanderCoefMax : m_currentParams.m_aimingWanderCoefMax;
+			if (m_wanderResultCoef < wanderMin)
 			{
-				m_wanderResultCoef = num;
+				m_wanderResultCoef = wanderMin;
 			}
-			else if (m_wanderResultCoef > num2)
+			else if (m_wanderResultCoef > wanderMax)
 			{
-				m_wanderResultCoef = num2;
+				m_wanderResultCoef = wanderMax;
 			}
 			if (Mathf.Abs(m_wanderLastCoef - m_wanderResultCoef) > 0.0001f)
 			{
@@ -769,12 +767,12 @@ public class WeaponBehaviour : MonoBehaviour
 				}
 				else
 				{
-					m_wanderAnimTime = m_currentParams.m_wanderDecreaseFullTime * (m_wanderCurrentCoef - m_wanderResultCoef) / (num2 - num);
+					m_wanderAnimTime = m_currentParams.m_wanderDecreaseFullTime * (m_wanderCurrentCoef - m_wanderResultCoef) / (wanderMax - wanderMin);
 				}
 			}
 			// The reset countdown runs only while above the minimum, and starts after the current
 			// animation ends.
-			if (Mathf.Abs(m_wanderResultCoef - num) > 0.0001f)
+			if (Mathf.Abs(m_wanderResultCoef - wanderMin) > 0.0001f)
 			{
 				m_timeBeforeResetWander = m_currentParams.m_wanderTimeBeforeReset + m_wanderAnimTime;
 			}
@@ -813,9 +811,7 @@ public class WeaponBehaviour : MonoBehaviour
 
 	public void SetVisible(bool visible)
 	{
-		Renderer[] componentsInChildren = GetComponentsInChildren<Renderer>();
-		Renderer[] array = componentsInChildren;
-		foreach (Renderer renderer in array)
+		foreach (Renderer renderer in GetComponentsInChildren<Renderer>())
 		{
 			renderer.enabled = visible;
 		}
