@@ -234,7 +234,7 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 	/// </summary>
 	private bool IsFloatEquals(float a, float b)
 	{
-		return Mathf.Abs(a - b) <= 1E-06f;
+		return Mathf.Abs(a - b) <= EQUALS_TRESHOLD;
 	}
 
 	/// <summary>
@@ -442,8 +442,7 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 						GameObject crosshair = UnityEngine.Object.Instantiate(weapon.getCurrentParams().m_Crosshair.gameObject) as GameObject;
 						crosshair.transform.parent = base.transform;
 						crosshair.transform.localPosition = this.CROSSHAIR_POSITION;
-						Renderer[] componentsInChildren = crosshair.GetComponentsInChildren<Renderer>();
-						Renderer[] renderers = componentsInChildren;
+						Renderer[] renderers = crosshair.GetComponentsInChildren<Renderer>();
 						for (int k = 0; k < renderers.Length; k++)
 						{
 							Renderer crosshairRenderer = renderers[k];
@@ -456,8 +455,7 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 						GameObject scopeCrosshair = UnityEngine.Object.Instantiate(weapon.getCurrentParams().m_scopeCrosshair.gameObject) as GameObject;
 						scopeCrosshair.transform.parent = base.transform;
 						scopeCrosshair.transform.localPosition = this.CROSSHAIR_POSITION;
-						Renderer[] scopeComponentsInChildren = scopeCrosshair.GetComponentsInChildren<Renderer>();
-						Renderer[] scopeRenderers = scopeComponentsInChildren;
+						Renderer[] scopeRenderers = scopeCrosshair.GetComponentsInChildren<Renderer>();
 						for (int l = 0; l < scopeRenderers.Length; l++)
 						{
 							Renderer scopeRenderer = scopeRenderers[l];
@@ -566,11 +564,11 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 	/// While the sprite's animation plays, its colour is pushed into the mesh each frame so the
 	/// animated colour shows up.
 	/// </summary>
-	private void UpdateVertexColor(SpriteBase obj)
+	private void UpdateVertexColor(SpriteBase sprite)
 	{
-		if (obj.animation.isPlaying)
+		if (sprite.animation.isPlaying)
 		{
-			obj.spriteMesh.UpdateColors(obj.color);
+			sprite.spriteMesh.UpdateColors(sprite.color);
 		}
 	}
 
@@ -654,8 +652,8 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 				Vector3 touchDelta = PlayerEngineBehaviour.Instance.touchDelta;
 				// Touch deltas go through SignSqrt so large swipes push the collimator less than
 				// in proportion. For example, a delta of (16, 9) adds (4*2, 3*1) = (8, 3).
-				this.m_collimatorOffset.x = this.m_collimatorOffset.x + this.SignSqrt(touchDelta.x) * 2f;
-				this.m_collimatorOffset.y = this.m_collimatorOffset.y + this.SignSqrt(touchDelta.y) * 1f;
+				this.m_collimatorOffset.x = this.m_collimatorOffset.x + this.SignSqrt(touchDelta.x) * COLLIMATOR_FLEXIBILITY_X;
+				this.m_collimatorOffset.y = this.m_collimatorOffset.y + this.SignSqrt(touchDelta.y) * COLLIMATOR_FLEXIBILITY_Y;
 				movingPart = this.m_collimatorPart;
 			}
 			// A scope part takes precedence over a collimator part as the moving part. It still
@@ -669,14 +667,14 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 			{
 				// The offset is clamped to ±50 on x and ±40 on y before decaying, so a burst of
 				// quakes or swipes cannot carry the crosshair far off centre.
-				this.m_collimatorOffset.x = Mathf.Min(this.m_collimatorOffset.x, 50f);
-				this.m_collimatorOffset.x = Mathf.Max(this.m_collimatorOffset.x, -50f);
-				this.m_collimatorOffset.y = Mathf.Min(this.m_collimatorOffset.y, 40f);
-				this.m_collimatorOffset.y = Mathf.Max(this.m_collimatorOffset.y, -40f);
+				this.m_collimatorOffset.x = Mathf.Min(this.m_collimatorOffset.x, MAX_COLLIMATOR_OFFSET_X);
+				this.m_collimatorOffset.x = Mathf.Max(this.m_collimatorOffset.x, -MAX_COLLIMATOR_OFFSET_X);
+				this.m_collimatorOffset.y = Mathf.Min(this.m_collimatorOffset.y, MAX_COLLIMATOR_OFFSET_Y);
+				this.m_collimatorOffset.y = Mathf.Max(this.m_collimatorOffset.y, -MAX_COLLIMATOR_OFFSET_Y);
 				// shift is the fraction of the offset and scale removed this frame, capped at 1 so
 				// a long frame cannot overshoot past zero. At 60 fps, 0.0167*12 gives about 0.2,
 				// so 20% is removed each frame.
-				float shift = Mathf.Min(Time.deltaTime * 12f, 1f);
+				float shift = Mathf.Min(Time.deltaTime * COLLIMATOR_SHIFT_SPEED, 1f);
 				this.m_collimatorOffset.x = this.m_collimatorOffset.x - this.m_collimatorOffset.x * shift;
 				this.m_collimatorOffset.y = this.m_collimatorOffset.y - this.m_collimatorOffset.y * shift;
 				this.m_crosshairScale -= this.m_crosshairScale * shift;
@@ -792,7 +790,7 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 				float bulletsInClipPercentage = currentWeapon.GetBulletsInClipPercentage();
 				// At or below 20% of the clip the indicator blinks. Otherwise its colour goes back
 				// to white, because stopping the animation leaves whatever colour it last set.
-				if (bulletsInClipPercentage <= 20f)
+				if (bulletsInClipPercentage <= LOW_AMMO_WARNING_PERCENTAGE)
 				{
 					this.m_ammoIndicator.animation.Play();
 				}
@@ -1031,11 +1029,10 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 	{
 		if (this.m_currentCrosshair != null)
 		{
-			Renderer[] componentsInChildren = this.m_currentCrosshair.GetComponentsInChildren<Renderer>();
-			Renderer[] array = componentsInChildren;
-			for (int i = 0; i < array.Length; i++)
+			Renderer[] renderers = this.m_currentCrosshair.GetComponentsInChildren<Renderer>();
+			for (int i = 0; i < renderers.Length; i++)
 			{
-				Renderer renderer = array[i];
+				Renderer renderer = renderers[i];
 				renderer.enabled = visibility;
 			}
 		}
@@ -1112,9 +1109,9 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 		}
 		// Integer Random.Range excludes the maximum, so |x| is 210..389 and |y| is 140..259. With
 		// random signs the spots land around the centre, never in the central 420x280 box.
-		int posX = UnityEngine.Random.Range(210, 390);
+		int posX = UnityEngine.Random.Range(BLOOD_SPOT_POS_X_MIN, BLOOD_SPOT_POS_X_MAX);
 		posX = ((!this.ThrowCoin()) ? (-posX) : posX);
-		int posY = UnityEngine.Random.Range(140, 260);
+		int posY = UnityEngine.Random.Range(BLOOD_SPOT_POS_Y_MIN, BLOOD_SPOT_POS_Y_MAX);
 		posY = ((!this.ThrowCoin()) ? (-posY) : posY);
 		bloodSpot.renderer.enabled = true;
 		bloodSpot.animation.Play();
@@ -1129,15 +1126,15 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 	/// </summary>
 	private void ShowBloodSpots(float damage)
 	{
-		if (damage < 0.01f)
+		if (damage < BLOOD_SPOT_LEVEL_1)
 		{
 			this.ShowBloodSpot(this.RandomRange(0, 1));
 		}
-		else if (damage < 0.03f)
+		else if (damage < BLOOD_SPOT_LEVEL_2)
 		{
 			this.ShowBloodSpot(this.RandomRange(1, 2));
 		}
-		else if (damage < 0.05f)
+		else if (damage < BLOOD_SPOT_LEVEL_3)
 		{
 			if (this.ThrowCoin())
 			{
@@ -1264,11 +1261,10 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 
 	private GameObject FindMarkerForTransform(Transform tr)
 	{
-		HUD_PlacementByWorldTransform[] componentsInChildren = base.GetComponentsInChildren<HUD_PlacementByWorldTransform>();
-		HUD_PlacementByWorldTransform[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		HUD_PlacementByWorldTransform[] placements = base.GetComponentsInChildren<HUD_PlacementByWorldTransform>();
+		for (int i = 0; i < placements.Length; i++)
 		{
-			HUD_PlacementByWorldTransform placement = array[i];
+			HUD_PlacementByWorldTransform placement = placements[i];
 			if (placement.target_transform == tr)
 			{
 				return placement.gameObject;
@@ -1292,11 +1288,10 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 	/// </summary>
 	public void RemoveAllMarkers()
 	{
-		HUD_PlacementByWorldTransform[] componentsInChildren = base.GetComponentsInChildren<HUD_PlacementByWorldTransform>();
-		HUD_PlacementByWorldTransform[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		HUD_PlacementByWorldTransform[] placements = base.GetComponentsInChildren<HUD_PlacementByWorldTransform>();
+		for (int i = 0; i < placements.Length; i++)
 		{
-			HUD_PlacementByWorldTransform placement = array[i];
+			HUD_PlacementByWorldTransform placement = placements[i];
 			if (placement.gameObject != this.m_shootingMarkerSample)
 			{
 				UnityEngine.Object.Destroy(placement.gameObject);
@@ -1306,18 +1301,17 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 
 	public List<Transform> GetPressedMarkersTransforms()
 	{
-		List<Transform> list = new List<Transform>();
-		HUD_PlacementByWorldTransform[] componentsInChildren = base.GetComponentsInChildren<HUD_PlacementByWorldTransform>();
-		HUD_PlacementByWorldTransform[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		List<Transform> pressedTransforms = new List<Transform>();
+		HUD_PlacementByWorldTransform[] placements = base.GetComponentsInChildren<HUD_PlacementByWorldTransform>();
+		for (int i = 0; i < placements.Length; i++)
 		{
-			HUD_PlacementByWorldTransform placement = array[i];
+			HUD_PlacementByWorldTransform placement = placements[i];
 			if (!(placement.gameObject == this.m_shootingMarkerSample) && placement.pressed)
 			{
-				list.Add(placement.target_transform);
+				pressedTransforms.Add(placement.target_transform);
 			}
 		}
-		return list;
+		return pressedTransforms;
 	}
 
 	public void SwitchMarkerForTransform(Transform tr, bool state)
@@ -1358,7 +1352,7 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 			if (this.prev_time_secs != secondsLeft)
 			{
 				this.prev_time_secs = secondsLeft;
-				if (secondsLeft < 10)
+				if (secondsLeft < WARN_TIME)
 				{
 					this.m_TimerText.SetColor(this.COLOR_TIMER_WARNING);
 					if (this.m_enabled)
@@ -1409,12 +1403,12 @@ public class HUD_ControlsEventsHandling : MonoBehaviour {
 		{
 			return;
 		}
-		AutoSpriteControlBase autoSpriteControlBase = ptr.targetObj as AutoSpriteControlBase;
-		if (autoSpriteControlBase == null)
+		AutoSpriteControlBase control = ptr.targetObj as AutoSpriteControlBase;
+		if (control == null)
 		{
 			return;
 		}
-		if (!autoSpriteControlBase.enabled)
+		if (!control.enabled)
 		{
 			return;
 		}
