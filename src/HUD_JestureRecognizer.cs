@@ -38,21 +38,21 @@ public class HUD_JestureRecognizer : MonoBehaviour
 	/// </summary>
 	public Vector3 GetPrimaryTouchDelta()
 	{
-		Vector3 a = this.targetPos - this.originalPos;
-		a = Vector3.Lerp(this.previousUserInputDelta, a, 0.5f);
-		a.x = Mathf.Clamp(a.x, -85f, 85f);
-		a.y = Mathf.Clamp(a.y, -85f, 85f);
-		this.previousUserInputDelta = a;
+		Vector3 delta = this.targetPos - this.originalPos;
+		delta = Vector3.Lerp(this.previousUserInputDelta, delta, 0.5f);
+		delta.x = Mathf.Clamp(delta.x, -85f, 85f);
+		delta.y = Mathf.Clamp(delta.y, -85f, 85f);
+		this.previousUserInputDelta = delta;
 		return this.previousUserInputDelta;
 	}
 
 	private void Awake()
 	{
 		this.m_trackedTouches = new ArrayList(5);
-		UIManager component = base.GetComponent<UIManager>();
-		if (component)
+		UIManager uiManager = base.GetComponent<UIManager>();
+		if (uiManager)
 		{
-			component.AddMouseTouchPtrListener(new UIManager.PointerInfoDelegate(this.OnInput));
+			uiManager.AddMouseTouchPtrListener(new UIManager.PointerInfoDelegate(this.OnInput));
 		}
 		this.previousUserInputDelta = (this.originalPos = (this.targetPos = new Vector3(0f, 0f, 0f)));
 		this.currentTackingId = -1;
@@ -64,20 +64,20 @@ public class HUD_JestureRecognizer : MonoBehaviour
 		{
 			if (Input.GetKeyDown("q"))
 			{
-				HUD_JestureRecognizer.MyPtrInfo myPtrInfo = new HUD_JestureRecognizer.MyPtrInfo();
-				myPtrInfo.actionID = -1;
-				myPtrInfo.origPos = new Vector3(50f, 200f, 0f);
-				myPtrInfo.devicePos = new Vector3(50f, 200f, 0f);
-				myPtrInfo.inputDelta = Vector3.zero;
-				this.m_trackedTouches.Add(myPtrInfo);
+				HUD_JestureRecognizer.MyPtrInfo keyTouch = new HUD_JestureRecognizer.MyPtrInfo();
+				keyTouch.actionID = -1;
+				keyTouch.origPos = new Vector3(50f, 200f, 0f);
+				keyTouch.devicePos = new Vector3(50f, 200f, 0f);
+				keyTouch.inputDelta = Vector3.zero;
+				this.m_trackedTouches.Add(keyTouch);
 			}
 			if (Input.GetKeyUp("q"))
 			{
-				foreach (HUD_JestureRecognizer.MyPtrInfo myPtrInfo2 in this.m_trackedTouches)
+				foreach (HUD_JestureRecognizer.MyPtrInfo touch in this.m_trackedTouches)
 				{
-					if (myPtrInfo2.actionID == -1)
+					if (touch.actionID == -1)
 					{
-						this.m_trackedTouches.Remove(myPtrInfo2);
+						this.m_trackedTouches.Remove(touch);
 						break;
 					}
 				}
@@ -98,10 +98,10 @@ public class HUD_JestureRecognizer : MonoBehaviour
 		this.receivedEvent = false;
 		if (this.m_trackedTouches.Count == 1)
 		{
-			HUD_JestureRecognizer.MyPtrInfo myPtrInfo3 = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[0];
+			HUD_JestureRecognizer.MyPtrInfo touch = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[0];
 			// A lone touch held 0.04–0.08 s that moved under 5 px (25 is 5 squared) is pushed
 			// straight to MAGIC_TIME.
-			if (this.m_primaryTimer > 0.04f && this.m_primaryTimer < MAGIC_TIME && (myPtrInfo3.devicePos - myPtrInfo3.origPos).sqrMagnitude < 25f)
+			if (this.m_primaryTimer > 0.04f && this.m_primaryTimer < MAGIC_TIME && (touch.devicePos - touch.origPos).sqrMagnitude < 25f)
 			{
 				this.m_primaryTimer = MAGIC_TIME;
 				this.m_secondaryTimer = 0f;
@@ -110,8 +110,8 @@ public class HUD_JestureRecognizer : MonoBehaviour
 			// are captured.
 			if (this.m_primaryTimer < MAGIC_TIME && this.m_primaryTimer + Time.deltaTime > MAGIC_TIME)
 			{
-				this.m_p_pos = myPtrInfo3.origPos;
-				this.m_p_tgt = myPtrInfo3.devicePos;
+				this.m_p_pos = touch.origPos;
+				this.m_p_tgt = touch.devicePos;
 				this.m_secondaryTimer = MAGIC_TIME;
 			}
 			this.m_primaryTimer += Time.deltaTime;
@@ -141,41 +141,41 @@ public class HUD_JestureRecognizer : MonoBehaviour
 		if (this.m_trackedTouches.Count == 2)
 		{
 			this.m_jestureTimer += Time.deltaTime;
-			HUD_JestureRecognizer.MyPtrInfo myPtrInfo = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[0];
-			HUD_JestureRecognizer.MyPtrInfo myPtrInfo2 = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[1];
+			HUD_JestureRecognizer.MyPtrInfo firstTouch = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[0];
+			HUD_JestureRecognizer.MyPtrInfo secondTouch = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[1];
 			// Positive when fingers spread: a 100 px start gap that grows to 150 gives +50.
-			this.delta_zoom = (myPtrInfo.devicePos - myPtrInfo2.devicePos).magnitude - (myPtrInfo.origPos - myPtrInfo2.origPos).magnitude;
+			this.delta_zoom = (firstTouch.devicePos - secondTouch.devicePos).magnitude - (firstTouch.origPos - secondTouch.origPos).magnitude;
 			// Movement of the midpoint between the two fingers since their start positions.
-			this.delta_avg = (myPtrInfo.devicePos + myPtrInfo2.devicePos - (myPtrInfo.origPos + myPtrInfo2.origPos)) / 2f;
+			this.delta_avg = (firstTouch.devicePos + secondTouch.devicePos - (firstTouch.origPos + secondTouch.origPos)) / 2f;
 			if (this.m_jestureTimer >= this.m_minDelayBetweenJestures)
 			{
 				// Fires only if the finger gap changed by more than 30 and the two horizontal
 				// motions have opposite signs or one is zero. Both fingers moving the same way
 				// counts as a slide.
-				if (Mathf.Abs(this.delta_zoom) > this.m_zoomThreshold && (myPtrInfo.devicePos.x - myPtrInfo.origPos.x) * (myPtrInfo2.devicePos.x - myPtrInfo2.origPos.x) <= 0f)
+				if (Mathf.Abs(this.delta_zoom) > this.m_zoomThreshold && (firstTouch.devicePos.x - firstTouch.origPos.x) * (secondTouch.devicePos.x - secondTouch.origPos.x) <= 0f)
 				{
 					base.SendMessage("OnZoomJesture", this.delta_zoom, SendMessageOptions.DontRequireReceiver);
 					this.m_jestureTimer = 0f;
-					HUD_JestureRecognizer.MyPtrInfo myPtrInfo3 = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[0];
+					HUD_JestureRecognizer.MyPtrInfo firstEntry = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[0];
 					// The starts are rebased to the current positions so the next gesture is
 					// measured from here. Resetting m_jestureTimer enforces the 0.3 s gap between
 					// gestures.
-					myPtrInfo3.origPos = myPtrInfo.devicePos;
-					this.m_trackedTouches[0] = myPtrInfo3;
-					HUD_JestureRecognizer.MyPtrInfo myPtrInfo4 = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[1];
-					myPtrInfo4.origPos = myPtrInfo2.devicePos;
-					this.m_trackedTouches[1] = myPtrInfo4;
+					firstEntry.origPos = firstTouch.devicePos;
+					this.m_trackedTouches[0] = firstEntry;
+					HUD_JestureRecognizer.MyPtrInfo secondEntry = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[1];
+					secondEntry.origPos = secondTouch.devicePos;
+					this.m_trackedTouches[1] = secondEntry;
 				}
 				else if (this.delta_avg.sqrMagnitude > this.m_twoFingerSlideThreshold * this.m_twoFingerSlideThreshold)
 				{
 					base.SendMessage("OnTwoFingerSlideJesture", this.delta_avg, SendMessageOptions.DontRequireReceiver);
 					this.m_jestureTimer = 0f;
-					HUD_JestureRecognizer.MyPtrInfo myPtrInfo5 = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[0];
-					myPtrInfo5.origPos = myPtrInfo.devicePos;
-					this.m_trackedTouches[0] = myPtrInfo5;
-					HUD_JestureRecognizer.MyPtrInfo myPtrInfo6 = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[1];
-					myPtrInfo6.origPos = myPtrInfo2.devicePos;
-					this.m_trackedTouches[1] = myPtrInfo6;
+					HUD_JestureRecognizer.MyPtrInfo firstEntry = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[0];
+					firstEntry.origPos = firstTouch.devicePos;
+					this.m_trackedTouches[0] = firstEntry;
+					HUD_JestureRecognizer.MyPtrInfo secondEntry = (HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[1];
+					secondEntry.origPos = secondTouch.devicePos;
+					this.m_trackedTouches[1] = secondEntry;
 				}
 			}
 		}
@@ -192,11 +192,7 @@ public class HUD_JestureRecognizer : MonoBehaviour
 			if (ptr.targetObj == null)
 			{
 				this.currentTackingId = ptr.actionID;
-				Vector3 vector = ptr.devicePos;
-				HUD_JestureRecognizer hud_JestureRecognizer = this;
-				Vector3 vector2;
-				this.originalPos = (vector2 = vector);
-				hud_JestureRecognizer.targetPos = vector2;
+				this.targetPos = (this.originalPos = ptr.devicePos);
 				this.m_trackedTouches.Add(HUD_JestureRecognizer.MyPtrInfo.CreateFrom(ptr));
 				this.m_primaryTimer = 0f;
 				this.m_secondaryTimer = 0f;
@@ -276,22 +272,18 @@ public class HUD_JestureRecognizer : MonoBehaviour
 					"count = ",
 					Input.touchCount
 				}));
-				Vector3 vector3 = ptr.devicePos;
-				HUD_JestureRecognizer hud_JestureRecognizer2 = this;
-				Vector3 vector4;
-				this.originalPos = (vector4 = vector3);
-				hud_JestureRecognizer2.targetPos = vector4;
+				this.targetPos = (this.originalPos = ptr.devicePos);
 				this.currentTackingId = -1;
 			}
-			bool flag = false;
+			bool isTracked = false;
 			for (int j = 0; j < this.m_trackedTouches.Count; j++)
 			{
 				if (((HUD_JestureRecognizer.MyPtrInfo)this.m_trackedTouches[j]).actionID == ptr.actionID)
 				{
-					flag = true;
+					isTracked = true;
 				}
 			}
-			if (flag)
+			if (isTracked)
 			{
 				// A lone touch released before MAGIC_TIME captures its positions the same way.
 				if (this.m_trackedTouches.Count == 1 && this.m_primaryTimer < MAGIC_TIME)
@@ -307,11 +299,11 @@ public class HUD_JestureRecognizer : MonoBehaviour
 					// Lifting one of two fingers arms the post-release delay.
 					this.m_delayAfterReleaseTimer = DELAY_AFTER_RELEASE;
 				}
-				foreach (HUD_JestureRecognizer.MyPtrInfo myPtrInfo in this.m_trackedTouches)
+				foreach (HUD_JestureRecognizer.MyPtrInfo touch in this.m_trackedTouches)
 				{
-					if (myPtrInfo.actionID == ptr.actionID)
+					if (touch.actionID == ptr.actionID)
 					{
-						this.m_trackedTouches.Remove(myPtrInfo);
+						this.m_trackedTouches.Remove(touch);
 						break;
 					}
 				}
