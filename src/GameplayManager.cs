@@ -279,12 +279,12 @@ public class GameplayManager : MonoBehaviour {
             var objectsInScene = (MonoBehaviour[]) FindSceneObjectsOfType(typeof(MonoBehaviour));
             m_listOfPaused = new List<MonoBehaviour>();
 
-            foreach (var obj in objectsInScene)
+            foreach (var behaviour in objectsInScene)
             {
-                if (obj.enabled)
+                if (behaviour.enabled)
                 {
-                    m_listOfPaused.Add(obj);
-                    obj.enabled = false;
+                    m_listOfPaused.Add(behaviour);
+                    behaviour.enabled = false;
                 }
             }
 
@@ -302,9 +302,9 @@ public class GameplayManager : MonoBehaviour {
     {
         if (m_listOfPaused != null)
         {
-            foreach (var obj in m_listOfPaused)
+            foreach (var behaviour in m_listOfPaused)
             {
-                obj.enabled = true;
+                behaviour.enabled = true;
             }
             m_listOfPaused = null;
             Time.timeScale = m_savedTimeScale;
