@@ -79,7 +79,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 
 	protected int m_bulletsInClipLeft;
 
-	private Vector3 m_grenadeEulerAngles = new Vector3(-45f, 0f, 0f);
+	private Vector3 m_grenadeEulerAngles = new Vector3(-m_grenadeAngle, 0f, 0f);
 
 	protected float m_lastShotTime = float.NegativeInfinity;
 
@@ -133,8 +133,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 		m_playerLayerMask = 1 << m_playerLayer;
 		m_hitParams = ScriptableObject.CreateInstance<HitParametersObject>();
 		m_model = GetComponent<EnemyModelHuman>();
-		PlayerBehaviour instance = PlayerBehaviour.m_Instance;
-		PlayerModelBehaviour playerModelBehaviour = instance.getPlayerModelBehaviour();
+		PlayerModelBehaviour playerModelBehaviour = PlayerBehaviour.m_Instance.getPlayerModelBehaviour();
 		m_playerTransform = PlayerModelBehaviour.Instance.GetModelTransform();
 		m_playerBodyCollider = playerModelBehaviour.headCollider;
 		m_playerTargetTransform = Utils.FindTransform(m_playerTransform, "Bip01 Spine3");
@@ -143,10 +142,10 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 
 	private void Start()
 	{
-		SimLighted component = GetComponent<SimLighted>();
-		if ((bool)component)
+		SimLighted simLighted = GetComponent<SimLighted>();
+		if ((bool)simLighted)
 		{
-			component.Init(base.transform);
+			simLighted.Init(base.transform);
 		}
 		if (m_enemyType.m_hasLaserPointer)
 		{
@@ -273,12 +272,12 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 
 	public bool CanSeePlayer()
 	{
-		Vector3 position = m_playerTargetTransform.position;
-		Vector3 position2 = m_model.Head.position;
+		Vector3 targetPosition = m_playerTargetTransform.position;
+		Vector3 headPosition = m_model.Head.position;
 		// The ray hits either world geometry or the player, whichever is nearer; it counts as
 		// seeing only when the nearest hit is on the player layer, so any obstacle in between
 		// blocks sight.
-		if (Physics.Raycast(position2, position - position2, out m_hitInfo, float.PositiveInfinity, m_obstaclesLayerMask | m_playerLayerMask) && m_hitInfo.collider.gameObject.layer == m_playerLayer)
+		if (Physics.Raycast(headPosition, targetPosition - headPosition, out m_hitInfo, float.PositiveInfinity, m_obstaclesLayerMask | m_playerLayerMask) && m_hitInfo.collider.gameObject.layer == m_playerLayer)
 		{
 			return true;
 		}
@@ -344,7 +343,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 			m_model.DoShootPrepare(m_enemyType.m_aimDuration);
 			m_stateTimeLeft = m_enemyType.m_aimDuration;
 			// Line of sight is rechecked once per second while aiming, not every frame.
-			m_aimCheckTimeLeft = 1f;
+			m_aimCheckTimeLeft = AIM_CHECK_PERIOD;
 			switch (m_enemyType.ThreatStatus)
 			{
 			case EnemyTypeData.ThreatStatusType.Rocketeer:
@@ -441,9 +440,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 		{
 			// Cover is taken whenever it is available and allowed, before any reload or fire
 			// decision.
-			bool flag = GetCoverType() != NavigationNode.NodeCoverType.None;
-			flag &= m_enemyType.AllowCovers;
-			if (flag)
+			if (GetCoverType() != NavigationNode.NodeCoverType.None && m_enemyType.AllowCovers)
 			{
 				CoverEnter();
 			}
@@ -513,8 +510,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 		{
 			// If the instance takes an action of its own after the wound, the previous state is
 			// not restored.
-			bool flag2 = m_enemyInstance.ActionAfterWound();
-			if (!flag2)
+			if (!m_enemyInstance.ActionAfterWound())
 			{
 				SetState(m_stateBeforeWound);
 			}
@@ -537,24 +533,23 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 
 	public void RunTo(Vector3 targetPosition)
 	{
-		Vector3 vector = targetPosition - base.transform.position;
-		m_runDistanceLeft = vector.magnitude;
-		m_normalizedDirection = vector.normalized;
+		Vector3 toTarget = targetPosition - base.transform.position;
+		m_runDistanceLeft = toTarget.magnitude;
+		m_normalizedDirection = toTarget.normalized;
 		m_rotationSource = base.transform.rotation;
 		// Distance and the move direction keep the vertical part, so running can change height;
 		// only the facing is flattened.
-		vector.y = 0f;
-		m_rotationTarget = Quaternion.LookRotation(vector);
+		toTarget.y = 0f;
+		m_rotationTarget = Quaternion.LookRotation(toTarget);
 		m_rotationTimeLeft = m_rotationTime;
 		SetState(EnemyBehaviourHuman.State.Run);
 	}
 
 	private void updateStateRun()
 	{
-		float num = m_enemyType.RunSpeed;
-		float d = num * Time.deltaTime;
-		base.transform.position += d * m_normalizedDirection;
-		m_runDistanceLeft -= d;
+		float step = m_enemyType.RunSpeed * Time.deltaTime;
+		base.transform.position += step * m_normalizedDirection;
+		m_runDistanceLeft -= step;
 		// Movement does not stop at zero distance; the state stays Run until a caller changes it,
 		// and the soldier keeps moving past the target.
 		if (m_runDistanceLeft <= 0f)
@@ -599,11 +594,11 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 				m_shootingDelta.x = UnityEngine.Random.Range(m_enemyType.ShootingDeltaMin.x, m_enemyType.ShootingDeltaMax.x);
 				if (UnityEngine.Random.Range(0f, 1f) > 0.5f)
 				{
-					m_shootingDelta.x = 0f - m_shootingDelta.x;
+					m_shootingDelta.x = -m_shootingDelta.x;
 				}
 				m_shootingDelta.y = 0f;
-				m_shootingStartPos.x = (0f - (float)(m_enemyType.ShotsCount - 1)) * m_shootingDelta.x;
-				m_shootingStartPos.y = (0f - (float)(m_enemyType.ShotsCount - 1)) * m_shootingDelta.y;
+				m_shootingStartPos.x = -(m_enemyType.ShotsCount - 1) * m_shootingDelta.x;
+				m_shootingStartPos.y = -(m_enemyType.ShotsCount - 1) * m_shootingDelta.y;
 				m_shootingStartPos.z = 0f;
 				m_isFirstShot = true;
 				SetState(EnemyBehaviourHuman.State.Aim);
@@ -624,7 +619,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 			{
 				Check();
 			}
-			m_aimCheckTimeLeft = 1f;
+			m_aimCheckTimeLeft = AIM_CHECK_PERIOD;
 		}
 	}
 
@@ -698,10 +693,10 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 
 	private void MakeShotBullet()
 	{
-		Vector3 vector = m_shootingStartPos;
+		Vector3 aimPoint = m_shootingStartPos;
 		if (m_isShootingPositionFixed)
 		{
-			vector += m_fixedShootingPosition;
+			aimPoint += m_fixedShootingPosition;
 		}
 		else if (m_isFirstShot)
 		{
@@ -709,21 +704,20 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 			// collider, so later shots in the burst keep aiming around where the player was at
 			// that moment.
 			m_shootingStartPos += m_playerBodyCollider.transform.position;
-			vector += m_playerBodyCollider.transform.position;
+			aimPoint += m_playerBodyCollider.transform.position;
 		}
-		int num = LayerMask.NameToLayer("Splashes Collision Geometry");
+		int splashesLayer = LayerMask.NameToLayer("Splashes Collision Geometry");
 		// The ray hits only the splash geometry and the player; a miss means neither was in the
 		// line.
-		int layerMask = (1 << num) | m_playerLayerMask;
+		int layerMask = (1 << splashesLayer) | m_playerLayerMask;
 		RaycastHit hitInfo;
-		bool flag = Physics.Raycast(m_model.Head.position, vector - m_model.Head.position, out hitInfo, float.PositiveInfinity, layerMask);
-		if (flag)
+		if (Physics.Raycast(m_model.Head.position, aimPoint - m_model.Head.position, out hitInfo, float.PositiveInfinity, layerMask))
 		{
 			m_lastHitTime = Time.time;
 			m_hitParams.m_weaponType = m_weaponType;
 			m_hitParams.m_damage = m_enemyType.ShotDamage;
 			m_hitParams.m_hit = hitInfo;
-			if (hitInfo.transform.gameObject.layer == num)
+			if (hitInfo.transform.gameObject.layer == splashesLayer)
 			{
 				m_hitParams.m_hit.transform.SendMessage("onHit", m_hitParams, SendMessageOptions.DontRequireReceiver);
 			}
@@ -743,13 +737,13 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 			Vector3 point = Vector3.zero;
 			// On a miss the second ray uses all layers just to find where the trail ends; with
 			// nothing hit, the trail goes 10 units past the aim point.
-			if (Physics.Raycast(m_model.Head.position, vector - m_model.Head.position, out hitInfo, float.PositiveInfinity))
+			if (Physics.Raycast(m_model.Head.position, aimPoint - m_model.Head.position, out hitInfo, float.PositiveInfinity))
 			{
 				point = hitInfo.point;
 			}
 			else
 			{
-				point = vector + (vector - m_model.Weapon.position).normalized * 10f;
+				point = aimPoint + (aimPoint - m_model.Weapon.position).normalized * 10f;
 			}
 			BulletTrailsManager.Instance.Shoot(m_enemyType.TrailType, m_model.Weapon.position, point);
 		}
@@ -760,30 +754,30 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 
 	private void MakeShotRocket()
 	{
-		Vector3 a = m_model.Weapon.position;
-		Vector3 b = m_playerTransform.position + Vector3.up;
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(EnemiesManager.Data.RocketPrefab);
-		Projectile projectile = gameObject.GetComponent<Projectile>();
+		Vector3 launchPosition = m_model.Weapon.position;
+		Vector3 target = m_playerTransform.position + Vector3.up;
+		GameObject rocket = (GameObject)UnityEngine.Object.Instantiate(EnemiesManager.Data.RocketPrefab);
+		Projectile projectile = rocket.GetComponent<Projectile>();
 		projectile.m_damage = m_enemyType.ShotDamage;
-		gameObject.transform.position = a;
-		gameObject.transform.LookAt(b);
-		Rigidbody component = gameObject.GetComponent<Rigidbody>();
+		rocket.transform.position = launchPosition;
+		rocket.transform.LookAt(target);
+		Rigidbody rocketBody = rocket.GetComponent<Rigidbody>();
 		// Keeps the projectile from colliding with the shooter's own body and head colliders at
 		// launch.
 		if ((bool)m_model.Body.collider)
 		{
-			Physics.IgnoreCollision(component.collider, m_model.Body.collider);
+			Physics.IgnoreCollision(rocketBody.collider, m_model.Body.collider);
 		}
 		if ((bool)m_model.Head.collider)
 		{
-			Physics.IgnoreCollision(component.collider, m_model.Head.collider);
+			Physics.IgnoreCollision(rocketBody.collider, m_model.Head.collider);
 		}
-		component.useGravity = false;
+		rocketBody.useGravity = false;
 		// With gravity off, the rocket flies straight and reaches the aim point one metre above
 		// the player's origin in RocketFlyTime seconds, e.g. 10 units in 2 s gives 5 units per
 		// second.
-		component.velocity = (b - a) / m_enemyType.RocketFlyTime;
-		DelayedDestroyer delayedDestroyer = gameObject.AddComponent<DelayedDestroyer>();
+		rocketBody.velocity = (target - launchPosition) / m_enemyType.RocketFlyTime;
+		DelayedDestroyer delayedDestroyer = rocket.AddComponent<DelayedDestroyer>();
 		// Destroyed one second after the planned flight time if nothing else removed it.
 		delayedDestroyer.Delay = m_enemyType.RocketFlyTime + 1f;
 		HUD_MessageManager.Instance.AddMessage(TextManager.getString("missile_launch"), 2, m_enemyType.RocketFlyTime, false);
@@ -842,47 +836,47 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 	private void ThrowGrenadeModel()
 	{
 		Transform leftHand = m_model.LeftHand;
-		Vector3 vector = m_oldPlayerPosition - leftHand.position;
-		vector.y = 0f;
-		Vector3 vector2 = vector.normalized;
+		Vector3 toTarget = m_oldPlayerPosition - leftHand.position;
+		toTarget.y = 0f;
+		Vector3 direction = toTarget.normalized;
 		// Shortens the horizontal distance by one unit so the grenade lands slightly before the
 		// player.
-		vector -= vector2;
-		float magnitude = vector.magnitude;
-		float num2 = Mathf.Cos((float)Math.PI / 4f);
-		float num3 = Mathf.Tan((float)Math.PI / 4f);
-		float y = leftHand.position.y;
-		float y2 = m_oldPlayerPosition.y;
-		float num4 = magnitude * num3 + y;
+		toTarget -= direction;
+		float distance = toTarget.magnitude;
+		float cosAngle = Mathf.Cos(m_grenadeAngle * Mathf.Deg2Rad);
+		float tanAngle = Mathf.Tan(m_grenadeAngle * Mathf.Deg2Rad);
+		float handHeight = leftHand.position.y;
+		float targetHeight = m_oldPlayerPosition.y;
+		float height = distance * tanAngle + handHeight;
 		// The height term used in the speed formula assumes a 45 degree launch; it must stay above
 		// zero or the square root divides by zero.
-		if (num4 > y2)
+		if (height > targetHeight)
 		{
-			num4 -= y2;
+			height -= targetHeight;
 		}
-		float num5 = Mathf.Sqrt(9.81f / (2f * num4));
-		float num6 = magnitude / num2 * num5;
-		leftHand.rotation = Quaternion.LookRotation(vector2);
+		float inverseFallTime = Mathf.Sqrt(9.81f / (2f * height));
+		float speed = distance / cosAngle * inverseFallTime;
+		leftHand.rotation = Quaternion.LookRotation(direction);
 		leftHand.Rotate(m_grenadeEulerAngles);
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(EnemiesManager.Data.GrenadePrefab, leftHand.position, leftHand.rotation);
-		Rigidbody component = gameObject.GetComponent<Rigidbody>();
+		GameObject grenade = (GameObject)UnityEngine.Object.Instantiate(EnemiesManager.Data.GrenadePrefab, leftHand.position, leftHand.rotation);
+		Rigidbody grenadeBody = grenade.GetComponent<Rigidbody>();
 		if ((bool)m_model.Body.collider)
 		{
-			Physics.IgnoreCollision(component.collider, m_model.Body.collider);
+			Physics.IgnoreCollision(grenadeBody.collider, m_model.Body.collider);
 		}
 		if ((bool)m_model.Head.collider)
 		{
-			Physics.IgnoreCollision(component.collider, m_model.Head.collider);
+			Physics.IgnoreCollision(grenadeBody.collider, m_model.Head.collider);
 		}
-		component.velocity = leftHand.TransformDirection(new Vector3(0f, 0f, num6));
-		GrenadeHandler grenadeHandler = gameObject.GetComponent<GrenadeHandler>();
+		grenadeBody.velocity = leftHand.TransformDirection(new Vector3(0f, 0f, speed));
+		GrenadeHandler grenadeHandler = grenade.GetComponent<GrenadeHandler>();
 		// Flight time is horizontal distance over the horizontal part of the launch speed.
-		grenadeHandler.FlyTime = magnitude / (num6 * num2);
-		Projectile component2 = gameObject.GetComponent<Projectile>();
-		Assert.Test(component2 != null, "Grenade prefab has not Projectile component");
-		component2.m_damage = m_enemyType.GrenadeDamage;
+		grenadeHandler.FlyTime = distance / (speed * cosAngle);
+		Projectile projectile = grenade.GetComponent<Projectile>();
+		Assert.Test(projectile != null, "Grenade prefab has not Projectile component");
+		projectile.m_damage = m_enemyType.GrenadeDamage;
 		// The grenade is told to be destroyed at the player's floor height.
-		component2.m_destroyFloorLevelY = m_oldPlayerPosition.y;
+		projectile.m_destroyFloorLevelY = m_oldPlayerPosition.y;
 		m_grenadeWasThrown = true;
 	}
 
