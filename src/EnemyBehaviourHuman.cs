@@ -143,7 +143,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 	private void Start()
 	{
 		SimLighted simLighted = GetComponent<SimLighted>();
-		if ((bool)simLighted)
+		if (simLighted)
 		{
 			simLighted.Init(base.transform);
 		}
@@ -225,7 +225,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 	{
 		NavigationNode.NodeCoverType result = NavigationNode.NodeCoverType.None;
 		NavigationNode currentNavigationNode = GetComponent<EnemyInstance>().GetCurrentNavigationNode();
-		if ((bool)currentNavigationNode && currentNavigationNode.HaveCover())
+		if (currentNavigationNode && currentNavigationNode.HaveCover())
 		{
 			result = NavigationNode.NodeCoverType.Center;
 		}
@@ -764,11 +764,11 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 		Rigidbody rocketBody = rocket.GetComponent<Rigidbody>();
 		// Keeps the projectile from colliding with the shooter's own body and head colliders at
 		// launch.
-		if ((bool)m_model.Body.collider)
+		if (m_model.Body.collider)
 		{
 			Physics.IgnoreCollision(rocketBody.collider, m_model.Body.collider);
 		}
-		if ((bool)m_model.Head.collider)
+		if (m_model.Head.collider)
 		{
 			Physics.IgnoreCollision(rocketBody.collider, m_model.Head.collider);
 		}
@@ -860,11 +860,11 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 		leftHand.Rotate(m_grenadeEulerAngles);
 		GameObject grenade = (GameObject)UnityEngine.Object.Instantiate(EnemiesManager.Data.GrenadePrefab, leftHand.position, leftHand.rotation);
 		Rigidbody grenadeBody = grenade.GetComponent<Rigidbody>();
-		if ((bool)m_model.Body.collider)
+		if (m_model.Body.collider)
 		{
 			Physics.IgnoreCollision(grenadeBody.collider, m_model.Body.collider);
 		}
-		if ((bool)m_model.Head.collider)
+		if (m_model.Head.collider)
 		{
 			Physics.IgnoreCollision(grenadeBody.collider, m_model.Head.collider);
 		}
