@@ -71,9 +71,9 @@ public class CarShooterBehaviour : MonoBehaviour, IEnemyTarget
     };
 
     //Layers
-    private int m_splashesMask;
+    private int m_splashesLayer;
     private int m_splashesLayerMask;
-    private int m_playerMask;
+    private int m_playerLayer;
     private int m_playerLayerMask;
     private int m_collisionGeometryMask;
 
@@ -87,15 +87,15 @@ public class CarShooterBehaviour : MonoBehaviour, IEnemyTarget
  
     void Awake()
     {
-        // NameToLayer gives a layer index. The *Mask fields for splashes and player hold indices
-        // used in layer comparisons; the *LayerMask fields hold the bit masks.
+        // NameToLayer gives a layer index. The splashes and player layers are kept for layer
+        // comparisons; the *LayerMask fields hold the bit masks.
         m_collisionGeometryMask = (1 << LayerMask.NameToLayer("Collision Geometry"));
 
-        m_splashesMask = LayerMask.NameToLayer("Splashes Collision Geometry");
-        m_splashesLayerMask = (1 << m_splashesMask);
+        m_splashesLayer = LayerMask.NameToLayer("Splashes Collision Geometry");
+        m_splashesLayerMask = (1 << m_splashesLayer);
 
-        m_playerMask = LayerMask.NameToLayer("Player");
-        m_playerLayerMask = (1 << m_playerMask);
+        m_playerLayer = LayerMask.NameToLayer("Player");
+        m_playerLayerMask = (1 << m_playerLayer);
 
         m_hitParams = ScriptableObject.CreateInstance<HitParametersObject>();
 
@@ -204,7 +204,7 @@ public class CarShooterBehaviour : MonoBehaviour, IEnemyTarget
         // counts.
         bool isHitting = Physics.Raycast(headerPos, (playerPos - headerPos), out hit, Mathf.Infinity, m_collisionGeometryMask | m_playerLayerMask);
 
-        if (isHitting && hit.collider.gameObject.layer == m_playerMask)
+        if (isHitting && hit.collider.gameObject.layer == m_playerLayer)
         {
             return true;
         }
@@ -270,7 +270,7 @@ public class CarShooterBehaviour : MonoBehaviour, IEnemyTarget
         // Moves the aim along the sweep only after hitPos is taken, so each shot uses the previous
         // point. The y jitter added above is discarded here and affects one shot only. Example: 5
         // shots, 4 left gives 0.2 of the way from start to end.
-        m_shootingCurPos = m_shootingStartPos + (m_shootingEndPos - m_shootingStartPos) * (float)(1 - m_shotsLeft / (float)m_shotsCount);
+        m_shootingCurPos = m_shootingStartPos + (m_shootingEndPos - m_shootingStartPos) * (1 - m_shotsLeft / (float)m_shotsCount);
      
         //add shoot elevate
         hitPos.y += 1;
@@ -286,7 +286,7 @@ public class CarShooterBehaviour : MonoBehaviour, IEnemyTarget
             m_hitParams.m_damage = m_shotDamage;
             m_hitParams.m_hit = hit;
 
-            if (hit.collider.gameObject.layer == m_splashesMask)
+            if (hit.collider.gameObject.layer == m_splashesLayer)
             {
                 m_hitParams.m_hit.transform.SendMessage("onHit", m_hitParams, SendMessageOptions.DontRequireReceiver);
             }

@@ -51,10 +51,10 @@ public class EnemyBehaviourHelicopter : EnemyBehaviour, IEnemyTarget
 	private GameObject[]	m_spline = new GameObject[splinePoints];
 
 	private int 		m_collisionGeometryMask;
-	private int 		m_playerMask;
+	private int 		m_playerLayer;
 	private int 		m_playerLayerMask;
 	
-	private int			m_splashesMask;
+	private int			m_splashesLayer;
 	private int			m_splashesLayerMask;
 
 	private HitParametersObject m_hitParams;
@@ -109,11 +109,11 @@ public class EnemyBehaviourHelicopter : EnemyBehaviour, IEnemyTarget
 		m_playerTargetTransform = Utils.FindTransform(m_playerTransform ,"Bip01 Spine3");
 		
 		m_collisionGeometryMask = 1 << LayerMask.NameToLayer("Collision Geometry");
-		m_playerMask = LayerMask.NameToLayer("Player");
-		m_playerLayerMask = 1 << m_playerMask;
+		m_playerLayer = LayerMask.NameToLayer("Player");
+		m_playerLayerMask = 1 << m_playerLayer;
 		
-		m_splashesMask = LayerMask.NameToLayer("Splashes Collision Geometry");
-		m_splashesLayerMask = 1 << m_splashesMask;
+		m_splashesLayer = LayerMask.NameToLayer("Splashes Collision Geometry");
+		m_splashesLayerMask = 1 << m_splashesLayer;
 		
 		m_hitParams = ScriptableObject.CreateInstance<HitParametersObject>();
 	}
@@ -233,7 +233,7 @@ public class EnemyBehaviourHelicopter : EnemyBehaviour, IEnemyTarget
 		// block the view.
 		if (Physics.Raycast(fromPosition, targetPosition - fromPosition, out hitInfo, float.PositiveInfinity, m_collisionGeometryMask | m_playerLayerMask))
 		{
-			if (hitInfo.collider.gameObject.layer == m_playerMask)
+			if (hitInfo.collider.gameObject.layer == m_playerLayer)
 			{
 				return true;
 			}
@@ -328,7 +328,7 @@ public class EnemyBehaviourHelicopter : EnemyBehaviour, IEnemyTarget
 			m_hitParams.m_damage = m_enemyType.m_shotDamage;
 			m_hitParams.m_hit = hit;
 			
-			if (hit.collider.gameObject.layer == m_splashesMask)
+			if (hit.collider.gameObject.layer == m_splashesLayer)
 			{
 				// Splash geometry receives the hit through a message. Any other hit in this mask
 				// is on the player layer and damages the player directly.
