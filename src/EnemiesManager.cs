@@ -567,7 +567,7 @@ public class EnemiesManager : MonoBehaviour
 
 	public void UnregisterFiringTicket( EnemyInstance enemy )
 	{
-		bool removed = m_firingTickets.Remove(enemy);
+		m_firingTickets.Remove(enemy);
 	}
 
 	void AssignPropertiesFromWave(Wave wave)
@@ -631,12 +631,12 @@ public class EnemiesManager : MonoBehaviour
                 
                 // Keeps, per type, the largest count of any single wave, not the sum; 3 in one
                 // wave and 5 in a later one gives 5.
-                int currentWavePtest = maxParticipants.Contains(enemyType) ? (int)(maxParticipants[enemyType]) : 0;
-                if (waveEnemyCount > currentWavePtest)
+                int maxCount = maxParticipants.Contains(enemyType) ? (int)(maxParticipants[enemyType]) : 0;
+                if (waveEnemyCount > maxCount)
                 {
-                    currentWavePtest = waveEnemyCount;
+                    maxCount = waveEnemyCount;
                 }
-                maxParticipants[enemyType] = currentWavePtest;
+                maxParticipants[enemyType] = maxCount;
             }
         }
 
