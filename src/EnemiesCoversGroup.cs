@@ -10,12 +10,12 @@ public class EnemiesCoversGroup : MonoBehaviour {
 		BoxCollider[] boxes = GetComponentsInChildren<BoxCollider>();
 		for( int i=0; i<boxes.Length; i++ )
 		{
-			GameObject boxllider = boxes[i].gameObject;
+			GameObject boxObject = boxes[i].gameObject;
 
-			HitEffect hit = boxllider.AddComponent<HitEffect>();
+			HitEffect hit = boxObject.AddComponent<HitEffect>();
 			hit.m_hitEffectPrefab = m_hitEffectPrefab;
 			
-			Explosive explosive = boxllider.AddComponent<Explosive>();
+			Explosive explosive = boxObject.AddComponent<Explosive>();
 			explosive.m_explosionTemplate = m_explosionTemplate;
 			explosive.m_health = m_health;
 			// Only the hit box is destroyed, not the whole group.
@@ -24,7 +24,7 @@ public class EnemiesCoversGroup : MonoBehaviour {
 			explosive.m_listener = gameObject;
 
 			// This relies on the controller's Awake having already set Instance.
-			EnemiesCoversController.Instance.addCover (boxllider);
+			EnemiesCoversController.Instance.addCover (boxObject);
 		}
 	}
 

@@ -54,10 +54,10 @@ public class EnemyLaserPointer : MonoBehaviour
 		
 		// Without a material no line is created, and Update then does nothing for this enemy.
 		if (m_lineRendererMaterial != null) {
-			GameObject obj = new GameObject("lineRendererObject");
-			obj.transform.parent = gameObject.transform;
-			m_lineRenderer = obj.AddComponent<LineRenderer>();
-			obj.renderer.material = m_lineRendererMaterial;
+			GameObject lineObject = new GameObject("lineRendererObject");
+			lineObject.transform.parent = gameObject.transform;
+			m_lineRenderer = lineObject.AddComponent<LineRenderer>();
+			lineObject.renderer.material = m_lineRendererMaterial;
 			
 			m_lineRenderer.SetVertexCount(2);
 			m_lineRenderer.SetWidth(m_startWidth, m_endWidth);

@@ -27,10 +27,10 @@ public abstract class EnemyModel : MonoBehaviour
 		
 		// Every child, including the clone just parented, is put on the Enemy layer before the
 		// subclass hook runs.
-		int enemy = LayerMask.NameToLayer("Enemy");
+		int enemyLayer = LayerMask.NameToLayer("Enemy");
 		Transform[] children = GetComponentsInChildren<Transform>();
 		foreach(Transform child in children){
-			child.gameObject.layer = enemy;
+			child.gameObject.layer = enemyLayer;
 		}
 		
 		OnInstantiate(m_model, threatStatus);

@@ -47,13 +47,13 @@ public class EnemyTypeDataHelicopter : EnemyTypeData
 	{
 		enemy.AddComponent<EnemyInstanceHelicopter>();
 		enemy.AddComponent<EnemyBehaviourHelicopter>();
-		EnemyModelHelicopter emj = enemy.AddComponent<EnemyModelHelicopter>();
-		emj.m_modelData = m_model;
-		emj.m_hitEffectObject = em.m_helicopterHitEffectPrefab;
-		emj.m_destroyedHelicopterObject = em.m_heliDestroyedPrefab;
-		emj.m_helicopterShotSound = em.m_helicopterShotSound;
-		emj.m_muzzleSplashScale = m_muzzleSplashScale;
-		emj.m_muzzleSplashTime = m_muzzleSplashTime;
+		EnemyModelHelicopter emodel = enemy.AddComponent<EnemyModelHelicopter>();
+		emodel.m_modelData = m_model;
+		emodel.m_hitEffectObject = em.m_helicopterHitEffectPrefab;
+		emodel.m_destroyedHelicopterObject = em.m_heliDestroyedPrefab;
+		emodel.m_helicopterShotSound = em.m_helicopterShotSound;
+		emodel.m_muzzleSplashScale = m_muzzleSplashScale;
+		emodel.m_muzzleSplashTime = m_muzzleSplashTime;
 
 		// Rotor loop, heard from 1 to 100 units with linear falloff; it is not started here
 		// because playOnAwake is off.

@@ -125,7 +125,7 @@ public class EnemyTypeDataHuman : EnemyTypeData
 		enemyAudioSource.rolloffMode = AudioRolloffMode.Linear;
 		enemyAudioSource.playOnAwake = false;
 		enemyAudioSource.bypassEffects = true;
-		EnemyInstanceHuman eih = enemy.AddComponent<EnemyInstanceHuman>();
+		enemy.AddComponent<EnemyInstanceHuman>();
 
 		EnemyModelHuman emh = enemy.AddComponent<EnemyModelHuman>();
 		emh.m_modelData = m_model;

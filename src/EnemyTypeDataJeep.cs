@@ -57,7 +57,7 @@ public class EnemyTypeDataJeep : EnemyTypeData
 	/// </summary>
 	protected override void InitComponents(GameObject enemy, EnemiesManager em)
 	{
-		EnemyInstanceJeep ehistance = enemy.AddComponent<EnemyInstanceJeep>();
+		enemy.AddComponent<EnemyInstanceJeep>();
 
 		EnemyBehaviourJeep ebehaviour = enemy.AddComponent<EnemyBehaviourJeep>();
 		ebehaviour.m_layAfterDeathTime = 5.0f;

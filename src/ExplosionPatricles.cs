@@ -97,20 +97,20 @@ public class ExplosionPatricles : MonoBehaviour
 	{
 		// Each copy is placed yOffset above the explosion, then its sizes, velocities and forces
 		// are multiplied by scale; with scale 2, a maxSize of 3 becomes 6.
-		GameObject obj = (GameObject)Instantiate(explosionPart.explosionObject,transform.position + Vector3.up * explosionPart.yOffset,Quaternion.identity);
-		obj.particleEmitter.maxSize *= scale;
-		obj.particleEmitter.minSize *= scale;
-		obj.particleEmitter.worldVelocity *= scale;
-		obj.particleEmitter.localVelocity *= scale;
-		obj.particleEmitter.rndVelocity *= scale;
+		GameObject emitterObject = (GameObject)Instantiate(explosionPart.explosionObject,transform.position + Vector3.up * explosionPart.yOffset,Quaternion.identity);
+		emitterObject.particleEmitter.maxSize *= scale;
+		emitterObject.particleEmitter.minSize *= scale;
+		emitterObject.particleEmitter.worldVelocity *= scale;
+		emitterObject.particleEmitter.localVelocity *= scale;
+		emitterObject.particleEmitter.rndVelocity *= scale;
 		// Throws if the template has no ParticleRenderer or ParticleAnimator.
-		ParticleRenderer rend = (ParticleRenderer)obj.renderer;
+		ParticleRenderer rend = (ParticleRenderer)emitterObject.renderer;
 		rend.maxParticleSize *= scale;
-		ParticleAnimator anim = obj.particleEmitter.transform.GetComponent<ParticleAnimator>();
+		ParticleAnimator anim = emitterObject.particleEmitter.transform.GetComponent<ParticleAnimator>();
 		anim.rndForce = anim.rndForce * scale;
 		anim.force = anim.force * scale;
 		
-		return obj;
+		return emitterObject;
 	}
 	
 	void ShowExplosion()

@@ -98,17 +98,17 @@ public class Explosive : MonoBehaviour
 		
 		if(m_burntObjects!=null && m_burntObjects.Length>0)
 		{
-			int num_obj = Random.Range(0, m_burntObjects.Length);  
-			GameObject obj = Instantiate(m_burntObjects[num_obj], transform.position, transform.rotation) as GameObject;			
+			int burntIndex = Random.Range(0, m_burntObjects.Length);  
+			GameObject burntObject = Instantiate(m_burntObjects[burntIndex], transform.position, transform.rotation) as GameObject;			
 			
-			if(obj.animation != null && m_burntObjectAnim!=null && m_burntObjectAnim.Length>0)
-				obj.animation.Play(m_burntObjectAnim); 
+			if(burntObject.animation != null && m_burntObjectAnim!=null && m_burntObjectAnim.Length>0)
+				burntObject.animation.Play(m_burntObjectAnim); 
 			
 			if(m_detachChildren)
 				transform.DetachChildren();
 			
 			if(m_deathObjectLiveTime>0)
-				Destroy(obj.gameObject, m_deathObjectLiveTime);
+				Destroy(burntObject.gameObject, m_deathObjectLiveTime);
 		}
 		
 		if (m_listener)
