@@ -347,7 +347,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 			switch (m_enemyType.ThreatStatus)
 			{
 			case EnemyTypeData.ThreatStatusType.Rocketeer:
-				HUD_MessageManager.Instance.AddMessage(TextManager.getString("missile_threat"), 2, 1f, false);
+				HUD_MessageManager.Instance.AddMessage(TextManager.getString("missile_threat"), (int)HUD_MessageManager.Type.RocketLauncher, 1f, false);
 				break;
 			}
 			break;
@@ -780,7 +780,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 		DelayedDestroyer delayedDestroyer = rocket.AddComponent<DelayedDestroyer>();
 		// Destroyed one second after the planned flight time if nothing else removed it.
 		delayedDestroyer.Delay = m_enemyType.RocketFlyTime + 1f;
-		HUD_MessageManager.Instance.AddMessage(TextManager.getString("missile_launch"), 2, m_enemyType.RocketFlyTime, false);
+		HUD_MessageManager.Instance.AddMessage(TextManager.getString("missile_launch"), (int)HUD_MessageManager.Type.RocketLauncher, m_enemyType.RocketFlyTime, false);
 		EnemiesManager.Instance.GrenadeThrowed();
 	}
 
