@@ -72,11 +72,11 @@ public class EnemiesCoversController : MonoBehaviour {
 					// Each spot is picked at random and removed afterwards, so no spot holds two
 					// covers.
 					int random=Random.Range(0,m_coversDummies.Count);
-					Transform temp=m_coversDummies[random].transform;
+					Transform spot=m_coversDummies[random].transform;
 					
-					temp.parent=group.transform;
+					spot.parent=group.transform;
 					GameObject currObject=Instantiate(coverObject) as GameObject;
-					currObject.transform.parent=temp;
+					currObject.transform.parent=spot;
 					Utils.resetTransform(currObject);
 					
 					EnemyCover[] ec=currObject.GetComponentsInChildren<EnemyCover>();

@@ -90,8 +90,8 @@ public class EnemyInstanceJeep : EnemyInstance
 			
 			for (int i = 0; i < path.Length; ++i) 
 			{
-				string prefix = "Node" + i;
-				GameObject node = new GameObject(prefix);
+				string nodeName = "Node" + i;
+				GameObject node = new GameObject(nodeName);
 				node.transform.position = path[i];
 				node.transform.parent = m_splineRoot.transform;
 			}

@@ -190,26 +190,26 @@ public class EnemyModelJeep : EnemyModel
 		csb.SetAudioSource(source);
 		
 		
-		GameObject shooterHead = Utils.FindTransform(m_shooter.transform, "Bip01").gameObject;
+		GameObject shooterBody = Utils.FindTransform(m_shooter.transform, "Bip01").gameObject;
 		
-		AttachRigidBody(shooterHead);
+		AttachRigidBody(shooterBody);
 		
 		// Torso hits count as Body and head hits as Head. Both go to the CarShooterBehaviour, not
 		// the jeep, so the crew can be killed separately from the vehicle.
-		SphereCollider collider = shooterHead.AddComponent<SphereCollider>();
+		SphereCollider collider = shooterBody.AddComponent<SphereCollider>();
 		collider.center = new Vector3(0, 0, 0.03708205f);
 		collider.radius = 0.5f;
 		collider.gameObject.tag = "Enemy";
 		collider.gameObject.layer = LayerMask.NameToLayer("Enemy");
 		
-		EnemyTargetBehaviour et = shooterHead.AddComponent<EnemyTargetBehaviour>();
+		EnemyTargetBehaviour et = shooterBody.AddComponent<EnemyTargetBehaviour>();
 		et.bodyPart = HitParametersObject.BodyPart.Body;
 		et.enemyBase = csb;
 		
-		HitEffect he = shooterHead.AddComponent<HitEffect>();
+		HitEffect he = shooterBody.AddComponent<HitEffect>();
 		he.m_hitEffectPrefab = m_enemyHitEffectObject;
 		
-		GameObject shooterHeadJoint = Utils.FindTransform(shooterHead.transform, "Bip01 Head").gameObject;
+		GameObject shooterHeadJoint = Utils.FindTransform(shooterBody.transform, "Bip01 Head").gameObject;
 		AttachRigidBody(shooterHeadJoint);
 		
 		SphereCollider colliderHead = shooterHeadJoint.AddComponent<SphereCollider>();
@@ -257,11 +257,11 @@ public class EnemyModelJeep : EnemyModel
 		
 		db.SetAudioSource(source);
 		
-		GameObject driverHead = Utils.FindTransform(m_driver.transform, "Bip01").gameObject;
+		GameObject driverBody = Utils.FindTransform(m_driver.transform, "Bip01").gameObject;
 		
-		AttachRigidBody(driverHead);
+		AttachRigidBody(driverBody);
 		
-		CapsuleCollider collider = driverHead.AddComponent<CapsuleCollider>();
+		CapsuleCollider collider = driverBody.AddComponent<CapsuleCollider>();
 		collider.center = new Vector3(0, 0, 0.35f);
 		collider.radius = 0.22f;
 		collider.height = 0.47f;
@@ -271,14 +271,14 @@ public class EnemyModelJeep : EnemyModel
 		collider.gameObject.tag = "Enemy";
 		collider.gameObject.layer = LayerMask.NameToLayer("Enemy");
 		
-		EnemyTargetBehaviour et = driverHead.AddComponent<EnemyTargetBehaviour>();
+		EnemyTargetBehaviour et = driverBody.AddComponent<EnemyTargetBehaviour>();
 		et.enemyBase = db;
 		et.bodyPart = HitParametersObject.BodyPart.Body;
 		
-		HitEffect he = driverHead.AddComponent<HitEffect>();
+		HitEffect he = driverBody.AddComponent<HitEffect>();
 		he.m_hitEffectPrefab = m_enemyHitEffectObject;
 		
-		GameObject driverHeadJoint = Utils.FindTransform(driverHead.transform, "Bip01 Head").gameObject;
+		GameObject driverHeadJoint = Utils.FindTransform(driverBody.transform, "Bip01 Head").gameObject;
 		AttachRigidBody(driverHeadJoint);
 		
 		SphereCollider colliderHead = driverHeadJoint.AddComponent<SphereCollider>();
