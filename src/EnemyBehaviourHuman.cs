@@ -43,7 +43,7 @@ public class EnemyBehaviourHuman : EnemyBehaviour, IEnemyTarget
 
 	protected WeaponParameters.WeaponType m_weaponType;
 
-	public float m_rotationTime = 0.30000001f;
+	public float m_rotationTime = 0.3f;
 
 	private CapsuleCollider m_playerBodyCollider;
 
